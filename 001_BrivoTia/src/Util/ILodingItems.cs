@@ -1,0 +1,15 @@
+using System.ComponentModel;
+using Xamarin.Forms;
+
+namespace BrivoTia.Util
+{
+    /// <summary>
+    /// View model that reports loading progress.
+    /// </summary>
+    public interface ILodingItems : INotifyPropertyChanged
+    {
+        double PercentualeLoaded { get; }
+        string Title { get; set; }
+        Command LoadItemsCommand { get; set; }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Text.Json;
+using BrivoTia.Model;
+using static BrivoTia.Enumerators;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Essentials;
+using BrivoTia.Resources;
+using BrivoTia.Interfaces;
+using System.Linq.Expressions;
+using WordPressPCL.Models;
+using Syncfusion.XForms.TreeView.Engine;
+using Syncfusion.XForms.Buttons;
+using static System.Net.Mime.MediaTypeNames;
+using Xamarin.Forms.Internals;
+using Plugin.FilePicker.Abstractions;
+using WordPressPCL.Utility;
+
+namespace BrivoTia.Views
+{
+    public partial class NewProdottoPage : ContentPage
+    {
+        /// <summary>
+        /// Each tree builds its rows from the same checkbox cell; only the bound text path differs,
+        /// because category items expose their name under Content.Item.name while attribute items
+        /// use Content.Name.
+        /// </summary>
+        private void SetTreeViewItemTemplates()
+        {
+            SfTreeViewCat.ItemTemplate = new DataTemplate(() => CreateCheckBoxCell("Content.Item.name"));
+            SfTreeViewAttrib.ItemTemplate = new DataTemplate(() => CreateCheckBoxCell("Content.Name"));
+        }
+
+        /// <summary>
+        /// The binding context is each tree node, so paths start at its Content.
+        /// </summary>
+        private static ViewCell CreateCheckBoxCell(string textPath)
+        {
+            var checkBox = new SfCheckBox { StyleId = "CheckBox" };
+            checkBox.SetBinding(ToggleButton.TextProperty, textPath);
+            // TwoWay so ticking the box writes back to the node's IsChecked, which is what marks
+            // the entry as chosen.
+            checkBox.SetBinding(ToggleButton.IsCheckedProperty, "IsChecked", BindingMode.TwoWay);
+
+            var grid = new Grid { Padding = new Thickness(5) };
+            grid.Children.Add(checkBox);
+
+            return new ViewCell { View = grid };
+        }
+    }
+}

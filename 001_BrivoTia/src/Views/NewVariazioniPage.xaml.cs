@@ -1,0 +1,131 @@
+using BrivoTia.Models;
+using System;
+using WooCommerceNET.WooCommerce.v3;
+using WordPressPCL.Models;
+using Xamarin.Forms;
+
+namespace BrivoTia.Views
+{
+    public partial class NewVariazioniPage : ContentPage
+    {
+        public Prodotto Item { get; set; }
+        public NewVariazioniPage(Prodotto item)
+        {
+            InitializeComponent();
+            // Sorting happens before Item is assigned, so the list first renders in the order of
+            // ProdottiViewModel.Comparatore. The list is sorted in place, which changes the
+            // caller's product too.
+            if (item.Variazioni != null && item.Variazioni.Count > 0)
+            {
+                item.Variazioni.Sort(ViewModels.ProdottiViewModel.Comparatore);
+            }
+            Item = item;
+
+
+            BindingContext = this;
+
+            Title = "Gestione variazioni";
+            this.AddCommonToolbar();
+        }
+
+        private async void Button_Clicked(object sender, EventArgs e)
+        {
+            var b = sender as Button;
+            // Each button inherits its row's Variation as its binding context. Taps on anything
+            // else are ignored.
+            if (b.BindingContext is Variation pp)
+            {
+                var action = await DisplayActionSheet("Aggiungi immagine", "Annulla", null, "Da file", "Dal sitoweb", "Da link");
+
+                if (action == "Dal sitoweb")
+                {
+                    PickMediaPage p = new PickMediaPage();
+                    // The handler runs only when the picker raises Picked. Pushing the modal page
+                    // does not wait for a choice, so the binding reset below can run before the
+                    // image is set.
+                    p.Picked += (ee, img) =>
+                      {
+                          if (img != null)
+                          {
+                              VariationImage i = new VariationImage()
+                              {
+                                  id = img.Id,
+                                  name = img.Title.Rendered,
+                                  alt = img.AltText,
+                                  src = img.SourceUrl
+                              };
+                              pp.image = i;
+                          }
+                      };
+                    await Navigation.PushModalAsync(p);
+                }
+                else if (action == "Da file")
+                {
+                    var files = new[]
+                {
+                    "*.jpg"
+                };
+                    var file = await Plugin.FilePicker.CrossFilePicker.Current.PickFile(files);
+                    if (file != null)
+                    {
+                        // Uploads the chosen file to the site's media library. A null result means
+                        // the upload gave nothing usable, so the variation keeps its current
+                        // picture.
+                        var media = await AppManager.AddMedia(file);
+                        if (media == null)
+                            return;
+                        VariationImage i = new VariationImage()
+                        {
+                            alt = Item.WooProduct.name,
+                            src = media.SourceUrl,
+                            id = media.Id,
+                            name = media.Title.Rendered
+                        };
+                        pp.image = i;
+                    }
+                    IsBusy = false;
+                }
+                else if (action == "Da link")
+                {
+                    string link = await DisplayPromptAsync("Carica da link", "Inserisci il link dell'immagine", "OK", "Annulla");
+                    // Empty or cancelled input leaves the picture unchanged.
+                    if (string.IsNullOrEmpty(link))
+                        return;
+                    var media = await AppManager.AddMedia(link);
+                    if (media == null)
+                        return;
+                    VariationImage i = new VariationImage()
+                    {
+                        alt = Item.WooProduct.name,
+                        src = media.SourceUrl,
+                        id = media.Id,
+                        name = media.Title.Rendered
+                    };
+                    pp.image = i;
+                }
+                // Resetting the binding context to null and back forces every row to re-read its
+                // bindings. This is needed because assigning pp.image may not raise a change
+                // notification, so without the reset the picture would stay stale.
+                BindingContext = null;
+                BindingContext = this;
+            }
+        }
+
+        private async void Button_Clicked_1(object sender, EventArgs e)
+        {
+            var b = sender as Button;
+            if (b.BindingContext is Variation pp)
+            {
+                var result = await DisplayAlert("Rimozione immagine", "Rimuovere l'immagine", "Rimuovi", "Annulla");
+                if (result)
+                {
+                    // Only clears the reference on the variation. The media item itself stays in
+                    // the site's library.
+                    pp.image = null;
+                    BindingContext = null;
+                    BindingContext = this;
+                }
+            }
+        }
+    }
+}

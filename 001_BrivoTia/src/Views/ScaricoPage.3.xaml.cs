@@ -1,0 +1,15 @@
+using MailKit.Net.Imap;
+using Newtonsoft.Json;
+using BrivoTia.Controllers;
+using BrivoTia.Models;
+using BrivoTia.Util;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace BrivoTia.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ScaricoPage : ContentPage, ICleanUp
+    {
+    }
+}
