@@ -1,4 +1,3 @@
-using BrivoTia.Json;
 using BrivoTia.Models;
 using BrivoTia.Models.DB;
 using BrivoTia.Persist;
@@ -257,7 +256,7 @@ namespace BrivoTia
         }
 
         // Imposta le scorte del prodotto
-        internal static async Task SetStock(int id, int quanto, int var_id)
+        internal static async Task SetStock(int id, int quanto, int var_id = 0)
         {
 
 
@@ -316,7 +315,7 @@ namespace BrivoTia
 
         }
         // Cambia le scorte del prodotto
-        internal static async Task ChangeStock(int id, int quanto, int var_id)
+        internal static async Task ChangeStock(int id, int quanto, int var_id = 0)
         {
 
             rest = new RestAPI(WooService, API_Woo, API_Secret, false, null, trimstr);

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using System.Collections;
 using System.Collections.Generic;
 
 using Xamarin.Forms;

@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using System.Collections;
 using Xamarin.Forms;
 using BrivoTia.Models;
 using System.Collections.Generic;
 using BrivoTia.Persist;
 using BrivoTia.Util;
-using BrivoTia.Data;
 
 namespace BrivoTia
 {

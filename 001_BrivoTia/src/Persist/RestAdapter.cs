@@ -9,6 +9,7 @@ using System.Text;
 using Newtonsoft.Json;
 using System.Net;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BrivoTia.Persist.RestAdapter))]
 namespace BrivoTia.Persist
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.Xaml;
-using BrivoTia.Helpers;
 
 namespace BrivoTia.Views
 {

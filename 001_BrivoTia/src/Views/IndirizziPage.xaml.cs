@@ -5,8 +5,6 @@ using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BrivoTia.Models;
-using BrivoTia.Controllers;
-using BrivoTia.Utils;
 
 namespace BrivoTia.Views
 {

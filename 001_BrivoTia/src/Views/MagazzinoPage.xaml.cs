@@ -8,7 +8,6 @@ using BrivoTia.Models;
 using BrivoTia.ViewModels;
 using BrivoTia.Services;
 using System.Text;
-using static BrivoTia.Util.Utility;
 
 namespace BrivoTia.Views
 {

@@ -1,6 +1,5 @@
 using BrivoTia.Models;
 using BrivoTia.Models.Documenti;
-using BrivoTia.Models.WordPress;
 using BrivoTia.Services;
 using BrivoTia.Views;
 using System;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using BrivoTia.Services;
 using BrivoTia.Models;
 using BrivoTia.Models.Documenti;
-using BrivoTia.Models.Logistica;
 
 namespace BrivoTia.Views
 {

@@ -1,6 +1,4 @@
-using BrivoTia.Documenti;
 using BrivoTia.Models;
-using BrivoTia.Models.Anagrafica;
 using BrivoTia.Models.Documenti;
 using BrivoTia.Util;
 using System;

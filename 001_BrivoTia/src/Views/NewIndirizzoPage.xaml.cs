@@ -1,4 +1,3 @@
-using BrivoTia.Helpers;
 using BrivoTia.Models;
 using System;
 using Xamarin.Forms;

@@ -1,8 +1,6 @@
-using BrivoTia.Logic;
 using BrivoTia.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BrivoTia.Database;
 using BrivoTia.Converters;
 using WooCommerceNET.WooCommerce.v3;
 using Syncfusion.XForms.TreeView;

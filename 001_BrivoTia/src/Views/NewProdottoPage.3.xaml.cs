@@ -1,11 +1,7 @@
 using System.Text.Json;
-using BrivoTia.Model;
-using static BrivoTia.Enumerators;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using BrivoTia.Resources;
-using BrivoTia.Interfaces;
 using System.Linq.Expressions;
 using WordPressPCL.Models;
 using Syncfusion.XForms.TreeView.Engine;

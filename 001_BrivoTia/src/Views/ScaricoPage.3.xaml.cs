@@ -1,6 +1,5 @@
 using MailKit.Net.Imap;
 using Newtonsoft.Json;
-using BrivoTia.Controllers;
 using BrivoTia.Models;
 using BrivoTia.Util;
 using Xamarin.Forms;
