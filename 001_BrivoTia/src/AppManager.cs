@@ -147,7 +147,7 @@ namespace BrivoTia
 
         private static DateTime? _lastread = null;
 
-        public static string API_Server => "api.backend.example";
+        public static string API_Server => Environment.GetEnvironmentVariable("BRIVOTIA_API_SERVER") ?? "api.backend.example";
         public static string API_Key => "YOUR_API_USER";
         public static string API_User => "YOUR_API_USER";
         public static string API_Password => "YOUR_API_PASSWORD";
@@ -197,8 +197,8 @@ namespace BrivoTia
         public static bool IsRemote { get; internal set; }
 
 
-        public const string WebService = "https://shop.example/wp-json/";
-        public const string WooService = "https://shop.example/wp-json/wc/v3/";
+        public static readonly string WebService = Environment.GetEnvironmentVariable("BRIVOTIA_WEBSERVICE") ?? "https://shop.example/wp-json/";
+        public static readonly string WooService = Environment.GetEnvironmentVariable("BRIVOTIA_WOOSERVICE") ?? "https://shop.example/wp-json/wc/v3/";
 
         // Metodi di gestione comuni ha episodi sulla piattaforma codice  o sul ecommerce
 

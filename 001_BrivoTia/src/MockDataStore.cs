@@ -83,7 +83,7 @@ namespace BrivoTia
 
         private static async Task<List<PersistUnit>> ReadAll(string store)
         {
-            return await AppManager.PrimaryAdapter.ReadListAsync(new PersistUnit() { Name = store }).ConfigureAwait(false);
+            return await AppManager.PrimaryAdapter.ReadListAsync(new PersistUnit() { Name = store });
         }
 
         /// <summary>
@@ -92,7 +92,8 @@ namespace BrivoTia
         /// </summary>
         public void LoadAsyncItemsAsync(Carica carica, Carica rimuovi, bool descending = false, bool annoRegolato = false, int lastCreated = 0)
         {
-            var units = ReadAll(_store).GetAwaiter().GetResult().OrderBy(o => o.Id).ToList();
+            // Read on the thread pool, so that a caller on the UI thread does not wait on itself.
+            var units = Task.Run(() => ReadAll(_store)).GetAwaiter().GetResult().OrderBy(o => o.Id).ToList();
             if (lastCreated > 0)
                 units = units.Skip(Math.Max(0, units.Count - lastCreated)).ToList();
             if (descending)
