@@ -48,12 +48,55 @@ namespace BrivoTia
 
         private void aggiorna_Clicked(object sender, EventArgs e)
         {
-
+            foreach (Util.ILodingItems lista in new Util.ILodingItems[] { AppManager.Impostazioni, AppManager.CodiciIVA, AppManager.Fornitori,
+                AppManager.Prodotti, AppManager.Clienti, AppManager.Ordini, AppManager.Arrivi, AppManager.Categorie, AppManager.Lotti,
+                AppManager.Magazzino, AppManager.DDTUscita, AppManager.Vettori })
+                lista.LoadItemsCommand.Execute(null);
         }
 
         private async void Fornitori_Clicked(object sender, EventArgs e)
         {
             await this.Navigation.PushAsync(new FornitoriPage());
+        }
+
+        private async void Clienti_Clicked(object sender, EventArgs e)
+        {
+            await this.Navigation.PushAsync(new ClientiPage());
+        }
+
+        private async void Vettori_Clicked(object sender, EventArgs e)
+        {
+            await this.Navigation.PushAsync(new VettoriPage());
+        }
+
+        private async void Magazzino_Clicked(object sender, EventArgs e)
+        {
+            await this.Navigation.PushAsync(new MagazzinoPage());
+        }
+
+        private async void Scarico_Clicked(object sender, EventArgs e)
+        {
+            await this.Navigation.PushAsync(new ScaricoPage());
+        }
+
+        private async void Reso_Clicked(object sender, EventArgs e)
+        {
+            await this.Navigation.PushAsync(new ResoPage());
+        }
+
+        private async void Documenti_Clicked(object sender, EventArgs e)
+        {
+            await this.Navigation.PushAsync(new DocumentiTabPage());
+        }
+
+        private async void Ordini_Clicked(object sender, EventArgs e)
+        {
+            await this.Navigation.PushAsync(new OrdiniPage());
+        }
+
+        private async void Impostazioni_Clicked(object sender, EventArgs e)
+        {
+            await this.Navigation.PushAsync(new ImpostazioniPage());
         }
 
         private async void Articoli_Clicked(object sender, EventArgs e)

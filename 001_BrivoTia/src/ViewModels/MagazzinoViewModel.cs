@@ -245,7 +245,7 @@ namespace BrivoTia.ViewModels
         /// Builds one summary Lotto per variation, or one for a simple product. Returns an empty
         /// list when the product is null.
         /// </summary>
-        List<Lotto> CalcolaGiacenza(Prodotto _prodotto)
+        internal List<Lotto> CalcolaGiacenza(Prodotto _prodotto)
         {
             List<Lotto> ris = new List<Lotto>();
             if (_prodotto != null)

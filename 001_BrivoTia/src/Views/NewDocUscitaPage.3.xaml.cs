@@ -7,6 +7,15 @@ namespace BrivoTia.Views
     public partial class NewDocUscitaPage : ContentPage, ICleanUp
 
     {
+        ToolbarItem scontrino;
+        ToolbarItem print;
+        ToolbarItem save;
+        Entry entry_fornitore;
+        Button infos;
+        ListView LottiListView;
+
+        object LoadLottoTemplate() => DataTemplate_LoadData();
+
         /// <summary>
         /// Builds the cell for one document row: a 3×2 grid of labels below a 2-unit accent bar,
         /// bound to the item's Titolo1/2, Dettaglio1/2, Costi1/2 and TextColor.

@@ -5,11 +5,9 @@ using BrivoTia.Converters;
 using WooCommerceNET.WooCommerce.v3;
 using Syncfusion.XForms.TreeView;
 using Syncfusion.TreeView.Engine;
-using System.Diagnostics;
 
 namespace BrivoTia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewProdottoPage : ContentPage
     {
         /// <summary>
@@ -65,7 +63,7 @@ namespace BrivoTia.Views
             SfTreeViewCat = new SfTreeView();
             SfTreeViewCat.SetBinding(SfTreeView.ItemsSourceProperty, "Categorie");
             SfTreeViewCat.AutoExpandMode = AutoExpandMode.None;
-            SfTreeViewCat.ItemTemplateContextType = ItemTemplateContextType.Item;
+            SfTreeViewCat.ItemTemplateContextType = ItemTemplateContextType.Node;
             SfTreeViewCat.CheckBoxMode = CheckBoxMode.Default;
             SfTreeViewCat.ChildPropertyName = "SubItems";
             SfTreeViewCat.SetBinding(SfTreeView.CheckedItemsProperty, "CheckedItems");
@@ -124,7 +122,7 @@ namespace BrivoTia.Views
             SfTreeViewAttrib = new SfTreeView();
             SfTreeViewAttrib.SetBinding(SfTreeView.ItemsSourceProperty, "Attributi");
             SfTreeViewAttrib.AutoExpandMode = AutoExpandMode.None;
-            SfTreeViewAttrib.ItemTemplateContextType = ItemTemplateContextType.Item;
+            SfTreeViewAttrib.ItemTemplateContextType = ItemTemplateContextType.Node;
             SfTreeViewAttrib.CheckBoxMode = CheckBoxMode.Recursive;
             SfTreeViewAttrib.ChildPropertyName = "SubItems";
             SfTreeViewAttrib.SetBinding(SfTreeView.CheckedItemsProperty, "CheckedAttributi");

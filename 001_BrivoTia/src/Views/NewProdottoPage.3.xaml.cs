@@ -4,17 +4,22 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using System.Linq.Expressions;
 using WordPressPCL.Models;
-using Syncfusion.XForms.TreeView.Engine;
+using Syncfusion.XForms.TreeView;
 using Syncfusion.XForms.Buttons;
 using static System.Net.Mime.MediaTypeNames;
 using Xamarin.Forms.Internals;
 using Plugin.FilePicker.Abstractions;
-using WordPressPCL.Utility;
 
 namespace BrivoTia.Views
 {
     public partial class NewProdottoPage : ContentPage
     {
+        SfTreeView SfTreeViewCat;
+        SfTreeView SfTreeViewAttrib;
+
+        object LoadCategoriaItemTemplate() => CreateCheckBoxCell("Content.Item.name");
+        object LoadAttributoItemTemplate() => CreateCheckBoxCell("Content.Name");
+
         /// <summary>
         /// Each tree builds its rows from the same checkbox cell; only the bound text path differs,
         /// because category items expose their name under Content.Item.name while attribute items

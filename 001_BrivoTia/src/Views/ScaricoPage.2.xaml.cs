@@ -11,11 +11,8 @@ using Xamarin.Forms.Xaml;
 
 namespace BrivoTia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ScaricoPage : ContentPage, ICleanUp
     {
-        Scarico Pesata = new Scarico();
-
         ToolbarItem save;
         NovaReturnEntry entry_fornitore;
         Label forniname;
@@ -28,24 +25,6 @@ namespace BrivoTia.Views
         Button tastone;
         Button tastdue;
         ListView LottiListView;
-
-        public ScaricoPage()
-        {
-            InitializeComponent();
-            BindingContext = Vm = new ScaricoViewModel();
-            var List = new List<Causale>(Causale.CausaliPredef);
-            Pesata.MovimentoSede = Settings.MovimentoSede;
-            List.Add(Causale.GetDefault(Pesata.MovimentoSede));
-            Pesata.Causale = List.Last(a => a.Id == 1); //Carico da produzione
-            CausaleNomi = new List<string>(from a in List select a.Titolo);
-            tastone.IsVisible = false;
-            tastdue.IsVisible = false;
-            if(Settings.Product == "gio")
-            {
-                tastone.IsVisible = true;
-                tastdue.IsVisible = true;
-            }
-        }
 
         private void InitializeComponent()
         {
@@ -222,18 +201,11 @@ namespace BrivoTia.Views
             LottiListView.SetBinding(ListView.ItemsSourceProperty, "Pesata.Lotti");
             LottiListView.SetBinding(ListView.RefreshCommandProperty, "LoadItemsCommand");
             LottiListView.SetBinding(ListView.IsRefreshingProperty, "IsBusy", BindingMode.OneWay);
+            LottiListView.ItemTemplate = new DataTemplate(new ik { root = this }.LoadDataTemplate);
             LottiListView.ItemSelected += OnItemSelected;
             root.Children.Add(LottiListView);
 
             Content = root;
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            NavigationPage.SetHasNavigationBar(this, false);
-            if (Vm.Pesate.Count == 0)
-                Vm.LoadItemsCommand.Execute(null);
         }
 
         protected override void OnDisappearing()
@@ -242,86 +214,5 @@ namespace BrivoTia.Views
             base.OnDisappearing();
         }
 
-        async public void ToolbarItem_Clicked(object sender, EventArgs e)
-        {
-            if(PageUtil.FornitoreNonValido(Pesata.Anagrafica))
-            {
-                await Application.Current.MainPage.DisplayAlert("Attenzione",
-                    "Il campo Fornitore non è selezionato o non è valido", "OK");
-                return;
-            }
-
-            PageUtil.AggiornaCaussaleAutisti(Causale);
-            PageUtil.AggiornaClienteERiferimento(Pesata);
-            if (SourceDoc != null)
-            {
-                var Fornitore = Pesata.Anagrafica;
-                Pesata = SourceDoc;
-                Pesata.Anagrafica = Fornitore;
-            }
-
-            Pesata.Dirty = true;
-            Pesata.TaraPalette = Pesata.QtaPalette * Settings.TaraPalette;
-            Pesata.TaraCarrello = Pesata.QtaCarrello * Settings.TaraCarrello;
-            foreach (Riga riga in Pesata.Digitate)
-                riga.DateFromPicker();
-            if (Cliente.IsVisible)
-            {
-                var Riga = Pesata.Digitate[0];
-                if (NovaReturnEntry.IsValidEntry(Riga.Pezzi) &&
-                    !await Application.Current.MainPage.DisplayAlert("Conferma Scarico",
-                    Riga.Prodotto.Titolo + " non aggiunto, confermi lo scarico?", "Sì", "No"))
-                    return;
-            }
-            foreach (Riga riga in Pesata.Digitate)
-            {
-                if (riga.Prezzo == null || !riga.PrezzoFromString(riga.Prezzo.ToString()))
-                {
-                    await Application.Current.MainPage.DisplayAlert("Attenzione", "C'è una riga senza prezzo", "OK");
-                    return;
-                }
-            }
-            var comp = SourceDoc != null ? Pesata.PesateReference : new List<Documento>();
-            this.IsBusy = true;
-            if (await Pesata.Save())
-                if (Causale.Id == 4 && Settings.FtConv == 0)
-                    await PageUtil.DoCarico(Pesata, comp);
-                else
-                    await PageUtil.DoConfezionamento(Pesata, comp);
-            this.IsBusy = false;
-        }
-
-        public void clean()
-        {
-            if (Settings.UsaRiepilogoLotti)
-                foreach (Riga r in Pesata.Digitate)
-                    r.RemoveFromIndex(IndexRighe);
-        }
-
-        public void OnItemSelected(object sender, SelectedItemChangedEventArgs args)
-        {
-            var Documento = ((ListView)sender).SelectedItem as Documento;
-            if (Documento == null)
-                return;
-
-            ((ListView)sender).SelectedItem = null; //deseleziona
-            if (IndexDoc > -1)
-            {
-                Picker_Update(this, new EventArgs());
-                Vm.Pesate[IndexDoc] = Pesata;
-                Pesata.UpdateProdotti();
-                if (clone)
-                    Vm.Pesate[IndexDoc] = Documento;
-                else
-                {
-                    Vm.Pesate.Remove(Documento);
-                    Pesata.Digitate.Last().Annotazioni = clone.ToString();
-                }
-            }
-            else
-                Vm.Pesate.Remove(Documento);
-            SourceDoc = clone ? null : Documento;
-            EditPage(clone ? Documento.Clone() : Documento, false);
-        }
     }
 }

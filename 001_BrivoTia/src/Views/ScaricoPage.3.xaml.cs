@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BrivoTia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ScaricoPage : ContentPage, ICleanUp
     {
     }

@@ -6,6 +6,8 @@ namespace BrivoTia.Views {
     public partial class ScaricoPage : Xamarin.Forms.ContentPage {
         
         private sealed partial class ik {
+
+            internal ScaricoPage root;
             
             internal object LoadDataTemplate() {
                 object accent;

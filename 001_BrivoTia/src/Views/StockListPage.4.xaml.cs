@@ -4,14 +4,13 @@ using Xamarin.Forms.Xaml;
 
 namespace BrivoTia.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StockListPage : ContentPage
     {
-        public StockListPage()
+        /// <summary>
+        /// The unload list's rows: date, pieces, cause, price and size.
+        /// </summary>
+        DataTemplate LoadScarichiTemplate()
         {
-
-
-            InitializeComponent();
 
 
 
@@ -103,7 +102,7 @@ namespace BrivoTia.Views
 
             #endregion
 
-
+            return DataSource;
         }
     }
 }
