@@ -27,6 +27,11 @@ namespace ConsoleHost
         public int ThreadId { get; private set; }
 
         /// <summary>
+        /// The exceptions thrown by work on the loop, in order.
+        /// </summary>
+        public List<Exception> Errors { get; } = new List<Exception>();
+
+        /// <summary>
         /// Makes the calling thread the loop's thread.
         /// </summary>
         public void Attach()
@@ -64,6 +69,7 @@ namespace ConsoleHost
             }
             catch (Exception ee)
             {
+                Errors.Add(ee);
                 Console.WriteLine("Eccezione: " + ee);
             }
             return true;

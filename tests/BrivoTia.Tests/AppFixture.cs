@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -6,6 +7,7 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using ConsoleHost;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace BrivoTia.Tests
@@ -35,10 +37,65 @@ namespace BrivoTia.Tests
             _backend = Backend.Program.Start(Url, Path.Combine(DataDir, "backend"));
 
             ConsolePlatform.Init();
-            MessagingCenter.Subscribe<Exception>(this, "Error", e => Console.WriteLine("Error: " + e));
-            AppManager.UiContext = TaskScheduler.FromCurrentSynchronizationContext();
-            AppManager.Init(true);
-            Assert.True(Loop.RunUntil(() => AppManager.Fornitori.LoadComplete && AppManager.Impostazioni.LoadComplete && AppManager.DDTUscita.LoadComplete));
+            MessagingCenter.Subscribe<Exception>(this, "Error", e => Errors.Add(e));
+            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (p, a) =>
+            {
+                Alerts.Add(a.Title + ": " + a.Message);
+                a.SetResult(true);
+            });
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (p, a) => a.SetResult(Choices.Count > 0 ? Choices.Dequeue() : a.Cancel));
+            MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (p, a) => a.SetResult(Choices.Count > 0 ? Choices.Dequeue() : null));
+            Application = new App();
+            Assert.True(Loop.RunUntil(() => AppManager.Fornitori?.LoadComplete == true && AppManager.Impostazioni.LoadComplete
+                && AppManager.DDTUscita.LoadComplete && AppManager.Magazzino.LoadComplete && AppManager.Prodotti.LoadComplete));
+            Program.Sync(Application);
+        }
+
+        public App Application { get; }
+
+        /// <summary>
+        /// The "Error" messages the app sent; alerts shown (each accepted); the answers that the
+        /// next action sheets and prompts get.
+        /// </summary>
+        public static List<Exception> Errors { get; } = new List<Exception>();
+        public static List<string> Alerts { get; } = new List<string>();
+        public static Queue<string> Choices { get; } = new Queue<string>();
+
+        /// <summary>
+        /// The page on top, after the loop has run and the host has shown it.
+        /// </summary>
+        public Page Current
+        {
+            get
+            {
+                Loop.RunUntilIdle(200);
+                Program.Sync(Application);
+                Loop.RunUntilIdle(200);
+                return Program.Current(Application);
+            }
+        }
+
+        /// <summary>
+        /// Presses the button or toolbar item with that text on the page on top.
+        /// </summary>
+        public void Tap(string text)
+        {
+            var page = Current;
+            var item = page.ToolbarItems.FirstOrDefault(t => t.Text == text);
+            if (item != null)
+                ((IMenuItemController)item).Activate();
+            else
+                ((IButtonController)Find<Button>(page, b => b.Text == text)).SendClicked();
+        }
+
+        public static T Find<T>(Element root, Func<T, bool> match) where T : Element
+        {
+            if (root is T t && match(t))
+                return t;
+            foreach (var child in ((IElementController)root).LogicalChildren)
+                if (Find(child, match) is T found)
+                    return found;
+            return null;
         }
 
         public static MainLoop Loop => ConsolePlatform.Loop;
