@@ -49,8 +49,13 @@ namespace BrivoTia
             return item;
         }
 
+        /// <summary>
+        /// An item that comes without an Id gets a new one here.
+        /// </summary>
         public async Task<bool> AddItemAsync(T item, Hashtable fieldValues = null)
         {
+            if (string.IsNullOrEmpty(item.Id))
+                item.Id = Guid.NewGuid().ToString();
             var saved = await AppManager.PrimaryAdapter.SaveAsync(Unit(item, fieldValues, PersistUnitStatus.New));
             item.NumCode = saved.Id;
             item.LastSaved = saved.LastMod;

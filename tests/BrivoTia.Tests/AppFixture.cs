@@ -20,7 +20,7 @@ namespace BrivoTia.Tests
     {
         public string Url { get; }
         public string DataDir { get; }
-        private readonly Microsoft.AspNetCore.Builder.WebApplication _backend;
+        private Microsoft.AspNetCore.Builder.WebApplication _backend;
 
         public AppFixture()
         {
@@ -34,6 +34,7 @@ namespace BrivoTia.Tests
             Environment.SetEnvironmentVariable("BRIVOTIA_API_SERVER", Url + "/persist/");
             Environment.SetEnvironmentVariable("BRIVOTIA_WEBSERVICE", Url + "/wp-json/");
             Environment.SetEnvironmentVariable("BRIVOTIA_WOOSERVICE", Url + "/wp-json/wc/v3/");
+            Seed(Path.Combine(DataDir, "backend", "shop"));
             _backend = Backend.Program.Start(Url, Path.Combine(DataDir, "backend"));
 
             ConsolePlatform.Init();
@@ -46,12 +47,57 @@ namespace BrivoTia.Tests
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (p, a) => a.SetResult(Choices.Count > 0 ? Choices.Dequeue() : a.Cancel));
             MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (p, a) => a.SetResult(Choices.Count > 0 ? Choices.Dequeue() : null));
             Application = new App();
-            Assert.True(Loop.RunUntil(() => AppManager.Fornitori?.LoadComplete == true && AppManager.Impostazioni.LoadComplete
+            Assert.True(Loop.RunUntil(() => AppManager.Fornitori?.LoadComplete == true && AppManager.Impostazioni.LoadComplete && AppManager.AllBrand?.Count > 0
                 && AppManager.DDTUscita.LoadComplete && AppManager.Magazzino.LoadComplete && AppManager.Prodotti.LoadComplete));
             Program.Sync(Application);
         }
 
         public App Application { get; }
+
+        /// <summary>
+        /// The shop as a person seeds it: categories, attributes with terms (sizes are attribute
+        /// 15), a brand, a customer and two orders, one of them a guest's.
+        /// </summary>
+        private static void Seed(string shop)
+        {
+            Directory.CreateDirectory(shop);
+            File.WriteAllText(Path.Combine(shop, "categories.json"), @"[{""id"":1,""name"":""Abbigliamento"",""slug"":""abbigliamento"",""parent"":0},
+                {""id"":2,""name"":""Maglie"",""slug"":""maglie"",""parent"":1}]");
+            File.WriteAllText(Path.Combine(shop, "attributes.json"), @"[{""id"":15,""name"":""Taglia""},{""id"":40,""name"":""Materiale""}]");
+            File.WriteAllText(Path.Combine(shop, "terms.json"), @"[{""id"":1,""attribute_id"":15,""name"":""S""},{""id"":2,""attribute_id"":15,""name"":""M""},
+                {""id"":3,""attribute_id"":15,""name"":""L""},{""id"":4,""attribute_id"":40,""name"":""Cotone""}]");
+            File.WriteAllText(Path.Combine(shop, "product_brand.json"), @"[{""id"":1,""name"":""Nova""}]");
+            File.WriteAllText(Path.Combine(shop, "customers.json"), @"[{""id"":7,""first_name"":""Anna"",""last_name"":""Verdi""}]");
+            File.WriteAllText(Path.Combine(shop, "orders.json"), @"[
+                {""id"":100,""number"":""100"",""status"":""processing"",""customer_id"":7,""date_created"":""2026-12-01T10:00:00"",""date_modified"":""2026-12-01T10:00:00"",""total"":""25.00""},
+                {""id"":101,""number"":""101"",""status"":""processing"",""customer_id"":0,""date_created"":""2026-12-02T11:00:00"",""date_modified"":""2026-12-02T11:00:00"",""total"":""12.50""}]");
+        }
+
+        /// <summary>
+        /// Stops the backend, runs the action, and starts it again on the same address and data.
+        /// </summary>
+        public void WithBackendDown(Action action)
+        {
+            // Off the loop's thread: the server's own awaits must not wait for the loop.
+            Task.Run(() => _backend.StopAsync()).Wait();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                _backend = Task.Run(() => Backend.Program.Start(Url, Path.Combine(DataDir, "backend"))).Result;
+            }
+        }
+
+        /// <summary>
+        /// The shop's answer to a GET of a WooCommerce route, e.g. "products/12".
+        /// </summary>
+        public Newtonsoft.Json.Linq.JToken Shop(string route)
+        {
+            using (var http = new System.Net.Http.HttpClient())
+                return Newtonsoft.Json.Linq.JToken.Parse(http.GetStringAsync(Url + "/wp-json/wc/v3/" + route).GetAwaiter().GetResult());
+        }
 
         /// <summary>
         /// The "Error" messages the app sent; alerts shown (each accepted); the answers that the
@@ -133,7 +179,7 @@ namespace BrivoTia.Tests
 
         public void Dispose()
         {
-            _backend.StopAsync().GetAwaiter().GetResult();
+            Task.Run(() => _backend.StopAsync()).Wait();
             try { Directory.Delete(DataDir, true); } catch (IOException) { }
         }
     }
