@@ -62,6 +62,8 @@ namespace BrivoTia
 
         public List<string> Tipologie => new List<string>(Fornitore.Tipologie);
 
+        public List<string> CausaleNomi => Enum.GetNames(typeof(RegimeFiscale)).Select(b => b.SplitCamelCase()).ToList();
+
 
         void AddHandler()
         {
@@ -164,6 +166,22 @@ namespace BrivoTia
             // other subscriber.
             if (canDelete)
                 MessagingCenter.Send<Contatto>(contatto, "DeleteContatto");
+        }
+
+        async void Contatto_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new Views.NewContattoPage());
+        }
+
+        /// <summary>
+        /// The contact page edits a clone; the change reaches this page with "EditContatto".
+        /// </summary>
+        async void OnItemSelected(object sender, SelectedItemChangedEventArgs args)
+        {
+            if (!(args.SelectedItem is Contatto item))
+                return;
+            await Navigation.PushAsync(new Views.NewContattoPage(Serializzatore<Contatto>.BinaryClone(item)));
+            ContactListView.SelectedItem = null;
         }
 
         public void CleanUp()

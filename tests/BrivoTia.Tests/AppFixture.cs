@@ -134,6 +134,19 @@ namespace BrivoTia.Tests
                 ((IButtonController)Find<Button>(page, b => b.Text == text)).SendClicked();
         }
 
+        /// <summary>
+        /// The row that the page's list shows for item, made from the list's template as the
+        /// host makes it.
+        /// </summary>
+        public static View Row(Page page, object item)
+        {
+            var list = Find<ListView>(page, l => true);
+            var cell = (ViewCell)list.ItemTemplate.CreateContent();
+            cell.Parent = list;
+            cell.BindingContext = item;
+            return cell.View;
+        }
+
         public static T Find<T>(Element root, Func<T, bool> match) where T : Element
         {
             if (root is T t && match(t))

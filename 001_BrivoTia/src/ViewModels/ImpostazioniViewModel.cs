@@ -18,12 +18,15 @@ namespace BrivoTia.ViewModels
         }
 
         /// <summary>
-        /// The stored value, or the type's default when the code was never saved.
+        /// The stored value; for a code never saved, the type's default, or a new object of a
+        /// class type (such as the company data, which the settings page fills in).
         /// </summary>
         public T GetImpostazione<T>(string codice)
         {
             var imp = Items.FirstOrDefault(o => o.Codice == codice);
-            return imp == null || imp.Valore == null ? default : Serializzatore<T>.DeserializzaString(imp.Valore);
+            if (imp == null || imp.Valore == null)
+                return typeof(T).IsClass && typeof(T) != typeof(string) ? Activator.CreateInstance<T>() : default;
+            return Serializzatore<T>.DeserializzaString(imp.Valore);
         }
 
         public void SalvaImpostazione<T>(string codice, T valore)

@@ -34,6 +34,12 @@ namespace BrivoTia.Views
             this.AddCommonToolbar();
 
             _selection = selection;
+
+            MessagingCenter.Subscribe<IndirizzoSpedizione>(this, "EditIndirizzo", (indirizzo) =>
+            {
+                if (Navigation.NavigationStack.Contains(this) && Items.Contains(indirizzo))
+                    MessagingCenter.Send(_cliente, "EditCliente");
+            });
         }
 
         protected override void OnAppearing()

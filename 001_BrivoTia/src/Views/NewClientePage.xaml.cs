@@ -126,6 +126,27 @@ namespace BrivoTia.Views
                 MessagingCenter.Send(cc, "DeleteContatto");
         }
 
+        async void Contatto_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new NewContattoPage());
+        }
+
+        /// <summary>
+        /// The contact page edits a clone; the change reaches this page with "EditContatto".
+        /// </summary>
+        async void OnItemSelected(object sender, SelectedItemChangedEventArgs args)
+        {
+            if (!(args.SelectedItem is Contatto item))
+                return;
+            await Navigation.PushAsync(new NewContattoPage(Serializzatore<Contatto>.BinaryClone(item)));
+            ContactListView.SelectedItem = null;
+        }
+
+        async void Indirizzi_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new IndirizziPage(Item));
+        }
+
         public void CleanUp()
         {
             RemoveHandler();

@@ -119,7 +119,7 @@ namespace BrivoTia.Views
                 // nuovo is set only by the parameterless constructor, so an existing carrier is
                 // sent as "EditVettore".
                 if (nuovo)
-                    MessagingCenter.Send<Vettore>(Item, "AddVettoree");
+                    MessagingCenter.Send<Vettore>(Item, "AddVettore");
                 else
                     MessagingCenter.Send<Vettore>(Item, "EditVettore");
                 await Navigation.PopAsync();

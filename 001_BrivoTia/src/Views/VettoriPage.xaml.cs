@@ -32,7 +32,7 @@ namespace BrivoTia.Views
             {
                 // In picking mode the tapped carrier goes back to the caller through
                 // MessagingCenter before this page is closed.
-                MessagingCenter.Send<Fornitore>(item, "SelectVettore");
+                MessagingCenter.Send<Vettore>(item, "SelectVettore");
                 await Navigation.PopAsync();
             }
             else
@@ -93,7 +93,7 @@ namespace BrivoTia.Views
                 // Deletion is only signalled here; the list is refreshed right after, so the
                 // filtered view is rebuilt from viewModel.Items as they stand once the message has
                 // been handled.
-                MessagingCenter.Send(obj, "DeleteCliente");
+                MessagingCenter.Send(obj, "DeleteVettore");
                 SearchBar_TextChanged(null, null);
             }
         }
