@@ -197,8 +197,8 @@ namespace BrivoTia
         public static bool IsRemote { get; internal set; }
 
 
-        public static readonly string WebService = Environment.GetEnvironmentVariable("BRIVOTIA_WEBSERVICE") ?? "https://shop.example/wp-json/";
-        public static readonly string WooService = Environment.GetEnvironmentVariable("BRIVOTIA_WOOSERVICE") ?? "https://shop.example/wp-json/wc/v3/";
+        public static string WebService => Environment.GetEnvironmentVariable("BRIVOTIA_WEBSERVICE") ?? "https://shop.example/wp-json/";
+        public static string WooService => Environment.GetEnvironmentVariable("BRIVOTIA_WOOSERVICE") ?? "https://shop.example/wp-json/wc/v3/";
 
         // Metodi di gestione comuni ha episodi sulla piattaforma codice  o sul ecommerce
 

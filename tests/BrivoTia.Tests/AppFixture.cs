@@ -122,6 +122,19 @@ namespace BrivoTia.Tests
         }
 
         /// <summary>
+        /// Goes back to the main page, presses the buttons named in turn, and gives the page
+        /// then on top.
+        /// </summary>
+        public T Open<T>(params string[] taps) where T : Page
+        {
+            Application.MainPage.Navigation.PopToRootAsync();
+            Assert.IsType<MainPage>(Current);
+            foreach (var tap in taps)
+                Tap(tap);
+            return Assert.IsAssignableFrom<T>(Current);
+        }
+
+        /// <summary>
         /// Presses the button or toolbar item with that text on the page on top.
         /// </summary>
         public void Tap(string text)

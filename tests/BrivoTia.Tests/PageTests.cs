@@ -33,15 +33,9 @@ namespace BrivoTia.Tests
         public void EachMainPageButtonOpensItsPage(string button, Type page)
         {
             Loop.Attach();
-            Assert.IsType<MainPage>(App.Current);
             int errors = Loop.Errors.Count;
-
-            App.Tap(button);
-            Assert.IsType(page, App.Current);
+            Assert.IsType(page, App.Open<Page>(button));
             Assert.Equal(errors, Loop.Errors.Count);
-
-            App.Application.MainPage.Navigation.PopToRootAsync();
-            Assert.IsType<MainPage>(App.Current);
         }
 
         [Fact]

@@ -16,20 +16,11 @@ namespace BrivoTia.Tests
     {
         public RegistryTests(AppFixture app) : base(app) { }
 
-        private T Open<T>(params string[] taps) where T : Page
-        {
-            App.Application.MainPage.Navigation.PopToRootAsync();
-            Assert.IsType<MainPage>(App.Current);
-            foreach (var tap in taps)
-                App.Tap(tap);
-            return Assert.IsType<T>(App.Current);
-        }
-
         [Fact]
         public void SupplierWithAContactIsSavedFromItsPage()
         {
             Loop.Attach();
-            var page = Open<NewFornitorePage>("Fornitori", "Aggiungi");
+            var page = App.Open<NewFornitorePage>("Fornitori", "Aggiungi");
             page.Item.Nome = "Frutta Sud";
             App.Tap("Aggiungi Contatto");
             ((NewContattoPage)App.Current).Item.Nome = "Rita";
@@ -47,7 +38,7 @@ namespace BrivoTia.Tests
         public void APrivatePersonWithoutNameIsNotSaved()
         {
             Loop.Attach();
-            var page = Open<NewFornitorePage>("Fornitori", "Aggiungi");
+            var page = App.Open<NewFornitorePage>("Fornitori", "Aggiungi");
             page.Item.IsPersonaFisica = true;
             page.Item.CognomePersonaFisica = "Neri";
             App.Tap("Salva");
@@ -61,7 +52,7 @@ namespace BrivoTia.Tests
         public void CustomerWithAShippingAddressIsSavedFromItsPage()
         {
             Loop.Attach();
-            var page = Open<NewClientePage>("Clienti", "Aggiungi");
+            var page = App.Open<NewClientePage>("Clienti", "Aggiungi");
             page.Item.Nome = "Bar Centrale";
             App.Tap("Indirizzi");
             App.Tap("Aggiungi");
@@ -75,7 +66,7 @@ namespace BrivoTia.Tests
             Assert.Equal("Bar Centrale", saved.Nome);
             Assert.Equal("Via Roma 1", Assert.Single(saved.IndirizziSpedizione).Indirizzo);
 
-            var clienti = Open<ClientiPage>("Clienti");
+            var clienti = App.Open<ClientiPage>("Clienti");
             Find<ListView>(clienti, l => true).SelectedItem = AppManager.Clienti.GetItem(saved.Id);
             Assert.IsType<NewClientePage>(App.Current);
             App.Tap("Indirizzi");
@@ -90,7 +81,7 @@ namespace BrivoTia.Tests
         public void CarrierIsAddedAndDeletedFromItsPages()
         {
             Loop.Attach();
-            var page = Open<NewVettorePage>("Vettori", "Aggiungi");
+            var page = App.Open<NewVettorePage>("Vettori", "Aggiungi");
             page.Item.Nome = "Trasporti Veloci";
             App.Tap("Salva");
             Assert.True(Loop.RunUntil(() => AppManager.Vettori.Items.Any(o => o.Id == page.Item.Id)));
@@ -106,7 +97,7 @@ namespace BrivoTia.Tests
         public void VatCodeIsAddedFromItsPage()
         {
             Loop.Attach();
-            var page = Open<NewCodiceIvaPage>("Codici IVA", "Aggiungi");
+            var page = App.Open<NewCodiceIvaPage>("Codici IVA", "Aggiungi");
             page.Item.Codice = "10";
             page.Item.Descrizione = "IVA 10%";
             page.Item.PercentualeIVA = 10;
@@ -119,7 +110,7 @@ namespace BrivoTia.Tests
         public void SettingsPageShowsAndStoresTheSettings()
         {
             Loop.Attach();
-            var page = Open<ImpostazioniPage>("Impostazioni");
+            var page = App.Open<ImpostazioniPage>("Impostazioni");
             page.Item.Nome = "Bottega Nova srl";
             page.SMTP = "127.0.0.1";
             page.SMTP_PORT = 2526;
@@ -133,7 +124,7 @@ namespace BrivoTia.Tests
             Assert.Equal("Bottega Nova srl", fresh.GetImpostazione<Fornitore>("AZIENDA").Nome);
             Assert.Equal(2526, fresh.GetImpostazione<int>("SMTP_PORT"));
 
-            page = Open<ImpostazioniPage>("Impostazioni");
+            page = App.Open<ImpostazioniPage>("Impostazioni");
             Assert.Equal("127.0.0.1", page.SMTP);
         }
     }
