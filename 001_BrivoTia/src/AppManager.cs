@@ -480,6 +480,7 @@ namespace BrivoTia
                                 gals.sku = esiste.sku;
                                 gals.sale_price = esiste.sale_price;
                                 gals.regular_price = esiste.regular_price;
+                                gals.image = esiste.image;
                                 gals.backorders_allowed = woopro.backorders_allowed;
                                 if (gals.backorders_allowed == true)
                                     gals.backorders = "notify";

@@ -108,6 +108,10 @@ namespace ConsoleHost
         /// </summary>
         public static void Init()
         {
+            // The app is written for an Italian desktop: amounts are shown in euro and typed
+            // with a decimal comma.
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture =
+                System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("it-IT");
             Loop.Attach();
             Device.PlatformServices = new ConsolePlatform();
             Device.Info = new ConsoleDeviceInfo();
@@ -126,7 +130,7 @@ namespace ConsoleHost
         public Color GetNamedColor(string name) => Color.Default;
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new CacheFolder();
         public void OpenUriAction(Uri uri) => Console.WriteLine("Apri: " + uri);
         public void QuitApplication() => Environment.Exit(0);
 
@@ -158,6 +162,24 @@ namespace ConsoleHost
             private Timer _timer;
             protected override void EnableTimer() => _timer = new Timer(_ => Loop.Post(__ => SendSignals(), null), null, 16, 16);
             protected override void DisableTimer() => _timer?.Dispose();
+        }
+
+        /// <summary>
+        /// The app's storage (Xamarin.Forms keeps its image cache there): a folder under the
+        /// temporary one.
+        /// </summary>
+        private class CacheFolder : IIsolatedStorageFile
+        {
+            private static readonly string Root = Path.Combine(Path.GetTempPath(), "brivotia-cache");
+            private static string Full(string path) => Path.Combine(Root, path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+                Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
 
         private class ConsoleDeviceInfo : DeviceInfo

@@ -2,6 +2,7 @@
 // platform, starts the app's own App, prints the page shown as text and takes typed commands.
 // Alerts, action sheets and prompts are printed and answered at its prompt.
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
@@ -161,10 +162,14 @@ namespace ConsoleHost
             var page = _shown;
             Console.WriteLine();
             Console.WriteLine("=== " + (page.Title ?? "") + " ===");
+            var toolbar = page.ToolbarItems.ToList();
             if (page.Parent is TabbedPage tabbed)
+            {
                 foreach (var tab in tabbed.Children)
                     Console.WriteLine($"[{Add(tab)}] scheda: {tab.Title}{(tab == page ? " *" : "")}");
-            foreach (var t in page.ToolbarItems)
+                toolbar.InsertRange(0, tabbed.ToolbarItems);
+            }
+            foreach (var t in toolbar)
                 Console.WriteLine($"[{Add(t)}] ({t.Text})");
             if (page is ContentPage cp && cp.Content != null)
                 Walk(cp.Content, 0);
@@ -188,8 +193,9 @@ namespace ConsoleHost
                     if (!string.IsNullOrWhiteSpace(text)) Console.WriteLine(pad + text);
                     return;
                 case Button b:
-                    var check = b.GetType().GetProperty("IsChecked")?.GetValue(b);
-                    Console.WriteLine($"{pad}[{Add(b)}] {(check == null ? "" : (bool?)check == true ? "[x] " : "[ ] ")}<{b.Text ?? b.ImageSource?.ToString()}>");
+                    var check = b.GetType().GetProperty("IsChecked");
+                    var box = check == null ? "" : (bool?)check.GetValue(b) switch { true => "[x] ", false => "[ ] ", null => "[-] " };
+                    Console.WriteLine($"{pad}[{Add(b)}] {box}<{b.Text ?? b.ImageSource?.ToString()}>");
                     return;
                 case ImageButton ib:
                     Console.WriteLine($"{pad}[{Add(ib)}] <{ib.Source}>");
@@ -211,7 +217,10 @@ namespace ConsoleHost
                     Console.WriteLine($"{pad}[{Add(c)}] [{(c.IsChecked ? "x" : " ")}]");
                     return;
                 case ListView lv:
-                    Rows(lv, pad);
+                    Rows(lv, lv.ItemsSource, lv.ItemTemplate, depth);
+                    return;
+                case ItemsView itemsView:
+                    Rows(itemsView, itemsView.ItemsSource, itemsView.ItemTemplate, depth);
                     return;
             }
             if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
@@ -220,46 +229,32 @@ namespace ConsoleHost
                 Walk(child, depth + 1);
         }
 
-        private static void Rows(ListView lv, string pad)
+        /// <summary>
+        /// A list's rows, each made from the list's template with its item, as a renderer makes
+        /// them; a list view's row can be tapped.
+        /// </summary>
+        private static void Rows(Element owner, IEnumerable source, DataTemplate template, int depth)
         {
-            if (lv.ItemsSource == null)
+            if (source == null)
                 return;
+            var pad = new string(' ', depth * 2);
             int index = 0;
-            foreach (var item in lv.ItemsSource)
+            foreach (var item in source)
             {
-                var template = lv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, lv) : lv.ItemTemplate;
-                var cell = template?.CreateContent() as Cell;
-                string text = item?.ToString();
-                var buttons = new List<Button>();
-                if (cell != null)
+                var content = (template is DataTemplateSelector sel ? sel.SelectTemplate(item, owner) : template)?.CreateContent() as Element;
+                string text = content == null ? item?.ToString() : "";
+                if (content != null)
                 {
-                    cell.Parent = lv;
-                    cell.BindingContext = item;
-                    if (cell is TextCell tc)
+                    content.Parent = owner;
+                    content.BindingContext = item;
+                    if (content is TextCell tc)
                         text = tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " - " + tc.Detail);
-                    else if (cell is ViewCell vc)
-                    {
-                        var texts = new List<string>();
-                        Collect(vc.View, texts, buttons);
-                        text = string.Join(" | ", texts);
-                    }
                 }
-                Console.WriteLine($"{pad}[{Add((lv, index, item))}] {text}");
-                foreach (var b in buttons)
-                    Console.WriteLine($"{pad}   [{Add(b)}] <{b.Text ?? b.ImageSource?.ToString()}>");
+                Console.WriteLine(owner is ListView lv ? $"{pad}[{Add((lv, index, item))}] riga {text}" : $"{pad}- {text}");
+                if (((content as ViewCell)?.View ?? content as View) is View view)
+                    Walk(view, depth + 1);
                 index++;
             }
-        }
-
-        private static void Collect(Element e, List<string> texts, List<Button> buttons)
-        {
-            if (e is VisualElement ve && !ve.IsVisible)
-                return;
-            if (e is Label l && !string.IsNullOrWhiteSpace(l.Text)) texts.Add(l.Text.Trim());
-            else if (e is Button b) buttons.Add(b);
-            else if (e is InputView iv) texts.Add(iv.Text);
-            foreach (var child in ((IElementController)e).LogicalChildren)
-                Collect(child, texts, buttons);
         }
 
         public static void Execute(Application app, string command)

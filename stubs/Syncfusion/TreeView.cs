@@ -57,7 +57,7 @@ namespace Syncfusion.XForms.TreeView
             propertyChanged: (b, o, n) => ((SfTreeView)b).Build());
 
         public static readonly BindableProperty CheckedItemsProperty = BindableProperty.Create(nameof(CheckedItems), typeof(ObservableCollection<object>), typeof(SfTreeView),
-            defaultBindingMode: BindingMode.TwoWay, propertyChanged: (b, o, n) => ((SfTreeView)b).OnCheckedItemsReplaced((ObservableCollection<object>)o, (ObservableCollection<object>)n));
+            defaultBindingMode: BindingMode.OneWayToSource, propertyChanged: (b, o, n) => ((SfTreeView)b).OnCheckedItemsReplaced((ObservableCollection<object>)o, (ObservableCollection<object>)n));
 
         private readonly ObservableCollection<TreeViewNode> _nodes = new ObservableCollection<TreeViewNode>();
         private bool _syncing;

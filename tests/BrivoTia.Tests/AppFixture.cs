@@ -140,7 +140,7 @@ namespace BrivoTia.Tests
         public void Tap(string text)
         {
             var page = Current;
-            var item = page.ToolbarItems.FirstOrDefault(t => t.Text == text);
+            var item = page.ToolbarItems.Concat((page.Parent as TabbedPage)?.ToolbarItems ?? new List<ToolbarItem>()).FirstOrDefault(t => t.Text == text);
             if (item != null)
                 ((IMenuItemController)item).Activate();
             else
@@ -153,11 +153,11 @@ namespace BrivoTia.Tests
         /// </summary>
         public static View Row(Page page, object item)
         {
-            var list = Find<ListView>(page, l => true);
-            var cell = (ViewCell)list.ItemTemplate.CreateContent();
-            cell.Parent = list;
-            cell.BindingContext = item;
-            return cell.View;
+            var list = (Element)Find<ListView>(page, l => true) ?? Find<ItemsView>(page, l => true);
+            var content = (Element)(list is ListView lv ? lv.ItemTemplate : ((ItemsView)list).ItemTemplate).CreateContent();
+            content.Parent = list;
+            content.BindingContext = item;
+            return (content as ViewCell)?.View ?? (View)content;
         }
 
         public static T Find<T>(Element root, Func<T, bool> match) where T : Element
@@ -186,12 +186,21 @@ namespace BrivoTia.Tests
         /// </summary>
         public static void SendAndWait<T>(T item, string message) where T : class
         {
+            WaitFor<T>("Post" + message, () => MessagingCenter.Send(item, message), o => o == item);
+        }
+
+        /// <summary>
+        /// Does the action, then runs the loop until message arrives (with a sender that match
+        /// accepts, when given).
+        /// </summary>
+        public static void WaitFor<T>(string message, Action action, Func<T, bool> match = null) where T : class
+        {
             bool done = false;
             var token = new object();
-            MessagingCenter.Subscribe<T>(token, "Post" + message, o => done = done || o == item);
-            MessagingCenter.Send(item, message);
+            MessagingCenter.Subscribe<T>(token, message, o => done = done || match == null || match(o));
+            action();
             Assert.True(Loop.RunUntil(() => done), message + " timed out");
-            MessagingCenter.Unsubscribe<T>(token, "Post" + message);
+            MessagingCenter.Unsubscribe<T>(token, message);
         }
 
         /// <summary>
