@@ -95,10 +95,11 @@ namespace BrivoTia.Tests
         }
 
         [Fact]
-        public void OrdersAreAddedThenUpdatedWithoutDuplicates()
+        public void OrdersPageRefreshesSearchesAndDeletesOrders()
         {
             Loop.Attach();
-            Assert.True(Wait(AppManager.AggiornaListaOrdini()));
+            var page = App.Open<Views.OrdiniPage>("Ordini e-commerce");
+            App.Tap("Aggiorna");
             Assert.True(Loop.RunUntil(() => AppManager.Ordini.Items.Count == 2));
             var registrato = AppManager.Ordini.Items.Single(o => o.WooOrder.id == 100);
             Assert.Equal("Anna", registrato.WooCliente.first_name);
@@ -107,12 +108,22 @@ namespace BrivoTia.Tests
             using (var http = new System.Net.Http.HttpClient())
                 http.PutAsync(App.Url + "/wp-json/wc/v3/orders/101", new System.Net.Http.StringContent(
                     @"{""status"":""completed"",""date_modified"":""2026-12-03T09:00:00""}", System.Text.Encoding.UTF8, "application/json")).Wait();
-            Assert.True(Wait(AppManager.AggiornaListaOrdini()));
+            App.Tap("Aggiorna");
             Assert.True(Loop.RunUntil(() => AppManager.Ordini.Items.Single(o => o.WooOrder.id == 101).WooOrder.status == "completed"));
             Loop.RunUntilIdle();
             Assert.Equal(2, AppManager.Ordini.Items.Count);
+
+            var lista = Find<Xamarin.Forms.ListView>(page, l => true);
+            Find<Xamarin.Forms.SearchBar>(page, b => true).Text = "anna";
+            Assert.Equal(new[] { registrato }, lista.ItemsSource.Cast<Ordine>());
+            Find<Xamarin.Forms.SearchBar>(page, b => true).Text = "";
+
+            var elimina = Find<Xamarin.Forms.Button>(Row(page, registrato), b => true);
+            WaitFor<Ordine>("PostDeleteOrdine", () => ((Xamarin.Forms.IButtonController)elimina).SendClicked());
+            Assert.DoesNotContain(registrato, AppManager.Ordini.Items);
+            Assert.Null(Wait(AppManager.Ordini.GetItemAsync(registrato.Id)));
         }
-    
+
         [Fact]
         public void StockSyncSetsTheShopQuantities()
         {

@@ -99,7 +99,8 @@ namespace BrivoTia.Views
 
         async void ToolbarItem_Clicked(System.Object sender, System.EventArgs e)
         {
-            if (aggiorna == sender) viewModel.LoadItemsCommand.Execute(null);
+            // The shop's new and changed orders come into the list through AggiornaListaOrdini.
+            if (aggiorna == sender) await AppManager.AggiornaListaOrdini();
         }
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
@@ -114,9 +115,9 @@ namespace BrivoTia.Views
         {
             string filter = searchbar1.Text.ToLower();
 
-            // The null checks cover missing first or last names. WooCliente itself must be
-            // non-null for every order.
-            var query = viewModel.Items.Where(o=>(o.WooCliente.first_name??"").ToLower().Contains(filter) || (o.WooCliente.last_name??"").ToLower().Contains(filter));
+            // The null checks cover missing first or last names, and guest orders, which have no
+            // WooCliente.
+            var query = viewModel.Items.Where(o=>(o.WooCliente?.first_name??"").ToLower().Contains(filter) || (o.WooCliente?.last_name??"").ToLower().Contains(filter));
 
             ItemsListView.ItemsSource = query;
 
