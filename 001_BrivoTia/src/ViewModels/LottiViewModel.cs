@@ -28,12 +28,16 @@ namespace BrivoTia.ViewModels
         }
 
         /// <summary>
-        /// A new Id, and as NumCode the next lot code of the year.
+        /// A new Id, and as NumCode the next lot code of the year: like the internal numbers, the
+        /// codes come from a store of their own for each year, whose service numbers them in turn.
         /// </summary>
-        public Task<Item> CreaNextId(int anno)
+        public async Task<Item> CreaNextId(int anno)
         {
-            var ultimo = Items.Where(o => o.DataCreazione.Year == anno).Select(o => o.LottoCode).DefaultIfEmpty(0).Max();
-            return Task.FromResult(new Item() { Id = Guid.NewGuid().ToString(), NumCode = ultimo + 1 });
+            var idcreator = new MockDataStore<Item>();
+            await idcreator.InitAsync($"UWP_{anno}_lotti", null);
+            var item = new Item() { Id = Guid.NewGuid().ToString() };
+            await idcreator.AddItemAsync(item);
+            return item;
         }
     }
 }

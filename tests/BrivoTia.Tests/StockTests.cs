@@ -1,0 +1,108 @@
+using System;
+using System.Linq;
+using BrivoTia.Models;
+using BrivoTia.Views;
+using Xamarin.Forms;
+using Xunit;
+using static BrivoTia.Tests.AppFixture;
+
+namespace BrivoTia.Tests
+{
+    /// <summary>
+    /// Goods receipt, stock and returns, through their pages.
+    /// </summary>
+    public class StockTests : AppTest
+    {
+        public StockTests(AppFixture app) : base(app) { }
+
+        private void Choose(string button, object item)
+        {
+            App.Tap(button);
+            Find<ListView>(App.Current, l => true).SelectedItem = item;
+            Assert.IsType<NewLotto>(App.Current);
+        }
+
+        /// <summary>
+        /// Registers a lot of the article from the Carico page and gives it.
+        /// </summary>
+        private Lotto Carico(Prodotto prodotto, Fornitore fornitore, int pezzi)
+        {
+            var page = App.Open<NewLotto>("Carico");
+            Choose("Cerca", prodotto);
+            Choose("Cerca fornitore", fornitore);
+            page.Item.Quanto = pezzi;
+            page.Item.Colli = pezzi;
+            page.Item.Costo = 5;
+            page.Item.PrezzoConsigliato = 12;
+            var lotto = page.Item;
+            WaitFor<Lotto>("PostAddLotto", () => App.Tap("Registra"), o => o == lotto);
+            Assert.True(Loop.RunUntil(() => page.Item != lotto && page.Item.LottoCode == lotto.LottoCode + 1));
+            return lotto;
+        }
+
+        private Prodotto Articolo(string codice)
+        {
+            var p = new Prodotto { Id = Guid.NewGuid().ToString(), Codice = codice, Nome = "Articolo " + codice, Prezzo = 12 };
+            SendAndWait(p, "AddProdotto");
+            return p;
+        }
+
+        private Fornitore Fornitore()
+        {
+            var f = new Fornitore { Id = Guid.NewGuid().ToString(), Codice = AppManager.Fornitori.GetNextCode(), Nome = "Grossista" };
+            SendAndWait(f, "AddFornitore");
+            return f;
+        }
+
+        [Fact]
+        public void ALotIsRegisteredFromTheCaricoPageAndShowsAsStock()
+        {
+            Loop.Attach();
+            var page = App.Open<NewLotto>("Carico");
+            App.Tap("Registra");
+            Assert.Contains("Inserimento dati: Inserire il prodotto", Alerts);
+            Assert.DoesNotContain(AppManager.Lotti.Items, o => o.Id == page.Item.Id);
+
+            var lotto = Carico(Articolo("CARICO"), Fornitore(), 4);
+            Assert.Equal($"{DateTime.Today.Year}.{lotto.LottoCode:00000}", lotto.Codice);
+            Assert.Contains(lotto, AppManager.Lotti.Items);
+            Assert.True(Loop.RunUntil(() => AppManager.Magazzino.Items.Any(s => s.Lotto.Id == lotto.Id)));
+            var gruppo = AppManager.Magazzino.GetGruppi().Single(g => g.CodiceArticolo == "CARICO");
+            Assert.Equal(4, gruppo.PezziResidui);
+
+            var situazione = App.Open<MagazzinoPage>("Magazzino");
+            Find<ListView>(situazione, l => true).SelectedItem = gruppo;
+            var scheda = Assert.IsType<StockListPage>(App.Current);
+            Assert.Equal(lotto.Id, Assert.Single(scheda.Items).Lotto.Id);
+        }
+
+        [Fact]
+        public void AReturnIsTakenByBarcodeAndLotCodesAreLookedUp()
+        {
+            Loop.Attach();
+            var lotto = Carico(Articolo("RESO"), Fornitore(), 6);
+            Assert.Same(lotto, AppManager.Lotti.GetBarcode(lotto.Codice));
+            Assert.True(Loop.RunUntil(() => AppManager.Magazzino.GetBarcode(lotto.Codice) != null));
+            Assert.Equal("RESO", AppManager.Magazzino.GetFirstBarcode("reso").CodiceArticolo);
+            Assert.Null(AppManager.Lotti.GetBarcode("1999.99999"));
+
+            var page = App.Open<ResoPage>("Reso");
+            Find<Entry>(page, e => e.Keyboard != Keyboard.Numeric).Text = lotto.Codice;
+            Assert.Equal(lotto.Id, page.Stock.Id);
+            var quantita = Find<Entry>(page, e => e.Keyboard == Keyboard.Numeric);
+            quantita.Text = "2";
+            App.Tap("Salva");
+            Loop.RunUntilIdle();
+            var stock = AppManager.Magazzino.GetBarcode(lotto.Codice);
+            Assert.Equal(CausalePesata.ResoAlFornitore, Assert.Single(stock.Scarichi).Causale);
+        }
+
+        [Fact]
+        public void InternalNumbersFollowOnePerYear()
+        {
+            Loop.Attach();
+            int primo = Wait(AppManager.Magazzino.GetNextInterno());
+            Assert.Equal(primo + 1, Wait(AppManager.Magazzino.GetNextInterno()));
+        }
+    }
+}
