@@ -19,6 +19,7 @@ namespace BrivoTia.Tests
     public class AppFixture : IDisposable
     {
         public string Url { get; }
+        public int SmtpPort { get; }
         public string DataDir { get; }
         private Microsoft.AspNetCore.Builder.WebApplication _backend;
 
@@ -29,13 +30,17 @@ namespace BrivoTia.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Url = $"http://127.0.0.1:{port}";
+            listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            SmtpPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
             DataDir = Path.Combine(Path.GetTempPath(), "brivotia-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(DataDir, "user"));
             Environment.SetEnvironmentVariable("BRIVOTIA_API_SERVER", Url + "/persist/");
             Environment.SetEnvironmentVariable("BRIVOTIA_WEBSERVICE", Url + "/wp-json/");
             Environment.SetEnvironmentVariable("BRIVOTIA_WOOSERVICE", Url + "/wp-json/wc/v3/");
             Seed(Path.Combine(DataDir, "backend", "shop"));
-            _backend = Backend.Program.Start(Url, Path.Combine(DataDir, "backend"));
+            _backend = Backend.Program.Start(Url, Path.Combine(DataDir, "backend"), SmtpPort);
 
             ConsolePlatform.Init();
             MessagingCenter.Subscribe<Exception>(this, "Error", e => Errors.Add(e));
@@ -86,7 +91,7 @@ namespace BrivoTia.Tests
             }
             finally
             {
-                _backend = Task.Run(() => Backend.Program.Start(Url, Path.Combine(DataDir, "backend"))).Result;
+                _backend = Task.Run(() => Backend.Program.Start(Url, Path.Combine(DataDir, "backend"), SmtpPort)).Result;
             }
         }
 

@@ -115,6 +115,9 @@ namespace BrivoTia.ViewModels
         }
         private void Intercept()
         {
+            // A weighing made on the Scarico page unloads its lots from the stock.
+            MessagingCenter.Subscribe<Pesata>(this, "AddPesata", AggiornaMagazzino);
+            MessagingCenter.Subscribe<Pesata>(this, "EditPesata", AggiornaMagazzino);
             MessagingCenter.Subscribe<List<Stock>>(this, "CompletedStock", (listitem) =>
             {
                 OnPropertyChanged("Gruppi");
