@@ -139,6 +139,7 @@ namespace BrivoTia.Tests
             using (var http = new System.Net.Http.HttpClient())
                 http.PutAsync(App.Url + $"/wp-json/wc/v3/products/{id}", new System.Net.Http.StringContent(
                     @"{""stock_quantity"":99}", System.Text.Encoding.UTF8, "application/json")).Wait();
+            Assert.True(Loop.RunUntil(() => AppManager.Magazzino.Items.Any(s => s.Lotto.Id == lotto.Id)));
             Wait(AppManager.Magazzino.SyncScorteECommerce().ContinueWith(t => true));
             Assert.Equal(6, (int)App.Shop($"products/{id}")["stock_quantity"]);
         }

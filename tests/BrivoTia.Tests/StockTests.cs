@@ -43,6 +43,7 @@ namespace BrivoTia.Tests
         private Prodotto Articolo(string codice)
         {
             var p = new Prodotto { Id = Guid.NewGuid().ToString(), Codice = codice, Nome = "Articolo " + codice, Prezzo = 12 };
+            p.WooProduct.attributes = new System.Collections.Generic.List<WooCommerceNET.WooCommerce.v3.ProductAttributeLine>();
             SendAndWait(p, "AddProdotto");
             return p;
         }
