@@ -667,7 +667,7 @@ namespace BrivoTia
                 AllTerms = varz;
                 BindTreeCategries();
                 // cetto per brand
-                var tozzo = await _client.CustomRequest.Get<List<JObject>>("wp/v2/" + AppManager.BRAND_KEYWORD + "? per_page=100");
+                var tozzo = await _client.CustomRequest.Get<List<JObject>>("wp/v2/" + AppManager.BRAND_KEYWORD + "?per_page=100");
                 AllBrand.Clear();
                 foreach (var bb in tozzo)
                 {
@@ -925,9 +925,16 @@ namespace BrivoTia
 
         private async static void _th_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Stopped before syncing so ticks never overlap. Only TimerStart starts it again.
+            // Stopped before syncing so ticks never overlap; started again when the sync ends.
             _th.Stop();
-            await Magazzino.SyncScorteECommerce();
+            try
+            {
+                await Magazzino.SyncScorteECommerce();
+            }
+            finally
+            {
+                _th.Start();
+            }
         }
 
         // Transazioni automatizzate per comandi di tipo

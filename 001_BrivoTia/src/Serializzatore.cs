@@ -18,7 +18,8 @@ namespace BrivoTia
 
         public static T DeserializzaString(string testo)
         {
-            return JsonConvert.DeserializeObject<T>(testo);
+            // New objects, not the ones a getter hands back (e.g. a shared default VAT code).
+            return JsonConvert.DeserializeObject<T>(testo, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
         }
 
         public static byte[] Serializza(T oggetto, bool compresso)

@@ -61,7 +61,7 @@ namespace BrivoTia.Tests
 
         /// <summary>
         /// The shop as a person seeds it: categories, attributes with terms (sizes are attribute
-        /// 15), a brand, a customer and two orders, one of them a guest's.
+        /// 15), twelve brands, a customer and two orders, one of them a guest's.
         /// </summary>
         private static void Seed(string shop)
         {
@@ -71,7 +71,8 @@ namespace BrivoTia.Tests
             File.WriteAllText(Path.Combine(shop, "attributes.json"), @"[{""id"":15,""name"":""Taglia""},{""id"":40,""name"":""Materiale""}]");
             File.WriteAllText(Path.Combine(shop, "terms.json"), @"[{""id"":1,""attribute_id"":15,""name"":""S""},{""id"":2,""attribute_id"":15,""name"":""M""},
                 {""id"":3,""attribute_id"":15,""name"":""L""},{""id"":4,""attribute_id"":40,""name"":""Cotone""}]");
-            File.WriteAllText(Path.Combine(shop, "product_brand.json"), @"[{""id"":1,""name"":""Nova""}]");
+            File.WriteAllText(Path.Combine(shop, "product_brand.json"), new Newtonsoft.Json.Linq.JArray(Enumerable.Range(1, 12)
+                .Select(i => new Newtonsoft.Json.Linq.JObject { ["id"] = i, ["name"] = i == 1 ? "Nova" : "Marca " + i })).ToString());
             File.WriteAllText(Path.Combine(shop, "customers.json"), @"[{""id"":7,""first_name"":""Anna"",""last_name"":""Verdi""}]");
             File.WriteAllText(Path.Combine(shop, "orders.json"), @"[
                 {""id"":100,""number"":""100"",""status"":""processing"",""customer_id"":7,""date_created"":""2026-12-01T10:00:00"",""date_modified"":""2026-12-01T10:00:00"",""total"":""25.00""},

@@ -86,5 +86,21 @@ namespace BrivoTia.Tests
             Assert.All(varianti, v => Assert.Equal("Cotone, Lino", (string)v["attributes"].Single(a => (int)a["id"] == 40)["option"]));
             Assert.Equal(4, p.Variazioni.Count);
         }
+
+        [Fact]
+        public void ReadingAProductLeavesTheFirstVatCodeAlone()
+        {
+            Loop.Attach();
+            if (AppManager.CodiciIVA.Items.Count == 0)
+                SendAndWait(new CodiceIVA { Id = Guid.NewGuid().ToString(), Codice = "22", PercentualeIVA = 22 }, "AddCodIva");
+            var primo = AppManager.CodiciIVA.Items[0];
+            string codice = primo.Codice;
+            var p = new Prodotto { Id = Guid.NewGuid().ToString(), Codice = "IVA5", Nome = "Iva 5", Prezzo = 10,
+                CodiceIVA = new CodiceIVA { Id = Guid.NewGuid().ToString(), Codice = "5", PercentualeIVA = 5 } };
+            SendAndWait(p, "AddProdotto");
+
+            Assert.Equal(5, Wait(AppManager.Prodotti.GetItemAsync(p.Id)).CodiceIVA.PercentualeIVA);
+            Assert.Equal(codice, primo.Codice);
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace BrivoTia.Tests
             var root = Assert.Single(AppManager.CategorieTree);
             Assert.Equal("Maglie", Assert.Single(root.SubItems).Item.name);
             Assert.Equal(new[] { "S", "M", "L" }, AppManager.AllTerms[15].Select(o => o.name));
-            Assert.Equal("Nova", Assert.Single(AppManager.AllBrand).Name);
+            Assert.Equal("Nova", AppManager.AllBrand[0].Name);
 
             var cache = new Services.LocalDB<Models.DB.CatItemDB>(Constants.DatabasePath);
             Assert.True(Loop.RunUntil(() => Wait(cache.GetItemsAsync()).Count == 2));
@@ -31,8 +31,17 @@ namespace BrivoTia.Tests
                 Assert.Equal(2, AppManager.AllCategory.Count);
                 Assert.Equal(2, AppManager.AllAtributes.Count);
                 Assert.Equal(3, AppManager.AllTerms[15].Count);
-                Assert.Equal("Nova", Assert.Single(AppManager.AllBrand).Name);
+                Assert.Equal("Nova", AppManager.AllBrand[0].Name);
             });
+        }
+
+        [Fact]
+        public void EveryBrandIsReadAndCached()
+        {
+            Loop.Attach();
+            Assert.Equal(12, AppManager.AllBrand.Count);
+            var cache = new Services.LocalDB<Models.DB.BrandDB>(Constants.DatabasePath);
+            Assert.True(Loop.RunUntil(() => Wait(cache.GetItemsAsync()).Count == 12));
         }
 
         private static Prodotto Maglia(string codice, params string[] taglie)

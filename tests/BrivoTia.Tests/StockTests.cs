@@ -105,5 +105,57 @@ namespace BrivoTia.Tests
             int primo = Wait(AppManager.Magazzino.GetNextInterno());
             Assert.Equal(primo + 1, Wait(AppManager.Magazzino.GetNextInterno()));
         }
+
+        private static Prodotto Variabile(string codice, params string[] taglie)
+        {
+            var p = new Prodotto { Id = Guid.NewGuid().ToString(), Codice = codice, Nome = "Articolo " + codice, Prezzo = 12 };
+            p.WooProduct.attributes = new System.Collections.Generic.List<WooCommerceNET.WooCommerce.v3.ProductAttributeLine>
+            {
+                new WooCommerceNET.WooCommerce.v3.ProductAttributeLine { id = 15, name = "Taglia", visible = true, options = taglie.ToList() }
+            };
+            SendAndWait(p, "AddProdotto");
+            return p;
+        }
+
+        private static void Lotto(Prodotto articolo, string taglia, int pezzi)
+        {
+            var lotto = new Lotto { Id = Guid.NewGuid().ToString(), CodiceArticolo = articolo.Codice, DataCreazione = DateTime.Today, Quanto = pezzi, Colli = pezzi,
+                Descrizione = taglia == null ? null : articolo.Variazioni.Single(v => v.attributes.Any(a => a.option == taglia)).description };
+            SendAndWait(lotto, "AddLotto");
+            Assert.True(Loop.RunUntil(() => AppManager.Magazzino.Items.Any(s => s.Lotto.Id == lotto.Id)));
+        }
+
+        private System.Collections.Generic.List<Lotto> Giacenza(string codice)
+        {
+            var situazione = App.Open<MagazzinoPage>("Magazzino");
+            Find<ListView>(situazione, l => true).SelectedItem = AppManager.Magazzino.GetGruppi().Single(g => g.CodiceArticolo == codice);
+            return Assert.IsType<StockListPage>(App.Current).Giacenza;
+        }
+
+        [Fact]
+        public void AnArticlesStockCountsOnlyItsOwnLots()
+        {
+            Loop.Attach();
+            var maglia = Variabile("TSH01", "S", "M");
+            var felpa = Variabile("FEL02", "M", "L");
+            var semplice = Articolo("SEMPLICE01");
+            Lotto(maglia, "M", 3);
+            Lotto(felpa, "M", 4);
+            Lotto(semplice, null, 2);
+
+            Assert.Equal(new[] { 0, 3 }, Giacenza("TSH01").Select(o => o.Quanto));
+            Assert.Equal(new[] { 4, 0 }, Giacenza("FEL02").Select(o => o.Quanto));
+            Assert.Equal(2, Assert.Single(Giacenza("SEMPLICE01")).Quanto);
+        }
+
+        [Fact]
+        public void TheShopStockSyncStartsAgainAfterATick()
+        {
+            Loop.Attach();
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            var timer = (System.Timers.Timer)typeof(AppManager).GetField("_th", flags).GetValue(null);
+            typeof(AppManager).GetMethod("_th_Elapsed", flags).Invoke(null, new object[] { timer, null });
+            Assert.True(Loop.RunUntil(() => timer.Enabled));
+        }
     }
 }

@@ -257,9 +257,7 @@ namespace BrivoTia.ViewModels
                 {
                     foreach (var varia in _prodotto.Variazioni)
                     {
-                        // Filters only by variation description, not by article code, so lots of
-                        // other articles with the same description are counted too.
-                        var vars = Items.Where(a => a.Lotto.Descrizione == varia.description);
+                        var vars = Items.Where(a => a.CodiceArticolo == _prodotto.Codice && a.Lotto.Descrizione == varia.description);
                         var item = new Lotto() { CodiceArticolo = _prodotto.Codice, Quanto = vars.Sum(o => o.Lotto.Quanto) - (int)vars.Sum(o => o.Scarichi.Sum(a => a.Pezzi)), Colli = vars.Sum(o => o.Lotto.Colli), Prezzo = _prodotto.PrezzoNegozio, PrezzoConsigliato = varia.sale_price.Value };
                         foreach (var ff in varia.attributes)
                         {
@@ -273,9 +271,8 @@ namespace BrivoTia.ViewModels
                 }
                 else
                 {
-                    // The simple-product branch sums over all Items, not only those of this
-                    // product.
-                    var item = new Lotto() { CodiceArticolo = _prodotto.Codice, Quanto = Items.Sum(o => o.Lotto.Quanto) - (int)Items.Sum(o => o.Scarichi.Sum(a => a.Pezzi)), Colli = Items.Sum(o => o.Lotto.Colli), Prezzo = _prodotto.PrezzoNegozio, PrezzoConsigliato = _prodotto.Prezzo };
+                    var lotti = Items.Where(a => a.CodiceArticolo == _prodotto.Codice);
+                    var item = new Lotto() { CodiceArticolo = _prodotto.Codice, Quanto = lotti.Sum(o => o.Lotto.Quanto) - (int)lotti.Sum(o => o.Scarichi.Sum(a => a.Pezzi)), Colli = lotti.Sum(o => o.Lotto.Colli), Prezzo = _prodotto.PrezzoNegozio, PrezzoConsigliato = _prodotto.Prezzo };
                     if (item.Quanto < item.Colli)
                         item.Colli = item.Quanto;
                     ris.Add(item);
