@@ -28,7 +28,7 @@ namespace BrivoTia.Tests
         }
 
         [Fact]
-        public void AnUnloadBecomesANumberedDdtAndLeavesTheStock()
+        public void AnUnloadBecomesANumberedDdtAndTheNextUnloadStartsAnew()
         {
             Loop.Attach();
             var cliente = new Cliente { Id = Guid.NewGuid().ToString(), Codice = AppManager.Clienti.GetNextCode(), Nome = "Bar Sport" };
@@ -52,6 +52,28 @@ namespace BrivoTia.Tests
             Assert.Contains(documento.Item, AppManager.DDTUscita.ItemsFiltered[(int)CausaleDocumentoUscita.DDT]);
             Assert.Equal(numero + 1, AppManager.DDTUscita.GetNextNumeroDocumento(CausaleDocumentoUscita.DDT, DateTime.Today.Year));
             Assert.Equal(cliente.Id, Wait(AppManager.DDTUscita.GetItemAsync(documento.Item.Id)).Cliente.Id);
+
+            var pesata = page.Pesata;
+            Assert.Equal(documento.Item.Id, pesata.IdDocumento);
+            Assert.NotSame(pesata, App.Open<ScaricoPage>("Scarico").Pesata);
+            Assert.Empty(AppManager.Pesata.Lotti);
+        }
+
+        [Fact]
+        public void ASavedDocumentKeepsItsNumberWhenOpenedAndSavedAgain()
+        {
+            Loop.Attach();
+            var doc = new DocumentoUscita { Id = Guid.NewGuid().ToString(), Causale = CausaleDocumentoUscita.DDT, Data = DateTime.Today,
+                Cliente = new Cliente { Id = Guid.NewGuid().ToString(), Nome = "Edicola Centrale" } };
+            doc.Numero = AppManager.DDTUscita.GetNextNumeroDocumento(doc.Causale, doc.Data.Year);
+            WaitFor<DocumentoUscita>("PostAddDocUscita", () => AppManager.DDTUscita.SalvaDocumento(doc));
+
+            var tabs = (TabbedPage)App.Open<DocUscitaPage>("Documenti").Parent;
+            tabs.CurrentPage = tabs.Children[1];
+            Find<ListView>(App.Current, l => true).SelectedItem = doc;
+            Assert.Equal(doc.Id, Assert.IsType<NewDocUscitaPage>(App.Current).Item.Id);
+            WaitFor<DocumentoUscita>("PostEditDocUscita", () => App.Tap("Salva"));
+            Assert.Equal(doc.Numero, Wait(AppManager.DDTUscita.GetItemAsync(doc.Id)).Numero);
         }
 
         [Fact]

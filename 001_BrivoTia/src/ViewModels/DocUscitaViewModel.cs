@@ -43,6 +43,15 @@ namespace BrivoTia.ViewModels
 
         public void SalvaDocumento(DocumentoUscita doc)
         {
+            // A stored document is no longer new, and its weighings are registered with it.
+            doc.Nuovo = false;
+            foreach (var pesata in doc.Pesate)
+            {
+                pesata.IdDocumento = doc.Id;
+                pesata.TipoDocumento = doc.Causale;
+                pesata.NumeroDocumento = doc.NumeroDocumento;
+                pesata.DataDocumento = doc.Data;
+            }
             if (Items.Any(o => o.Id == doc.Id))
                 MessagingCenter.Send(doc, "Edit" + SubscribeString);
             else

@@ -37,9 +37,9 @@ namespace BrivoTia.Views
         public ScaricoPage()
         {
             InitializeComponent();
-            // A new issue is created only when none is pending in AppManager, so a draft left by
-            // an earlier visit is resumed instead.
-            if (AppManager.Pesata == null)
+            // A new issue is created when none is pending in AppManager or the pending one is
+            // already registered with a document; a draft left by an earlier visit is resumed.
+            if (AppManager.Pesata == null || AppManager.Pesata.IdDocumento != null)
                 AppManager.Pesata = new Pesata()
                 {
                     Id = Guid.NewGuid().ToString(),
