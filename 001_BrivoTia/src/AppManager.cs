@@ -570,9 +570,7 @@ namespace BrivoTia
                 wc = new WCObject(rest);
                 var parms = new Dictionary<string, string>();
                 parms.Add("status", "processing");
-                // Fetches with null parameters, so the "processing" filter built above is not
-                // applied.
-                var ordini = await wc.Order.GetAll(null);
+                var ordini = await wc.Order.GetAll(parms);
                 foreach (var ordine in ordini)
                 {
                     // Orders are matched to local ones by WooCommerce id. A new one gets a fresh

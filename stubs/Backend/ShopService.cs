@@ -37,8 +37,9 @@ namespace Backend
         };
 
         /// <summary>
-        /// A collection's routes: list (paged by per_page and page, 10 by default), add, read,
-        /// change and delete by id. The extra fields are set on each object it lists or adds.
+        /// A collection's routes: list (paged by per_page and page, 10 by default, and kept to
+        /// the states a status parameter names, "any" or none for all), add, read, change and
+        /// delete by id. The extra fields are set on each object it lists or adds.
         /// </summary>
         private (int, JToken) Collection(JsonStore store, string method, string id, IQueryCollection query, JObject body, JObject extra = null)
         {
@@ -47,7 +48,9 @@ namespace Backend
             {
                 int perPage = int.TryParse(query["per_page"], out var pp) ? pp : 10;
                 int page = int.TryParse(query["page"], out var pg) ? pg : 1;
-                return (200, new JArray(store.Items.Where(mine).Skip((page - 1) * perPage).Take(perPage)));
+                var stati = string.IsNullOrEmpty(query["status"]) || query["status"] == "any" ? null : query["status"].ToString().Split(',');
+                return (200, new JArray(store.Items.Where(mine).Where(o => stati == null || stati.Contains((string)o["status"]))
+                    .Skip((page - 1) * perPage).Take(perPage)));
             }
             if (id == null && method == "POST")
             {

@@ -61,7 +61,8 @@ namespace BrivoTia.Tests
 
         /// <summary>
         /// The shop as a person seeds it: categories, attributes with terms (sizes are attribute
-        /// 15), twelve brands, a customer and two orders, one of them a guest's.
+        /// 15), twelve brands, a customer and four orders, two of them being processed
+        /// (one of these a guest's).
         /// </summary>
         private static void Seed(string shop)
         {
@@ -76,7 +77,9 @@ namespace BrivoTia.Tests
             File.WriteAllText(Path.Combine(shop, "customers.json"), @"[{""id"":7,""first_name"":""Anna"",""last_name"":""Verdi""}]");
             File.WriteAllText(Path.Combine(shop, "orders.json"), @"[
                 {""id"":100,""number"":""100"",""status"":""processing"",""customer_id"":7,""date_created"":""2026-12-01T10:00:00"",""date_modified"":""2026-12-01T10:00:00"",""total"":""25.00""},
-                {""id"":101,""number"":""101"",""status"":""processing"",""customer_id"":0,""date_created"":""2026-12-02T11:00:00"",""date_modified"":""2026-12-02T11:00:00"",""total"":""12.50""}]");
+                {""id"":101,""number"":""101"",""status"":""processing"",""customer_id"":0,""date_created"":""2026-12-02T11:00:00"",""date_modified"":""2026-12-02T11:00:00"",""total"":""12.50""},
+                {""id"":102,""number"":""102"",""status"":""completed"",""customer_id"":7,""date_created"":""2026-11-20T09:00:00"",""date_modified"":""2026-11-22T09:00:00"",""total"":""40.00""},
+                {""id"":103,""number"":""103"",""status"":""on-hold"",""customer_id"":0,""date_created"":""2026-11-25T09:00:00"",""date_modified"":""2026-11-25T09:00:00"",""total"":""8.00""}]");
         }
 
         /// <summary>

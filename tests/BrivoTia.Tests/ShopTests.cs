@@ -116,9 +116,9 @@ namespace BrivoTia.Tests
 
             using (var http = new System.Net.Http.HttpClient())
                 http.PutAsync(App.Url + "/wp-json/wc/v3/orders/101", new System.Net.Http.StringContent(
-                    @"{""status"":""completed"",""date_modified"":""2026-12-03T09:00:00""}", System.Text.Encoding.UTF8, "application/json")).Wait();
+                    @"{""total"":""15.00"",""date_modified"":""2026-12-03T09:00:00""}", System.Text.Encoding.UTF8, "application/json")).Wait();
             App.Tap("Aggiorna");
-            Assert.True(Loop.RunUntil(() => AppManager.Ordini.Items.Single(o => o.WooOrder.id == 101).WooOrder.status == "completed"));
+            Assert.True(Loop.RunUntil(() => AppManager.Ordini.Items.Single(o => o.WooOrder.id == 101).WooOrder.total == 15m));
             Loop.RunUntilIdle();
             Assert.Equal(2, AppManager.Ordini.Items.Count);
 
@@ -131,6 +131,20 @@ namespace BrivoTia.Tests
             WaitFor<Ordine>("PostDeleteOrdine", () => ((Xamarin.Forms.IButtonController)elimina).SendClicked());
             Assert.DoesNotContain(registrato, AppManager.Ordini.Items);
             Assert.Null(Wait(AppManager.Ordini.GetItemAsync(registrato.Id)));
+        }
+
+        [Fact]
+        public void OnlyOrdersBeingProcessedAreAskedFor()
+        {
+            Loop.Attach();
+            var chiesti = new List<int?>();
+            Xamarin.Forms.MessagingCenter.Subscribe<Ordine>(chiesti, "AddOrdine", o => chiesti.Add(o.WooOrder.id));
+            Assert.True(Wait(AppManager.AggiornaListaOrdini()));
+            Loop.RunUntilIdle();
+            Xamarin.Forms.MessagingCenter.Unsubscribe<Ordine>(chiesti, "AddOrdine");
+            Assert.DoesNotContain(102, chiesti);
+            Assert.DoesNotContain(103, chiesti);
+            Assert.DoesNotContain(AppManager.Ordini.Items, o => o.WooOrder.status != "processing");
         }
 
         [Fact]
