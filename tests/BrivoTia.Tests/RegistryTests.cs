@@ -77,6 +77,27 @@ namespace BrivoTia.Tests
             Assert.True(Loop.RunUntil(() => Wait(AppManager.Clienti.GetItemAsync(saved.Id)).IndirizziSpedizione[0].Indirizzo == "Via Po 2"));
         }
 
+        private void DeleteFromList<T>(string pagina, T item) where T : Fornitore
+        {
+            var lista = App.Open<ContentPage>(pagina);
+            Find<SearchBar>(lista, b => true).Text = item.Nome;
+            var elimina = Find<Button>(Row(lista, item), b => (b.ImageSource as FileImageSource)?.File == "delete.png");
+            WaitFor<T>("PostDelete" + typeof(T).Name, () => ((IButtonController)elimina).SendClicked());
+            Assert.DoesNotContain(item.Id, Find<ListView>(lista, l => true).ItemsSource.Cast<T>().Select(o => o.Id));
+        }
+
+        [Fact]
+        public void ADeletedSupplierOrCustomerLeavesItsList()
+        {
+            Loop.Attach();
+            var fornitore = new Fornitore { Id = Guid.NewGuid().ToString(), Codice = AppManager.Fornitori.GetNextCode(), Nome = "Da eliminare" };
+            SendAndWait(fornitore, "AddFornitore");
+            var cliente = new Cliente { Id = Guid.NewGuid().ToString(), Codice = AppManager.Clienti.GetNextCode(), Nome = "Da eliminare" };
+            SendAndWait(cliente, "AddCliente");
+            DeleteFromList("Fornitori", fornitore);
+            DeleteFromList("Clienti", cliente);
+        }
+
         [Fact]
         public void CarrierIsAddedAndDeletedFromItsPages()
         {

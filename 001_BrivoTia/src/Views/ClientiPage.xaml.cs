@@ -24,6 +24,7 @@ namespace BrivoTia.Views
             BindingContext = viewModel = AppManager.Clienti;
             Title = viewModel.Title;
             this.AddCommonToolbar();
+            MessagingCenter.Subscribe<Cliente>(this, "ModifyListCliente", o => SearchBar_TextChanged(null, null));
             _selection = selection;
 
             if (_selection)
@@ -37,6 +38,7 @@ namespace BrivoTia.Views
             BindingContext = viewModel = AppManager.Clienti;
             Title = viewModel.Title;
             this.AddCommonToolbar();
+            MessagingCenter.Subscribe<Cliente>(this, "ModifyListCliente", o => SearchBar_TextChanged(null, null));
             _selection = false;
             if (_selection)
                 ItemsListView.ItemsSource = viewModel.Items.Where(o => o.Attivo);
@@ -48,6 +50,7 @@ namespace BrivoTia.Views
             BindingContext = viewModel = AppManager.Clienti;
             Title = viewModel.Title;
             this.AddCommonToolbar();
+            MessagingCenter.Subscribe<Cliente>(this, "ModifyListCliente", o => SearchBar_TextChanged(null, null));
             _selection = false;
             resiimballi = true;
         }
@@ -117,8 +120,8 @@ namespace BrivoTia.Views
             if (pp)
             {
                 MessagingCenter.Send<Cliente>(xx, "DeleteCliente");
-                // Rebuilds the list source after the delete request, because a filtered source is
-                // a separate list that does not follow later changes to Items.
+                // A filtered source is a separate list that does not follow later changes to
+                // Items: it is rebuilt here and again on ModifyListCliente, once the delete is done.
                 SearchBar_TextChanged(null, null);
             }
         }
@@ -157,8 +160,8 @@ namespace BrivoTia.Views
             if( _selection)
                 list.RemoveAll(o => o.Disabilitato == true);
 
-            // This is a snapshot, so it stays as it is until the search text changes or the page
-            // reappears.
+            // This is a snapshot, so it stays as it is until the search text changes, the page
+            // reappears or the list of customers changes.
             ItemsListView.ItemsSource = list;
         }
     }

@@ -25,6 +25,7 @@ namespace BrivoTia.Views
             Title = viewModel.Title;
             
             this.AddCommonToolbar();
+            MessagingCenter.Subscribe<Fornitore>(this, "ModifyListFornitore", o => SearchBar_TextChanged(null, null));
 
             _selection = selection;
             if (_selection)
@@ -43,6 +44,7 @@ namespace BrivoTia.Views
             Title = viewModel.Title;
 
             this.AddCommonToolbar();
+            MessagingCenter.Subscribe<Fornitore>(this, "ModifyListFornitore", o => SearchBar_TextChanged(null, null));
 
             _selection = false;
             if (_selection)
@@ -111,8 +113,8 @@ namespace BrivoTia.Views
             var answer = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
             if (answer)
             {
-                // The deletion is done by whoever subscribes to this message; the list is then
-                // rebuilt from the current items.
+                // The deletion is done by whoever subscribes to this message; the list is rebuilt
+                // again when the view model's ModifyListFornitore message tells it is done.
                 MessagingCenter.Send(xx, "DeleteFornitore");
                 SearchBar_TextChanged(null, null);
             }
