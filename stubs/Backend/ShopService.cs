@@ -48,7 +48,8 @@ namespace Backend
             {
                 int perPage = int.TryParse(query["per_page"], out var pp) ? pp : 10;
                 int page = int.TryParse(query["page"], out var pg) ? pg : 1;
-                var stati = string.IsNullOrEmpty(query["status"]) || query["status"] == "any" ? null : query["status"].ToString().Split(',');
+                string status = query["status"];
+                var stati = string.IsNullOrEmpty(status) || status == "any" ? null : status.Split(',');
                 return (200, new JArray(store.Items.Where(mine).Where(o => stati == null || stati.Contains((string)o["status"]))
                     .Skip((page - 1) * perPage).Take(perPage)));
             }

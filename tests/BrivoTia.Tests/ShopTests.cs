@@ -44,7 +44,7 @@ namespace BrivoTia.Tests
             Assert.True(Loop.RunUntil(() => Wait(cache.GetItemsAsync()).Count == 12));
         }
 
-        private static Prodotto Maglia(string codice, params string[] taglie)
+        internal static Prodotto Maglia(string codice, params string[] taglie)
         {
             var p = new Prodotto { Id = Guid.NewGuid().ToString(), Codice = codice, Nome = "Maglia " + codice, Listino = 30, Prezzo = 25 };
             p.WooProduct.attributes = new List<ProductAttributeLine>

@@ -108,11 +108,7 @@ namespace BrivoTia.Tests
 
         private static Prodotto Variabile(string codice, params string[] taglie)
         {
-            var p = new Prodotto { Id = Guid.NewGuid().ToString(), Codice = codice, Nome = "Articolo " + codice, Prezzo = 12 };
-            p.WooProduct.attributes = new System.Collections.Generic.List<WooCommerceNET.WooCommerce.v3.ProductAttributeLine>
-            {
-                new WooCommerceNET.WooCommerce.v3.ProductAttributeLine { id = 15, name = "Taglia", visible = true, options = taglie.ToList() }
-            };
+            var p = ShopTests.Maglia(codice, taglie);
             SendAndWait(p, "AddProdotto");
             return p;
         }
