@@ -122,7 +122,7 @@ namespace BrivoTia
                     return null;
                 string filename = link.Substring(ino + 1, link.Length - ino - 1);
 
-                HttpClient http = new HttpClient();
+                using HttpClient http = new HttpClient();
 
                 WordPressClient _client = new WordPressClient(WebService);
                 _client.AuthMethod = AuthMethod.JWT;
@@ -939,6 +939,9 @@ namespace BrivoTia
         private static List<Operation> _operazioni = new List<Operation>();
         private static bool cacheoperation = false;
         private static int _numtrans = 0;
+        // The one subscriber of the transaction's Error and Rollback handlers, so that they can be
+        // removed again.
+        private static readonly Item _transazione = new Item();
         #region Gestione transazioni in sequenza
         // Inzia una operazione grossa che ha diverse unitaammistrazioni
         internal static void BeginTransaction()
@@ -951,16 +954,16 @@ namespace BrivoTia
                 Logger.Log(LogLevel.Debug, "BeginTransaction", idtrans);
             }
 
-            MessagingCenter.Subscribe<Exception>(new Item(), "Error", (error) =>
+            MessagingCenter.Subscribe<Exception>(_transazione, "Error", (error) =>
             {
-                MessagingCenter.Unsubscribe<Exception>(new Item(), "Error");
-                MessagingCenter.Unsubscribe<Exception>(new Item(), "Rollback");
+                MessagingCenter.Unsubscribe<Exception>(_transazione, "Error");
+                MessagingCenter.Unsubscribe<Exception>(_transazione, "Rollback");
                 RollbackTransaction();
             });
-            MessagingCenter.Subscribe<Exception>(new Item(), "Rollback", (error) =>
+            MessagingCenter.Subscribe<Exception>(_transazione, "Rollback", (error) =>
             {
-                MessagingCenter.Unsubscribe<Exception>(new Item(), "Error");
-                MessagingCenter.Unsubscribe<Exception>(new Item(), "Rollback");
+                MessagingCenter.Unsubscribe<Exception>(_transazione, "Error");
+                MessagingCenter.Unsubscribe<Exception>(_transazione, "Rollback");
                 RollbackTransaction();
             });
 
@@ -1049,8 +1052,8 @@ namespace BrivoTia
                     Logger.Log(LogLevel.Debug, "CommitTransaction", idtrans);
                     _operazioni.Clear();
                     idtrans = "";
-                    MessagingCenter.Unsubscribe<Exception>(new Item(), "Error");
-                    MessagingCenter.Unsubscribe<Exception>(new Item(), "Rollback");
+                    MessagingCenter.Unsubscribe<Exception>(_transazione, "Error");
+                    MessagingCenter.Unsubscribe<Exception>(_transazione, "Rollback");
                 }
             }
             else
@@ -1091,7 +1094,7 @@ namespace BrivoTia
                 // The signature from the FIRMA setting is appended after two carriage returns.
                 string firma = Messaggio + "\r\r" + AppManager.Impostazioni.GetImpostazione<string>("FIRMA");
 
-                System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage(mail_from, mail_to);
+                using System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage(mail_from, mail_to);
                 mail.Subject = Oggetto;
                 var allegato = new System.Net.Mail.Attachment(attach);
                 mail.Attachments.Add(allegato);

@@ -492,9 +492,12 @@ namespace BrivoTia
             try
             {
                 // With an empty list there is no LastSaved to start from, so a full load is done
-                // instead.
+                // instead, through the full load's own completion.
                 if (Items.Count == 0)
-                    DataStore.LoadAsyncItemsAsync(Caricamento, Rimozione, LoadDescending, AnnoRegolato, LastCreated);
+                {
+                    IsBusy = false;
+                    ExecuteLoadItemsCommand();
+                }
                 else
                 {
                     // Only records saved since the date of the newest LastSaved are requested.

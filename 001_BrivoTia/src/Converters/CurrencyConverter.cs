@@ -22,9 +22,9 @@ namespace BrivoTia.Converters
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             double c;
-            // Dots become commas before parsing, so "12.50" is read as twelve and a half where the
-            // comma is the decimal separator.
-            if (double.TryParse(value.ToString().Replace('.', ','),NumberStyles.Currency,CultureInfo.CurrentCulture,out c))
+            // Dots become the culture's decimal separator before parsing, so "12.50" is read as
+            // twelve and a half whether the comma or the dot is the decimal separator.
+            if (double.TryParse(value.ToString().Replace(".", CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator),NumberStyles.Currency,CultureInfo.CurrentCulture,out c))
                 return (decimal)c;
             
             // Fallback: keeps digits only and reads them as cents, e.g. "1a250" gives 12.50;

@@ -32,7 +32,9 @@ namespace BrivoTia.Models
             set
             {
                 _idlotti = value;
-                // Clearing the cache makes the next Lotti read rebuild from the new ids.
+                // Clearing the cache makes the next Lotti read rebuild from the new ids; the
+                // handler is detached first, so the Reset does not clear the new ids.
+                ((INotifyCollectionChanged)_lotti).CollectionChanged -= new NotifyCollectionChangedEventHandler(Lotti_CollectionChanged);
                 _lotti.Clear();
             }
         }
@@ -72,8 +74,15 @@ namespace BrivoTia.Models
                 return _lotti;
 
             }
-            // Passing null args makes the handler throw on e.Action.
-            set { _lotti = value; Lotti_CollectionChanged(null, null); }
+            // The ids are rebuilt from the new collection, which the handler then follows.
+            set
+            {
+                ((INotifyCollectionChanged)_lotti).CollectionChanged -= new NotifyCollectionChangedEventHandler(Lotti_CollectionChanged);
+                _lotti = value;
+                Lotti_CollectionChanged(value, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+                Lotti_CollectionChanged(value, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new List<Lotto>(value)));
+                ((INotifyCollectionChanged)_lotti).CollectionChanged += new NotifyCollectionChangedEventHandler(Lotti_CollectionChanged);
+            }
         }
         void Lotti_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {

@@ -18,6 +18,8 @@ namespace BrivoTia.Models
         private DateTime _lastcontrol;
         private Lotto _lotto;
         private Timer _th = null;
+        // Guards _th, which the UI thread and the timer's pool thread both change.
+        private readonly object _thlock = new object();
         private string variaz = null;
         public Stock()
         {
@@ -489,26 +491,35 @@ namespace BrivoTia.Models
 
         private void TimerStart()
         {
-            if (_th != null)
+            lock (_thlock)
             {
-                _th.Stop();
-                _th.Start();
-            }
-            else
-            {
-                _th = new Timer();
-                _th.Interval = 1000; // 1 second = 1000 milliseconds
-                _th.Elapsed += _th_Elapsed;
-                _th.Start();
+                if (_th != null)
+                {
+                    _th.Stop();
+                    _th.Start();
+                }
+                else
+                {
+                    _th = new Timer();
+                    _th.Interval = 1000; // 1 second = 1000 milliseconds
+                    _th.Elapsed += _th_Elapsed;
+                    _th.Start();
+                }
             }
         }
 
         private void _th_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // The notification arrives on a timer thread, not the UI thread.
-            _th.Enabled = false;
-            _th.Dispose();
-            _th = null;
+            // The notification arrives on a timer thread, not the UI thread. A late tick of a
+            // timer that is already gone is dropped.
+            lock (_thlock)
+            {
+                if (_th != sender)
+                    return;
+                _th.Enabled = false;
+                _th.Dispose();
+                _th = null;
+            }
             OnPropertyChanged("Messaggio");
         }
 

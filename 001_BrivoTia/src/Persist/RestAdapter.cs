@@ -147,7 +147,7 @@ namespace BrivoTia.Persist
         {
             HttpClientHandler ch = new HttpClientHandler()
             {
-                Credentials = new NetworkCredential("service-user", "<PASSWORD>"), MaxConnectionsPerServer=120
+                Credentials = new NetworkCredential(Environment.GetEnvironmentVariable("BRIVOTIA_API_USER"), Environment.GetEnvironmentVariable("BRIVOTIA_API_PASSWORD")), MaxConnectionsPerServer=120
             };
             _http = new HttpClient(ch);
 

@@ -63,14 +63,13 @@ namespace BrivoTia.ViewModels
             return ris ?? _storico.Items.FirstOrDefault(o => o.Lotto.BarCode?.ToLower() == barco || o.Lotto.Codice.ToLower() == barco);
         }
         /// <summary>
-        /// Matches the barcode case-sensitively against the lower-cased input, so barcodes with
-        /// capitals are not found.
+        /// Matches the barcode alone, ignoring case.
         /// </summary>
         internal Stock GetAllBarcodeSolo(string barcode)
         {
             var barco = barcode.ToLower();
-            var ris = Items.FirstOrDefault(o => o.Lotto.BarCode == barco);
-            return ris ?? _storico.Items.FirstOrDefault(o => o.Lotto.BarCode == barco);
+            var ris = Items.FirstOrDefault(o => o.Lotto.BarCode?.ToLower() == barco);
+            return ris ?? _storico.Items.FirstOrDefault(o => o.Lotto.BarCode?.ToLower() == barco);
         }
 
         /// <summary>
@@ -232,10 +231,11 @@ namespace BrivoTia.ViewModels
                         {
                             int quanto = gruppo.Sum(o => o.Lotto.Quanto) - (int)gruppo.Sum(o => o.Scarichi.Sum(oo => oo.Pezzi));
                             var colli = gruppo.Sum(o => o.Lotto.Colli);
-                            // Here the value is capped by the remainder but, unlike variations,
-                            // not floored at 0.
+                            // Here too the value is capped by the remainder and floored at 0.
                             if (quanto < colli)
                                 colli = quanto;
+                            if (colli < 0)
+                                colli = 0;
                             await AppManager.SetStock(arto.WooProduct.id.Value, colli);
                         }
                         await Task.Delay(2000);
@@ -422,15 +422,15 @@ namespace BrivoTia.ViewModels
                     if (arto.WooProduct.type == "variable")
                     {
                         var ginos = arto.Variazioni.FirstOrDefault(o => o.description == lotto.Lotto.Descrizione);
-                        // Sets the online figure to the ResiduoEcom of this one lot only, not the
-                        // article total, and only from live stock; archived lots count as 0.
-                        int quanto = Items.Where(o => o.IdLotto == lotto.Lotto.Id).Sum(o => o.ResiduoEcom);
+                        // Sets the online figure to the ResiduoEcom of every live lot of this
+                        // variation; archived lots count as 0.
+                        int quanto = Items.Where(o => o.CodiceArticolo == lotto.Lotto.CodiceArticolo && o.Lotto.Descrizione == lotto.Lotto.Descrizione).Sum(o => o.ResiduoEcom);
                         if (ginos != null)
                             await AppManager.SetStock(arto.WooProduct.id.Value, quanto, ginos.id.Value);
                     }
                     else
                     {
-                        int quanto = Items.Where(o => o.IdLotto == lotto.Lotto.Id).Sum(o => o.ResiduoEcom);
+                        int quanto = Items.Where(o => o.CodiceArticolo == lotto.Lotto.CodiceArticolo).Sum(o => o.ResiduoEcom);
                         await AppManager.SetStock(arto.WooProduct.id.Value, quanto);
                     }
                 }

@@ -138,8 +138,9 @@ namespace BrivoTia.Views
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
+            // Selection lists only the active customers; management lists them all.
             if (string.IsNullOrEmpty(searchbar1.Text))
-                if (_selection)
+                if (!_selection)
                     ItemsListView.ItemsSource = viewModel.Items;
                 else
                     ItemsListView.ItemsSource = viewModel.Items.Where(o => o.Attivo);

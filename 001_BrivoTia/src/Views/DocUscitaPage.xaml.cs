@@ -197,7 +197,9 @@ namespace BrivoTia.Views
             // items.
             if (string.IsNullOrEmpty(searchbar1.Text))
             {
-                if (_causale != default(CausaleDocumentoUscita))
+                if (_causale != default(CausaleDocumentoUscita) && _isservizio)
+                    ItemsListView.ItemsSource = viewModel.ItemsFiltered[(int)_causale].Where(o => o.IsServizio == true);
+                else if (_causale != default(CausaleDocumentoUscita))
                     ItemsListView.ItemsSource = viewModel.ItemsFiltered[(int)_causale];
                 else
                     ItemsListView.ItemsSource = viewModel.Items;
@@ -266,69 +268,80 @@ namespace BrivoTia.Views
             }
 
             TcpClient client = new TcpClient();
-
-            IPEndPoint ep = new IPEndPoint(IPAddress.Parse(AppManager.PRINTER_IP), 9101);
-
-            client.Connect(ep);
-
-            NetworkStream stream = client.GetStream();
-
-            if (stream.CanWrite)
+            NetworkStream stream = null;
+            try
             {
-                string comando = "";
+                IPEndPoint ep = new IPEndPoint(IPAddress.Parse(AppManager.PRINTER_IP), 9101);
 
-                foreach (LottoOrdinato lotto in Item.LottiOrdinati)
+                await client.ConnectAsync(ep);
+
+                stream = client.GetStream();
+
+                if (stream.CanWrite)
                 {
-                    comando = $"3/S/**%**//{lotto.NumeroColli}/{lotto.Prezzo}/3/{lotto.Lotto.CodiceIVA.Codice}/";
+                    string comando = "";
 
-                    // Prices and other numbers are formatted with the current culture, so a
-                    // decimal comma becomes the dot the printer command uses.
-                    comando = comando.Replace(',', '.');
+                    foreach (LottoOrdinato lotto in Item.LottiOrdinati)
+                    {
+                        comando = $"3/S/**%**//{lotto.NumeroColli}/{lotto.Prezzo}/3/{lotto.Lotto.CodiceIVA.Codice}/";
 
-                    // Room left for the description: the printer line length minus the command
-                    // built so far, plus 5 for the "**%**" placeholder it will replace. With a
-                    // length of 40 and a 30-character command, 15 characters remain.
-                    int manca = AppManager.PRINTER_LEN - comando.Length + 5;
+                        // Prices and other numbers are formatted with the current culture, so a
+                        // decimal comma becomes the dot the printer command uses.
+                        comando = comando.Replace(',', '.');
 
-                    if (lotto.Lotto.DescArticolo.Length > manca)
-                        comando = comando.Replace("**%**", lotto.Lotto.DescArticolo.Substring(0, manca));
-                    else
-                        comando = comando.Replace("**%**", lotto.Lotto.DescArticolo);
+                        // Room left for the description: the printer line length minus the command
+                        // built so far, plus 5 for the "**%**" placeholder it will replace. With a
+                        // length of 40 and a 30-character command, 15 characters remain.
+                        int manca = AppManager.PRINTER_LEN - comando.Length + 5;
 
-                    // Each char is written as one byte and the count is the string length, so a
-                    // character above 255 makes Convert.ToByte throw before anything is sent.
+                        if (lotto.Lotto.DescArticolo.Length > manca)
+                            comando = comando.Replace("**%**", lotto.Lotto.DescArticolo.Substring(0, manca));
+                        else
+                            comando = comando.Replace("**%**", lotto.Lotto.DescArticolo);
+
+                        // Each char is written as one byte and the count is the string length, so a
+                        // character above 255 makes Convert.ToByte throw before anything is sent.
+                        await stream.WriteAsync(ToBuffer(comando), 0, comando.Length);
+                        // Spaces the line commands 400 ms apart, so a receipt with 10 lots takes at
+                        // least 4 seconds.
+                        await Task.Delay(400);
+                    }
+
+                    // Closing command sent after all lines.
+                    comando = "5/1/0////PC/";
+
                     await stream.WriteAsync(ToBuffer(comando), 0, comando.Length);
-                    // Spaces the line commands 400 ms apart, so a receipt with 10 lots takes at
-                    // least 4 seconds.
-                    await Task.Delay(400);
                 }
 
-                // Closing command sent after all lines.
-                comando = "5/1/0////PC/";
+                if (stream.CanRead)
+                {
+                    // Buffer to store the response bytes.
+                    var buffer = new byte[1204];
 
-                await stream.WriteAsync(ToBuffer(comando), 0, comando.Length);
+                    // Read the first batch of the tcp server response bytes.
+                    int len = await stream.ReadAsync(buffer, 0, 1024);
+                    string sb = FromBuffer(buffer, len);
+
+                    System.Console.WriteLine(sb);
+                }
             }
-
-            if (stream.CanRead)
+            catch (Exception ee)
             {
-                // Buffer to store the response bytes.
-                var buffer = new byte[1204];
-
-                // Read the first batch of the tcp server response bytes.
-                int len = await stream.ReadAsync(buffer, 0, 1024);
-                string sb = FromBuffer(buffer, len);
-
-                System.Console.WriteLine(sb);
+                MessagingCenter.Send(ee, "Error");
+                return;
             }
+            finally
+            {
+                stream?.Close();
+                stream?.Dispose();
 
-            stream.Close();
-            stream.Dispose();
-
-            client.Close();
-            client.Dispose();
+                client.Close();
+                client.Dispose();
+            }
 
             // The receipt is flagged and saved only after the socket is closed; if connecting or
-            // writing throws, the document stays unflagged and can be sent again.
+            // writing fails, the error is shown, the document stays unflagged and can be sent
+            // again.
             Item.ScontrinoFatto = true;
 
             AppManager.DDTUscita.SalvaDocumento(Item);

@@ -133,7 +133,8 @@ namespace BrivoTia.Views
         {
             if (String.IsNullOrEmpty(searchbar1.Text))
             {
-                if (_selection)
+                // Selection lists only the active suppliers; management lists them all.
+                if (!_selection)
                     ItemsListView.ItemsSource = viewModel.Items;
                 else
                 {

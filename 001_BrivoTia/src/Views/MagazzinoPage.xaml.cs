@@ -109,6 +109,8 @@ namespace BrivoTia.Views
                 Title = "Caricamento in corso ... Attendere";
                 MessagingCenter.Subscribe<List<Lotto>>(this, "CompletedLotto", (lotti) =>
                 {
+                    // One-shot: a later appearing subscribes again if lots are still loading.
+                    MessagingCenter.Unsubscribe<List<Lotto>>(this, "CompletedLotto");
                     BindingContext = this;
                     // The load is started only when nothing is loaded and no load is in progress.
                     // Otherwise only the totals are refreshed.
@@ -138,9 +140,8 @@ namespace BrivoTia.Views
                     OnPropertyChanged("Ricavo");
                 }
 
-                // Reapplies an existing search when returning to the page.
-                if (!string.IsNullOrEmpty(searchbar1.Text))
-                    Filter();
+                // Reapplies an existing search, or lists every group, when returning to the page.
+                Filter();
             }
         }
         
@@ -220,6 +221,8 @@ namespace BrivoTia.Views
             else if (print == sender)
             {
                 var listone = ItemsListView.ItemsSource as List<BrivoTia.Util.GruppoLotti>;
+                if (listone == null)
+                    return;
                 var giostra = new List<Item> { };
                 foreach (var gruppo in listone.OrderBy(o => o.DescrizioneArticolo).ToList())
                 {
@@ -353,6 +356,9 @@ namespace BrivoTia.Views
         public void CleanUp()
         {
             MessagingCenter.Unsubscribe<Fornitore>(this, "SelectFornitore");
+            MessagingCenter.Unsubscribe<List<Lotto>>(this, "CompletedLotto");
+            _th.Stop();
+            _th.Dispose();
         }
     }   
 }

@@ -67,12 +67,12 @@ namespace BrivoTia.Views
                 var messenger = CrossMessaging.Current.EmailMessenger;
                 if (messenger.CanSendEmail)
                 {
-                    var dest = Destinatari.Split(',');
+                    var dest = (Destinatari ?? "").Split(',');
                     var email = new EmailMessageBuilder()
                         .To(dest[0].Trim())
                         .Subject(Oggetto)
                         .Body(Messaggio)
-                        .WithAttachment(_allegato, "document/pdf")
+                        .WithAttachment(_allegato, "application/pdf")
                         .Build();
                     for (int i = 1; i < dest.Length; i++)
                         email.RecipientsCc.Add(dest[i].Trim());

@@ -144,69 +144,80 @@ namespace BrivoTia.Views
                 AppManager.DDTUscita.SalvaDocumento(Item);
                 
                 TcpClient client = new TcpClient();
-
-                IPEndPoint ep = new IPEndPoint(IPAddress.Parse(AppManager.PRINTER_IP), 9101);
-                client.Connect(ep);
-
-                NetworkStream stream = client.GetStream();
-                if (stream.CanWrite)
+                NetworkStream stream = null;
+                try
                 {
-                    String comando = "";
-                    foreach (LottoOrdinato lotto in Item.LottiOrdinati)
+                    IPEndPoint ep = new IPEndPoint(IPAddress.Parse(AppManager.PRINTER_IP), 9101);
+                    await client.ConnectAsync(ep);
+
+                    stream = client.GetStream();
+                    if (stream.CanWrite)
                     {
-                        // Argument {0} is never referenced by the format, so the description goes
-                        // in later through the "**%**" placeholder, where it can be cut to fit.
-                        comando = String.Format("3/S/**%**//{1}/{2}/3/{3}/", lotto.Lotto.DescArticolo, lotto.NumeroColli, lotto.Prezzo, lotto.Lotto.CodiceIVA.Codice);
-                        // Decimal commas from the current culture become dots. This also rewrites
-                        // any comma in the description, because the placeholder is substituted
-                        // only after this step.
-                        comando = comando.Replace(',', '.');
-                        // Room left for the description: PRINTER_LEN minus the template length,
-                        // plus 5 because the template still holds the five-character placeholder
-                        // "**%**". For example, with PRINTER_LEN 40 and a 25-character template,
-                        // up to 20 characters of the description fit.
-                        int manca = AppManager.PRINTER_LEN - comando.Length+5;                        
-                        if (lotto.Lotto.DescArticolo.Length > manca)
-                            comando = comando.Replace("**%**",lotto.Lotto.DescArticolo.Substring(0,manca));
-                        else
-                            comando = comando.Replace("**%**", lotto.Lotto.DescArticolo);
+                        String comando = "";
+                        foreach (LottoOrdinato lotto in Item.LottiOrdinati)
+                        {
+                            // Argument {0} is never referenced by the format, so the description goes
+                            // in later through the "**%**" placeholder, where it can be cut to fit.
+                            comando = String.Format("3/S/**%**//{1}/{2}/3/{3}/", lotto.Lotto.DescArticolo, lotto.NumeroColli, lotto.Prezzo, lotto.Lotto.CodiceIVA.Codice);
+                            // Decimal commas from the current culture become dots. This also rewrites
+                            // any comma in the description, because the placeholder is substituted
+                            // only after this step.
+                            comando = comando.Replace(',', '.');
+                            // Room left for the description: PRINTER_LEN minus the template length,
+                            // plus 5 because the template still holds the five-character placeholder
+                            // "**%**". For example, with PRINTER_LEN 40 and a 25-character template,
+                            // up to 20 characters of the description fit.
+                            int manca = AppManager.PRINTER_LEN - comando.Length+5;                        
+                            if (lotto.Lotto.DescArticolo.Length > manca)
+                                comando = comando.Replace("**%**",lotto.Lotto.DescArticolo.Substring(0,manca));
+                            else
+                                comando = comando.Replace("**%**", lotto.Lotto.DescArticolo);
 
-                        // ToBuffer makes one byte per char, so comando.Length is also the byte
-                        // count. Convert.ToByte throws on any char above 255, so such a
-                        // description stops the receipt midway.
-                        await stream.WriteAsync(ToBuffer( comando), 0, comando.Length);
+                            // ToBuffer makes one byte per char, so comando.Length is also the byte
+                            // count. Convert.ToByte throws on any char above 255, so such a
+                            // description stops the receipt midway.
+                            await stream.WriteAsync(ToBuffer( comando), 0, comando.Length);
 
-                        // Fixed pause between item lines before the next command is written to the
-                        // printer.
-                        await Task.Delay(400);
+                            // Fixed pause between item lines before the next command is written to the
+                            // printer.
+                            await Task.Delay(400);
+                        }
+
+                        // Sent once after all the item lines.
+                        comando = "5/1/0////PC/";
+                        await stream.WriteAsync(ToBuffer(comando), 0, comando.Length);
                     }
 
-                    // Sent once after all the item lines.
-                    comando = "5/1/0////PC/";
-                    await stream.WriteAsync(ToBuffer(comando), 0, comando.Length);
+
+                    if (stream.CanRead)
+                    {
+                        Byte[] result = new byte[1204];
+                        // Reads a single chunk of at most 1024 bytes, and the reply is only written to
+                        // the console. Its content never changes ScontrinoFatto.
+                        Int32 len = await stream.ReadAsync(result, 0, 1024);
+
+                        String responseData = FromBuffer(result, len);
+
+                        Console.WriteLine(responseData);
+
+                    }
                 }
-
-
-                if (stream.CanRead)
+                catch (Exception ee)
                 {
-                    Byte[] result = new byte[1204];
-                    // Reads a single chunk of at most 1024 bytes, and the reply is only written to
-                    // the console. Its content never changes ScontrinoFatto.
-                    Int32 len = await stream.ReadAsync(result, 0, 1024);
-
-                    String responseData = FromBuffer(result, len);
-
-                    Console.WriteLine(responseData);
-
+                    MessagingCenter.Send(ee, "Error");
+                    return;
                 }
-                
-                stream.Close();
-                stream.Dispose();
-                client.Close();
-                client.Dispose();
+                finally
+                {
+                    stream?.Close();
+                    stream?.Dispose();
+                    client.Close();
+                    client.Dispose();
+                }
 
-                // Set only after the socket work has finished. If the connect or a write throws,
-                // the document stays saved from line 144 but is not marked as done.
+                // Set only after the socket work has finished. If the connect or a write fails,
+                // the error is shown and the document stays saved from above but is not marked
+                // as done.
                 Item.ScontrinoFatto = true;
                 AppManager.DDTUscita.SalvaDocumento(Item);
                 await Navigation.PopAsync();
@@ -271,9 +282,11 @@ namespace BrivoTia.Views
                 return;
             if (Item.Causale != CausaleDocumentoUscita.FatturaDifferita)
             {
-                // This is null when no weighing holds the selected lot, and the clone and the loop
-                // below do not guard against that.
+                // This is null when no weighing holds the selected lot; there is then no weighing
+                // to edit.
                 Pesata pes = Item.Pesate.FirstOrDefault(o => o.Lotti.FirstOrDefault(a => a.Id == item.Id) != null);
+                if (pes == null)
+                    return;
                 List<LottoOrdinato> caricati = Item.LottiOrdinati.ToList();
                 // Edits a clone, so cancelling ScaricoPage leaves Item.Pesate untouched. The
                 // clone's lots are then relinked to the document's lots the same way PreparaPesate

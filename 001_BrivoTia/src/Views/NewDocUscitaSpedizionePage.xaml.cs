@@ -132,12 +132,14 @@ namespace BrivoTia.Views
             }
 
             // The handler unsubscribes itself first, so one selection is applied only once. It
-            // ignores the message if the Parent page has already left the navigation stack.
+            // ignores the message if the page, or the Parent page that holds it as a tab, has
+            // already left the navigation stack (a tab wrapped in its own navigation page is in
+            // that page's stack).
             MessagingCenter.Subscribe<IndirizzoSpedizione>(this, "SelectIndirizzo",
             (select) =>
             {
                 MessagingCenter.Unsubscribe<IndirizzoSpedizione>(this, "SelectIndirizzo");
-                if (!Navigation.NavigationStack.Contains(Parent))
+                if (!Navigation.NavigationStack.Contains(Parent) && !Navigation.NavigationStack.Contains(this))
                     return;
                 if (select != null)
                     Item.DatiSpedizione.Spedizione = select;
@@ -155,7 +157,7 @@ namespace BrivoTia.Views
             (select) =>
             {
                 MessagingCenter.Unsubscribe<Vettore>(this, "SelectVettore");
-                if (!Navigation.NavigationStack.Contains(Parent))
+                if (!Navigation.NavigationStack.Contains(Parent) && !Navigation.NavigationStack.Contains(this))
                     return;
                 if (select != null)
                     Item.DatiSpedizione.Vettore = select;

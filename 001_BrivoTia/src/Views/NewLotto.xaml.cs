@@ -120,7 +120,7 @@ namespace BrivoTia.Views
                     {
                         variante.SelectedItem = vaa;
                     }
-                    else if (select.Variazioni.Count > 0)
+                    else if (select.Variazioni?.Count > 0)
                     {
                         variante.SelectedItem = select.Variazioni[0];
                     }

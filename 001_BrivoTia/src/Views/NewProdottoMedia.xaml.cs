@@ -116,7 +116,7 @@ namespace BrivoTia.Views
                                         // choosing, so the list is left unchanged.
                                         if (img == null) return;
 
-                                        WooCommerceNET.WooCommerce.v3.ProductImage newimg = new WooCommerceNET.WooCommerce.v3.ProductImage { id = (long)img.Id, name = img.Title.Rendered, alt = img.AltText, position = Item.WooProduct.images.Count - 1, src = img.SourceUrl };
+                                        WooCommerceNET.WooCommerce.v3.ProductImage newimg = new WooCommerceNET.WooCommerce.v3.ProductImage { id = (long)img.Id, name = img.Title.Rendered, alt = img.AltText, position = Item.WooProduct.images.Count, src = img.SourceUrl };
                                         Item.WooProduct.images.Add(newimg);
                                         LoadBitmapCollection();
                                     };
@@ -141,7 +141,7 @@ namespace BrivoTia.Views
                         
                         // The alt text comes from the product name. The name and address come from
                         // the uploaded media.
-                        WooCommerceNET.WooCommerce.v3.ProductImage img = new WooCommerceNET.WooCommerce.v3.ProductImage { alt = Item.WooProduct.name, position = Item.WooProduct.images.Count - 1, src = media.SourceUrl, id = (long)media.Id, name = media.Title.Rendered };
+                        WooCommerceNET.WooCommerce.v3.ProductImage img = new WooCommerceNET.WooCommerce.v3.ProductImage { alt = Item.WooProduct.name, position = Item.WooProduct.images.Count, src = media.SourceUrl, id = (long)media.Id, name = media.Title.Rendered };
                         Item.WooProduct.images.Add(img);
                         LoadBitmapCollection();
                     }
@@ -158,7 +158,7 @@ namespace BrivoTia.Views
                     var media = await AppManager.AddMedia(result);
                     if (media == null) return;
 
-                    WooCommerceNET.WooCommerce.v3.ProductImage img = new WooCommerceNET.WooCommerce.v3.ProductImage { alt = Item.WooProduct.name, position = Item.WooProduct.images.Count - 1, src = media.SourceUrl, id = (long)media.Id, name = media.Title.Rendered };
+                    WooCommerceNET.WooCommerce.v3.ProductImage img = new WooCommerceNET.WooCommerce.v3.ProductImage { alt = Item.WooProduct.name, position = Item.WooProduct.images.Count, src = media.SourceUrl, id = (long)media.Id, name = media.Title.Rendered };
                     Item.WooProduct.images.Add(img);
                     LoadBitmapCollection();
                 }

@@ -163,11 +163,14 @@ namespace BrivoTia.Views
             {
                 foreach (var nodo in attributi)
                 {
-                    // A checked root node adds its attribute with an empty options list. A checked
-                    // term adds its name to its parent's line.
+                    // A checked root node adds its attribute with an empty options list, unless a
+                    // term checked before it already added the line. A checked term adds its name
+                    // to its parent's line.
                     if (nodo.ParentNode == null)
                     {
                         var corrente = nodo.Content as CheckItem;
+                        if (Item.WooProduct.attributes.Any(o => o.id == corrente.Id))
+                            continue;
                         List<string> productAttributeOption = new List<string>();
                         Item.WooProduct.attributes.Add(new ProductAttributeLine()
                         {
@@ -203,8 +206,8 @@ namespace BrivoTia.Views
             }
             else
             {
-                // When no attribute node is checked, the product type is set to "single".
-                Item.WooProduct.type = "single";
+                // When no attribute node is checked, the product type is set to "simple".
+                Item.WooProduct.type = "simple";
             }
 
             Item.WooProduct.backorders_allowed = Item.BackOrder;

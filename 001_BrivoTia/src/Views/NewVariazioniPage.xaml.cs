@@ -41,8 +41,8 @@ namespace BrivoTia.Views
                 {
                     PickMediaPage p = new PickMediaPage();
                     // The handler runs only when the picker raises Picked. Pushing the modal page
-                    // does not wait for a choice, so the binding reset below can run before the
-                    // image is set.
+                    // does not wait for a choice, so the handler resets the bindings itself once
+                    // the image is set.
                     p.Picked += (ee, img) =>
                       {
                           if (img != null)
@@ -55,6 +55,8 @@ namespace BrivoTia.Views
                                   src = img.SourceUrl
                               };
                               pp.image = i;
+                              BindingContext = null;
+                              BindingContext = this;
                           }
                       };
                     await Navigation.PushModalAsync(p);

@@ -153,8 +153,8 @@ namespace BrivoTia.Views
         {
             var fi = searchbar1.Text.ToLower();
             // The filter is a lazy query: it is re-evaluated against viewModel.Items whenever the
-            // list enumerates it, not captured once.
-            var tt = (from o in viewModel.Items.AsParallel()
+            // list enumerates it, not captured once, and keeps the list's order.
+            var tt = (from o in viewModel.Items.AsParallel().AsOrdered()
                       where
                       (o.Codice ?? "").ToLower().Contains(fi)
                       ||

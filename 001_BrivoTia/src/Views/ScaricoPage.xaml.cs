@@ -284,9 +284,10 @@ namespace BrivoTia.Views
 
         private async void Aggiungi_Clicked(object sender, EventArgs e)
         {
-            // The miscellaneous button always replaces Item with a new placeholder. It offers 100
-            // pieces, so counts up to 100 pass the availability check.
-            if (sender==tastdue)
+            // The miscellaneous button replaces Item with a new placeholder, unless it is saving
+            // an edited miscellaneous line. It offers 100 pieces, so counts up to 100 pass the
+            // availability check.
+            if (sender==tastdue && editing == null)
             {
                 Item = new Stock()
                 {
@@ -490,14 +491,16 @@ namespace BrivoTia.Views
 
                 // The current Item is kept if one is already loaded, and is looked up by the
                 // line's barcode only when empty. Setting barcode_entry.Text above has usually
-                // refreshed Item already through the lookup.
+                // refreshed Item already through the lookup. A stock looked up here is
+                // duplicated, as the lookup does, so the shared lot is not changed below.
                 if (Item == null)
                 {
                     var iitem = AppManager.Magazzino.GetAllBarcode(xx.Lotto.BarCode);
                     if (iitem == null)
                         return;
 
-                    Item = iitem;
+                    Item = AppManager.Magazzino.Duplica(iitem);
+                    Item.Lotto = AppManager.Lotti.Duplica(Item.Lotto);
                 }
 
                 colli_entry.Text = string.Format("{0:n0}", xx.NumeroColli);
@@ -518,7 +521,7 @@ namespace BrivoTia.Views
             if (AppManager.Pesata.Causale == CausalePesata.ResoAlFornitore)
             {
 
-                forniname.SetBinding(Label.TextProperty, "Pesata.IdClientee", converter: new Converters.FornitoreConverter());
+                forniname.SetBinding(Label.TextProperty, "Pesata.IdCliente", converter: new Converters.FornitoreConverter());
             }
             else
                 forniname.SetBinding(Label.TextProperty, "Pesata.IdCliente", converter: new Converters.ClienteConverter());

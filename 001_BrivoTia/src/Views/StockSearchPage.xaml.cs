@@ -34,7 +34,7 @@ namespace BrivoTia.Views
 
             viewModel = AppManager.Magazzino;
             // Only lots with pieces left are listed at start; this snapshot does not follow later
-            // changes to the shared store.
+            // changes to the shared store until the page's refresh.
             Items = new ObservableCollection<Stock>(viewModel.Items.Where(o => o.PezziResidui > 0));
             // The page binds to itself, so the template's Items, LoadItemsCommand and IsBusy
             // resolve against this page.
@@ -107,6 +107,14 @@ namespace BrivoTia.Views
         {
             if (aggiorna == sender)
             {
+                // Once the shared store has reloaded, the page's list is taken again from it.
+                MessagingCenter.Subscribe<List<Stock>>(this, "CompletedStock", (lista) =>
+                {
+                    MessagingCenter.Unsubscribe<List<Stock>>(this, "CompletedStock");
+                    Items = new ObservableCollection<Stock>(viewModel.Items.Where(o => o.PezziResidui > 0));
+                    OnPropertyChanged(nameof(Items));
+                    CercaLotto(searchbar1.Text);
+                });
                 AppManager.Magazzino.LoadItemsCommand.Execute(null);
             }
         }

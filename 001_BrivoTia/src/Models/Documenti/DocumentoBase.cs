@@ -152,12 +152,12 @@ namespace BrivoTia.Models.Documenti
             decimal __iva = Lotti.Sum(o => o.IVA) * (1 - this.Sconto / 100);
             decimal __iva2 = Servizi.Sum(o => o.IVA);
             decimal _tot = __iva + __iva2;
-            decimal _imp = GetImponibile();
+            // The rate is taken on the taxable amount without rivalsa, which GetImponibile adds.
+            decimal _imp = GetImponibile() - Rivalsa;
             if (Rivalsa > 0 && _imp > 0)
             {
                 // Rivalsa is charged VAT at the document's average rate. For example, VAT of 22 on
-                // a taxable 100 with rivalsa 10 adds 2.2. Since the taxable amount already
-                // includes rivalsa, the ratio is slightly diluted.
+                // a taxable 100 with rivalsa 10 adds 2.2.
                 decimal _piva = ((_tot / _imp) * Rivalsa);
                 return _tot + _piva;
             }

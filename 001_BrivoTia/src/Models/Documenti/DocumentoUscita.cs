@@ -57,10 +57,9 @@ namespace BrivoTia.Models.Documenti
 		
 		ObservableCollection<Pesata> _pesate = new ObservableCollection<Pesata>();
         /// <summary>
-        /// Replacing the collection raises "Lotti", not "Pesate", so bindings to Pesate are not
-        /// notified.
+        /// Replacing the collection raises "Pesate", so bindings to it follow the new one.
         /// </summary>
-        public ObservableCollection<Pesata> Pesate { get => _pesate; set { _pesate = value; OnPropertyChanged("Lotti");  } }
+        public ObservableCollection<Pesata> Pesate { get => _pesate; set { _pesate = value; OnPropertyChanged("Pesate");  } }
 
 		ObservableCollection<LottoOrdinato> _lottiord = new ObservableCollection<LottoOrdinato>();
 		public ObservableCollection<LottoOrdinato> LottiOrdinati { get => _lottiord; set => _lottiord = value; }
@@ -69,7 +68,7 @@ namespace BrivoTia.Models.Documenti
 		public string CausaReso { get; set; }
 
 		[JsonIgnore]
-		public string Titolo1 => Cliente.Text;
+		public string Titolo1 => Cliente?.Text;
 		[JsonIgnore]
 		public string Descrizione1 => Description;
 		[JsonIgnore]
@@ -99,7 +98,7 @@ namespace BrivoTia.Models.Documenti
 		}
 
 		[JsonIgnore]
-		public override string Text { get => $"{Cliente.Text}"; set { } }
+		public override string Text { get => $"{Cliente?.Text}"; set { } }
 
 		[JsonIgnore]
 		public override string Description { get => $"{System.Enum.GetName(typeof(CausaleDocumentoUscita), Causale).SplitCamelCase()} n° {NumeroDocumento} del {Data:d}\r" + $"Totale: {Totale:c}"; set { } }
