@@ -164,9 +164,8 @@ namespace BrivoTia.UWP
 
 
                         Grid dicitura = new Grid();
-                        // The first page leaves out the legal wording for ORDINE. The continuation
-                        // branch does not, so on an ORDINE that spans pages the last page
-                        // subtracts the wording height even though the wording is never placed.
+                        // The legal wording is left out for ORDINE, on the first page and on
+                        // continued ones alike, as it is never placed for it.
                         if (d.Causale != CausaleDocumentoUscita.ORDINE &&
                         d.Causale != CausaleDocumentoUscita.RIMBORSO &&
                         !d.IsServizio)
@@ -215,9 +214,11 @@ namespace BrivoTia.UWP
                         else
                             iLots.AddRange(d.LottiOrdinati);
 
-                        for (int x = 0; x < iLots.Count; x++)
+                        // One pass more than there are rows, so the overflow test also runs after
+                        // the last row is added.
+                        for (int x = 0; x <= iLots.Count; x++)
                         {
-                            LottoOrdinato ordlot = iLots[x];
+                            LottoOrdinato ordlot = iLots.ElementAtOrDefault(x);
                             headerLotti.Measure(s);
                             if (headerLotti.DesiredSize.Height > available)
                             {
@@ -352,7 +353,7 @@ namespace BrivoTia.UWP
 
                                 if (!d.IsServizio)
                                 {
-                                    if (d.Causale != CausaleDocumentoUscita.RIMBORSO)
+                                    if (d.Causale != CausaleDocumentoUscita.ORDINE && d.Causale != CausaleDocumentoUscita.RIMBORSO)
                                     {
                                         dicitura = PageToPrint.GetDicitura(gray100);
                                         dicitura.Measure(s);

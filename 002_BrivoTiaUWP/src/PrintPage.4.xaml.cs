@@ -163,9 +163,11 @@ namespace BrivoTia.UWP
 				else
 					elementoDaStampare.AddRange(doc.LottiOrdinati);
 
-				for (int i = 0; i < elementoDaStampare.Count; i++)
+				// One pass more than there are rows, so the overflow test also runs after the last
+				// row is added.
+				for (int i = 0; i <= elementoDaStampare.Count; i++)
 				{
-					Models.LottoOrdinato l = elementoDaStampare[i];
+					Models.LottoOrdinato l = elementoDaStampare.ElementAtOrDefault(i);
 					// The table is measured before each row is added. The check below therefore
 					// compares the height already used against the room reserved on the final
 					// page.
@@ -275,7 +277,7 @@ namespace BrivoTia.UWP
 							trasporto.Measure(sizepage);
 							heigtDispo -= trasporto.DesiredSize.Height;
 						}
-						if (!doc.IsServizio && doc.Causale != CausaleDocumentoUscita.RicevutaFiscale)
+						if (!doc.IsServizio && doc.Causale != CausaleDocumentoUscita.RicevutaFiscale && doc.Causale != CausaleDocumentoUscita.CorrispettivoElettronico)
 						{
 							dicitura = PageToPrint.GetDicitura(headerBackground);
 							dicitura.Measure(sizepage);

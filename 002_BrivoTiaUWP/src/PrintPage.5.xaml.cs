@@ -24,7 +24,7 @@ namespace BrivoTia.UWP
     {
         /// <summary>
         /// Shows the closable message, builds the table grid, then registers the print handlers.
-        /// Returns true on both branches, so the result never reports a print failure.
+        /// Returns false when the handlers cannot be registered.
         /// </summary>
         public async Task<bool> StampaDati(Item item, Contatto destinatario, Xamarin.Forms.Page parent)
         {
@@ -54,27 +54,33 @@ namespace BrivoTia.UWP
                 double marginWidthAsPct = 0;
 
                 CreateNVR("Non Specificato");
-                PrintTaskRequestedHandler();
-
-                return true;
+                return PrintTaskRequestedHandler();
             }
             
             return true;
         }
 
-        void PrintTaskRequestedHandler() {
+        // The print-task handler in use, removed before a later call adds it again.
+        Windows.Foundation.TypedEventHandler<PrintManager, PrintTaskRequestedEventArgs> printTaskRequested;
+
+        bool PrintTaskRequestedHandler() {
             try {
+                // Removed first, so a later print does not add the handlers twice.
+                printDocument.Paginate -= Document_Paginate;
+                printDocument.GetPreviewPage -= Document_GetPreviewPage;
+                printDocument.AddPages -= Document_AddPages;
                 printDocument.Paginate += Document_Paginate;
                 printDocument.GetPreviewPage += Document_GetPreviewPage;
                 printDocument.AddPages += Document_AddPages;
                 // Connect the source of the pages for the document. 
                 PrintManager printMan = PrintManager.GetForCurrentView();
-                printMan.PrintTaskRequested += (s, printTaskRequestedEvent) => {
+                printMan.PrintTaskRequested -= printTaskRequested;
+                printTaskRequested = (s, printTaskRequestedEvent) => {
                     if (printDocument != null)
                     {
                         // The deferral keeps the print dialog waiting until the task and its
                         // source are set. It is completed even if CreatePrintTask throws, because
-                        // that exception is swallowed above.
+                        // that exception is caught and reported below.
                         PrintTaskRequestedDeferral def = printTaskRequestedEvent.Request.GetDeferral();
                         try
                         {
@@ -89,15 +95,19 @@ namespace BrivoTia.UWP
                                 // Notify the user when the print operation fails. 
                                 if (args.Completion == PrintTaskCompletion.Failed)
                                 {
-                                    MessageDialog dialog = new MessageDialog("Failed to print.");
-                                    // Completed can be raised off the UI thread, where showing a
-                                    // MessageDialog may fail.
-                                    await dialog.ShowAsync();
+                                    // Completed can be raised off the UI thread, so the dialog is
+                                    // shown from the UI thread's dispatcher.
+                                    await Windows.ApplicationModel.Core.CoreApplication.MainView.CoreWindow.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, async () =>
+                                    {
+                                        MessageDialog dialog = new MessageDialog("Failed to print.");
+                                        await dialog.ShowAsync();
+                                    });
                                 }
                             };
                         }
                         catch (Exception ex)
                         {
+                            Xamarin.Forms.MessagingCenter.Send(ex, "Error");
                         }
                         if (null != def)
                         {
@@ -105,8 +115,11 @@ namespace BrivoTia.UWP
                         }
                     }
                 };
+                printMan.PrintTaskRequested += printTaskRequested;
+                return true;
             } catch (Exception ex) {
-
+                Xamarin.Forms.MessagingCenter.Send(ex, "Error");
+                return false;
             }
         }
 
@@ -130,9 +143,6 @@ namespace BrivoTia.UWP
                 // Add the UIElement to the page for printing.
                 this.printDocument.AddPage(pagi);
             }
-
-            CreateNVR("Non Specificato");
-            PrintTaskRequestedHandler();
 
             // Indicate that all of the print pages have been provided.
             this.printDocument.AddPagesComplete();

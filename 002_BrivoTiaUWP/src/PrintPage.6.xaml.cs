@@ -263,11 +263,13 @@ namespace BrivoTia.UWP
                     else
                         lotti.AddRange(documento.LottiOrdinati);
                     Windows.UI.Xaml.Controls.TextBlock _num;
+                    // One pass more than there are items, so the overflow test also runs after
+                    // the last item is added.
                     for (var i = 0;
-                             i < lotti.Count;
+                             i <= lotti.Count;
                              i++)
                     {
-                        var lotto = lotti[i];
+                        var lotto = lotti.ElementAtOrDefault(i);
 
                         // The grid is measured again before each item. Once the items exceed the
                         // space that also has to hold totals, transport and notes, the current
@@ -425,10 +427,11 @@ namespace BrivoTia.UWP
                                 maxheight = maxheight - trasporto.DesiredSize.Height;
                             }
 
-                            // The condition for the legal note here is written differently from
-                            // the one used for the first page.
+                            // The legal note is reserved under the same condition as on the first
+                            // page.
                             if (documento.IsServizio == false &&
-                                documento.Causale != CausaleDocumentoUscita.FatturaElettronica)
+                                documento.Causale != CausaleDocumentoUscita.FatturaElettronica &&
+                                documento.Causale != CausaleDocumentoUscita.RicevutaFiscale)
                             {
                                 dicitura = PageToPrint.GetDicitura(blackFillBrush);
                                 dicitura.Measure(ss);

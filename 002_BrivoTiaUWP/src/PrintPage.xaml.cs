@@ -28,7 +28,7 @@ namespace BrivoTia.UWP
         private static Contatto _destinatario;
         private static string _nomedoc;
         private static int docnum;
-        private static bool primavolta;
+        private bool primavolta;
         private static bool secondpage;
         private ToolbarItem print;
         private Switch logo;
@@ -99,8 +99,7 @@ namespace BrivoTia.UWP
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // primavolta is static, so this setup runs only the first time any PrintPage appears
-            // in the process. Later instances keep the earlier layout.
+            // This setup runs only the first time this page appears.
             if (primavolta) return;
             primavolta = true;
             logo.IsToggled = false;
@@ -126,7 +125,7 @@ namespace BrivoTia.UWP
                 ll.MinWidth = 345.6;
                 ll.MaxHeight = 115.2;
                 ll.MinHeight = 115.2;
-                papersize = new Windows.Foundation.Size(115.2, 345.6);
+                papersize = new Windows.Foundation.Size(345.6, 115.2);
             }
             else if (landscape)
             {
@@ -436,7 +435,9 @@ namespace BrivoTia.UWP
                 lotto.Azione = "layouteticheta";
                 if (!await lotto._OpenLotto())
                     return false;
-                Print141();
+                // Each copy is printed before the next open.
+                if (!await Print141())
+                    return false;
             }
             await DisplayDialog(new List<FormsButton>() { new FormsButton("Chiudi") });
             return true;

@@ -192,7 +192,7 @@ namespace BrivoTia.UWP.Print
                         BorderThickness = new Thickness(1d, 1d, 1d, 1d)
                     };
                     imPV = new Paragraph();
-                    run = new Run { FontSize = 4 };
+                    run = new Run { FontSize = 8 };
                     run.Text = "costi accessori:\r";
                     run.FontWeight = FontWeights.Normal;
                     imPV.Inlines.Add(run);

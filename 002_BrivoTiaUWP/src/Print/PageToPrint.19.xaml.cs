@@ -179,7 +179,7 @@ namespace BrivoTia.UWP.Print
                 Background = sfondo,
                 BorderBrush = colorebold,
                 BorderThickness =
-                    new Windows.UI.Xaml.Thickness(1, 1, 0, 1)
+                    new Windows.UI.Xaml.Thickness(1, 1, 1, 1)
             };
             gridpag.Children.Add(b5);
             Grid.SetColumn(b5, 2);

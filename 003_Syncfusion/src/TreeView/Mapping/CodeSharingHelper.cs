@@ -148,7 +148,7 @@ namespace Syncfusion.TreeView.Mapping
             label.Text = textBlock.Text;
             label.TextWrapping = TextWrapping.Wrap;
             label.FontSize = textBlock.FontSize;
-            label.FontFamily = new FontFamily(textBlock.FontFamily.ToString());
+            label.FontFamily = new FontFamily(textBlock.FontFamily.Source);
 
             // The label is measured inside a detached Border so it can be laid out without
             // entering the visual tree.

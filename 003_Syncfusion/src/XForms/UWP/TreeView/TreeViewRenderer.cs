@@ -344,9 +344,9 @@ namespace Syncfusion.XForms.UWP.TreeView
 
         protected override void UpdateExpanderView(Windows.UI.Xaml.FrameworkElement view, TreeViewItemInfoBase itemInfo)
         {
-            // Only nodes with children rebind a templated expander; leaf nodes keep their current
-            // context.
-            if (itemInfo.TreeView.FormsTreeView.ExpanderTemplate != null && itemInfo.Node.HasChildNodes)
+            // Every node rebinds a templated expander, so a row recycled for a leaf node does not
+            // keep the previous node's context.
+            if (itemInfo.TreeView.FormsTreeView.ExpanderTemplate != null)
             {
                 IVisualElementRenderer viewExpanderButtonRenderer = view as IVisualElementRenderer;
                 if (viewExpanderButtonRenderer != null)
