@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
 using BrivoTia;
+using BrivoTia.Converters;
 using BrivoTia.Models;
+using BrivoTia.Models.Documenti;
 using Xunit;
 
 namespace BrivoTia.Tests
@@ -50,6 +54,48 @@ namespace BrivoTia.Tests
             Assert.Equal("DDT", "DDT".SplitCamelCase());
 
             Assert.Equal("S, M, L", StringExtensions.Lista(new List<string> { "S", "M", "L" }));
+        }
+
+        [Fact]
+        public void AmountsAreReadBackInTheCurrentCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                var converter = new CurrencyConverter();
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Assert.Equal(12.50m, converter.ConvertBack("$12.50", typeof(decimal), null, CultureInfo.CurrentCulture));
+                CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+                Assert.Equal(12.50m, converter.ConvertBack("12.50", typeof(decimal), null, CultureInfo.CurrentCulture));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AnArrivalKeepsItsLotIds()
+        {
+            var arrivo = new Arrivo();
+            var lotto = new Lotto { Id = "L1" };
+            arrivo.Lotti = new ObservableCollection<Lotto> { lotto };
+            Assert.Equal(new[] { "L1" }, arrivo.IdLotti);
+            arrivo.Lotti.Add(new Lotto { Id = "L2" });
+            Assert.Equal(new[] { "L1", "L2" }, arrivo.IdLotti);
+
+            arrivo = new Arrivo();
+            Assert.Empty(arrivo.Lotti);
+            arrivo.IdLotti = new List<string> { "L3" };
+            Assert.Equal(new[] { "L3" }, arrivo.IdLotti);
+        }
+
+        [Fact]
+        public void ADocumentWithoutCustomerHasAnEmptyText()
+        {
+            var doc = new DocumentoUscita();
+            Assert.Equal("", doc.Text);
+            Assert.Null(doc.Titolo1);
         }
     }
 }

@@ -68,6 +68,20 @@ namespace BrivoTia.Tests
         }
 
         [Fact]
+        public void LoadingTheLatestIntoAnEmptyListLoadsAllAndEnds()
+        {
+            Loop.Attach();
+            var fresh = new ImpostazioniViewModel();
+            fresh.InitAsync();
+            Assert.True(Loop.RunUntil(() => fresh.DataStore.IsInit));
+            Loop.RunUntilIdle();
+            Detach<Impostazione>(fresh, "Impostazione");
+            fresh.LoadLastItemsCommand.Execute(null);
+            Assert.True(Loop.RunUntil(() => fresh.LoadComplete && !fresh.IsBusy));
+            Assert.Equal(AppManager.Impostazioni.Items.Count, fresh.Items.Count);
+        }
+
+        [Fact]
         public void SettingsRoundTripAndSurviveAReload()
         {
             Loop.Attach();

@@ -108,6 +108,51 @@ namespace BrivoTia.Tests
             WaitFor<DocumentoUscita>("PostDeleteDocUscita", () => ((IButtonController)elimina).SendClicked());
             Assert.DoesNotContain(doc, AppManager.DDTUscita.ItemsFiltered[(int)CausaleDocumentoUscita.Fattura]);
             Assert.Null(Wait(AppManager.DDTUscita.GetItemAsync(doc.Id)));
+
+            var merce = new DocumentoUscita { Id = Guid.NewGuid().ToString(), Causale = CausaleDocumentoUscita.Fattura, Data = DateTime.Today, Cliente = new Cliente { Nome = "Hotel Monte" } };
+            merce.Numero = AppManager.DDTUscita.GetNextNumeroDocumento(merce.Causale, merce.Data.Year);
+            WaitFor<DocumentoUscita>("PostAddDocUscita", () => AppManager.DDTUscita.SalvaDocumento(merce));
+            var servizi = new DocUscitaPage(CausaleDocumentoUscita.Fattura, true);
+            App.Application.MainPage.Navigation.PushAsync(servizi);
+            Find<SearchBar>(servizi, b => true).Text = "hotel";
+            Find<SearchBar>(servizi, b => true).Text = "";
+            Assert.DoesNotContain(merce, Find<ListView>(servizi, l => true).ItemsSource.Cast<DocumentoUscita>());
+        }
+
+        [Fact]
+        public void AReceiptThatCannotReachThePrinterIsReportedAndLeftToDo()
+        {
+            Loop.Attach();
+            AppManager.Impostazioni.SalvaImpostazione("PRINTER_IP", "127.0.0.1");
+            var doc = new DocumentoUscita { Id = Guid.NewGuid().ToString(), Causale = CausaleDocumentoUscita.Ricevuta, Data = DateTime.Today,
+                Cliente = new Cliente { Id = Guid.NewGuid().ToString(), Nome = "Banco" } };
+            doc.Numero = AppManager.DDTUscita.GetNextNumeroDocumento(doc.Causale, doc.Data.Year);
+            WaitFor<DocumentoUscita>("PostAddDocUscita", () => AppManager.DDTUscita.SalvaDocumento(doc));
+
+            var ricevute = App.Open<DocUscitaPage>("Documenti");
+            int errori = Errors.Count, eccezioni = Loop.Errors.Count;
+            ((IButtonController)Find<Button>(Row(ricevute, doc), b => (b.ImageSource as FileImageSource)?.File == "scontrino.png")).SendClicked();
+            Assert.True(Loop.RunUntil(() => Errors.Count > errori));
+            Assert.IsType<System.Net.Sockets.SocketException>(Errors.Last());
+            // The printer's refusal is this test's own, not a fault for the tests that follow.
+            Errors.RemoveRange(errori, Errors.Count - errori);
+            Assert.Equal(eccezioni, Loop.Errors.Count);
+            Assert.False(doc.ScontrinoFatto);
+        }
+
+        [Fact]
+        public void ALineThatNoWeighingHoldsOpensNoWeighing()
+        {
+            Loop.Attach();
+            var doc = new DocumentoUscita { Id = Guid.NewGuid().ToString(), Causale = CausaleDocumentoUscita.DDT, Data = DateTime.Today, Cliente = new Cliente { Nome = "Bar Sole" } };
+            doc.LottiOrdinati.Add(new LottoOrdinato { Id = Guid.NewGuid().ToString(), Lotto = new Lotto { Id = Guid.NewGuid().ToString(), CodiceIVA = Iva(22) }, NumeroColli = 1 });
+            var page = new NewDocUscitaPage(doc);
+            App.Application.MainPage.Navigation.PushAsync(page);
+            Assert.Same(page, App.Current);
+            int eccezioni = Loop.Errors.Count;
+            Find<ListView>(page, l => true).SelectedItem = doc.LottiOrdinati[0];
+            Assert.Same(page, App.Current);
+            Assert.Equal(eccezioni, Loop.Errors.Count);
         }
 
         [Fact]

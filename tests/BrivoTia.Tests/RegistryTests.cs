@@ -98,6 +98,28 @@ namespace BrivoTia.Tests
             DeleteFromList("Clienti", cliente);
         }
 
+        private System.Collections.Generic.List<T> Listed<T>(Page page)
+        {
+            App.Application.MainPage.Navigation.PushAsync(page);
+            Assert.Same(page, App.Current);
+            return Find<ListView>(page, l => true).ItemsSource.Cast<T>().ToList();
+        }
+
+        [Fact]
+        public void OnlyActiveSuppliersAndCustomersCanBePicked()
+        {
+            Loop.Attach();
+            var fornitore = new Fornitore { Id = Guid.NewGuid().ToString(), Codice = AppManager.Fornitori.GetNextCode(), Nome = "Fornitore cessato", Disabilitato = true };
+            SendAndWait(fornitore, "AddFornitore");
+            var cliente = new Cliente { Id = Guid.NewGuid().ToString(), Codice = AppManager.Clienti.GetNextCode(), Nome = "Cliente cessato", Disabilitato = true };
+            SendAndWait(cliente, "AddCliente");
+
+            Assert.DoesNotContain(fornitore, Listed<Fornitore>(new FornitoriPage(true)));
+            Assert.Contains(fornitore, Listed<Fornitore>(new FornitoriPage()));
+            Assert.DoesNotContain(cliente, Listed<Cliente>(new ClientiPage(true)));
+            Assert.Contains(cliente, Listed<Cliente>(new ClientiPage()));
+        }
+
         [Fact]
         public void CarrierIsAddedAndDeletedFromItsPages()
         {

@@ -72,6 +72,7 @@ namespace BrivoTia.Tests
             Assert.Equal(4, gruppo.PezziResidui);
 
             var situazione = App.Open<MagazzinoPage>("Magazzino");
+            Assert.Contains("CARICO", ((System.Collections.Generic.IEnumerable<Util.GruppoLotti>)Find<ListView>(situazione, l => true).ItemsSource).Select(g => g.CodiceArticolo));
             Find<ListView>(situazione, l => true).SelectedItem = gruppo;
             var scheda = Assert.IsType<StockListPage>(App.Current);
             Assert.Equal(lotto.Id, Assert.Single(scheda.Items).Lotto.Id);
@@ -99,6 +100,19 @@ namespace BrivoTia.Tests
         }
 
         [Fact]
+        public void AnUnloadThatReturnsToTheSupplierNamesTheSupplier()
+        {
+            Loop.Attach();
+            var fornitore = Fornitore();
+            AppManager.Pesata = null;
+            var page = App.Open<ScaricoPage>("Scarico");
+            page.Pesata.IdCliente = fornitore.Id;
+            Find<Picker>(page, p => p.Items.Count == Enum.GetValues(typeof(CausalePesata)).Length).SelectedIndex = (int)CausalePesata.ResoAlFornitore;
+            Assert.NotNull(Find<Label>(page, l => l.Text == fornitore.Nome));
+            AppManager.Pesata = null;
+        }
+
+        [Fact]
         public void InternalNumbersFollowOnePerYear()
         {
             Loop.Attach();
@@ -113,12 +127,13 @@ namespace BrivoTia.Tests
             return p;
         }
 
-        private static void Lotto(Prodotto articolo, string taglia, int pezzi)
+        private static Lotto Lotto(Prodotto articolo, string taglia, int pezzi)
         {
             var lotto = new Lotto { Id = Guid.NewGuid().ToString(), CodiceArticolo = articolo.Codice, DataCreazione = DateTime.Today, Quanto = pezzi, Colli = pezzi,
                 Descrizione = taglia == null ? null : articolo.Variazioni.Single(v => v.attributes.Any(a => a.option == taglia)).description };
             SendAndWait(lotto, "AddLotto");
             Assert.True(Loop.RunUntil(() => AppManager.Magazzino.Items.Any(s => s.Lotto.Id == lotto.Id)));
+            return lotto;
         }
 
         private System.Collections.Generic.List<Lotto> Giacenza(string codice)
@@ -142,6 +157,36 @@ namespace BrivoTia.Tests
             Assert.Equal(new[] { 0, 3 }, Giacenza("TSH01").Select(o => o.Quanto));
             Assert.Equal(new[] { 4, 0 }, Giacenza("FEL02").Select(o => o.Quanto));
             Assert.Equal(2, Assert.Single(Giacenza("SEMPLICE01")).Quanto);
+        }
+
+        [Fact]
+        public void AWeighingLeavesTheShopTheStockOfEveryLiveLot()
+        {
+            Loop.Attach();
+            var articolo = Articolo("DUELOTTI");
+            int id = articolo.WooProduct.id.Value;
+            var primo = Lotto(articolo, null, 3);
+            Lotto(articolo, null, 4);
+            Assert.True(Loop.RunUntil(() => (int?)App.Shop($"products/{id}")["stock_quantity"] == 7));
+
+            var pesata = new Pesata { Id = Guid.NewGuid().ToString(), Data = DateTime.Today, Causale = CausalePesata.Vendita };
+            pesata.Lotti.Add(new LottoOrdinato { Id = Guid.NewGuid().ToString(), Lotto = primo, NumeroColli = 1 });
+            MessagingCenter.Send(pesata, "AddPesata");
+            Assert.True(Loop.RunUntil(() => AppManager.Magazzino.Items.Single(s => s.Lotto.Id == primo.Id).Scarichi.Count == 1));
+            Assert.True(Loop.RunUntil(() => (int?)App.Shop($"products/{id}")["stock_quantity"] == 6));
+        }
+
+        [Fact]
+        public void TheStockSearchPageListsWhatItsRefreshBrings()
+        {
+            Loop.Attach();
+            var page = new StockSearchPage(new System.Collections.Generic.List<Stock>());
+            App.Application.MainPage.Navigation.PushAsync(page);
+            Assert.Same(page, App.Current);
+            var lotto = Lotto(Articolo("RICERCA"), null, 2);
+            Assert.DoesNotContain(page.Items, s => s.Lotto.Id == lotto.Id);
+            App.Tap("Aggiorna");
+            Assert.True(Loop.RunUntil(() => page.Items.Any(s => s.Lotto.Id == lotto.Id)));
         }
 
         [Fact]
