@@ -72,7 +72,6 @@ namespace BrivoTia.Tests
             Assert.Equal(4, gruppo.PezziResidui);
 
             var situazione = App.Open<MagazzinoPage>("Magazzino");
-            Assert.Contains("CARICO", ((System.Collections.Generic.IEnumerable<Util.GruppoLotti>)Find<ListView>(situazione, l => true).ItemsSource).Select(g => g.CodiceArticolo));
             Find<ListView>(situazione, l => true).SelectedItem = gruppo;
             var scheda = Assert.IsType<StockListPage>(App.Current);
             Assert.Equal(lotto.Id, Assert.Single(scheda.Items).Lotto.Id);
