@@ -570,6 +570,8 @@ namespace BrivoTia
                 wc = new WCObject(rest);
                 var parms = new Dictionary<string, string>();
                 parms.Add("status", "processing");
+                // The shop hands out ten orders a page unless asked for more; 100 is its most.
+                parms.Add("per_page", "100");
                 var ordini = await wc.Order.GetAll(parms);
                 foreach (var ordine in ordini)
                 {

@@ -71,6 +71,7 @@ namespace BrivoTia.Tests
             var tabs = (TabbedPage)App.Open<DocUscitaPage>("Documenti").Parent;
             tabs.CurrentPage = tabs.Children[1];
             Find<ListView>(App.Current, l => true).SelectedItem = doc;
+            Assert.True(Loop.RunUntil(() => App.Current is NewDocUscitaPage));
             Assert.Equal(doc.Id, Assert.IsType<NewDocUscitaPage>(App.Current).Item.Id);
             WaitFor<DocumentoUscita>("PostEditDocUscita", () => App.Tap("Salva"));
             Assert.Equal(doc.Numero, Wait(AppManager.DDTUscita.GetItemAsync(doc.Id)).Numero);

@@ -93,7 +93,7 @@ namespace BrivoTia.Tests
             var quantita = Find<Entry>(page, e => e.Keyboard == Keyboard.Numeric);
             quantita.Text = "2";
             App.Tap("Salva");
-            Loop.RunUntilIdle();
+            Assert.True(Loop.RunUntil(() => AppManager.Magazzino.GetBarcode(lotto.Codice).Scarichi.Count > 0));
             var stock = AppManager.Magazzino.GetBarcode(lotto.Codice);
             Assert.Equal(CausalePesata.ResoAlFornitore, Assert.Single(stock.Scarichi).Causale);
         }
