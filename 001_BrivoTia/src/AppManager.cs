@@ -47,7 +47,7 @@ namespace BrivoTia
         private static WCObject wc = null;
         private static int[] _variations = new int[] { 2, 3, 15, 17, 21, 22, 23, 24, 25, 26 };
         public static string BRAND_KEYWORD = "product_brand";
-        public static List<ProductAttribute> AllAtributes { get; set; }
+        public static List<ProductAttribute> AllAttributes { get; set; }
         public static List<ProductCategory> AllCategory { get; set; }
         public static Dictionary<int, List<ProductAttributeTerm>> AllTerms { get; set; }
         public static List<Brand> AllBrand { get; set; }
@@ -385,11 +385,11 @@ namespace BrivoTia
                 else
                 {
                     // Sistema gli attributi per le varainti
-                    foreach (var atonico in attri_go)
-                        atonico.variation = false;
+                    foreach (var attributo in attri_go)
+                        attributo.variation = false;
                     woopro.type = "variable";
 
-                    var dizio = new List<List<VariationAttribute>>();
+                    var combinazioni = new List<List<VariationAttribute>>();
                     foreach (var att in varzones)
                     {
                         // Sistema gli attributi per le varainti
@@ -398,28 +398,28 @@ namespace BrivoTia
                         // [Red, Blue] give [S,Red], [S,Blue], [M,Red] and [M,Blue]. If a later
                         // attribute has no options, the result is empty. If the first one has
                         // none, the next attribute starts the list afresh.
-                        if (dizio.Count == 0)
+                        if (combinazioni.Count == 0)
                         {
-                            foreach (var opi in att.options)
+                            foreach (var opzione in att.options)
                             {
-                                var love = new List<VariationAttribute>();
-                                love.Add(new VariationAttribute() { name = att.name, option = opi, id = att.id });
-                                dizio.Add(love);
+                                var combinazione = new List<VariationAttribute>();
+                                combinazione.Add(new VariationAttribute() { name = att.name, option = opzione, id = att.id });
+                                combinazioni.Add(combinazione);
                             }
                         }
                         else
                         {
-                            var gioco = dizio;
-                            dizio = new List<List<VariationAttribute>>();
-                            foreach (var lis in gioco)
+                            var precedenti = combinazioni;
+                            combinazioni = new List<List<VariationAttribute>>();
+                            foreach (var prefisso in precedenti)
                             {
-                                foreach (var opi in att.options)
+                                foreach (var opzione in att.options)
                                 {
                                     // Each combination gets its own copy of the prefix; appending
-                                    // to lis directly would make the combinations share one list.
-                                    var love = new List<VariationAttribute>(lis);
-                                    love.Add(new VariationAttribute() { name = att.name, option = opi, id = att.id });
-                                    dizio.Add(love);
+                                    // to prefisso directly would make the combinations share one list.
+                                    var combinazione = new List<VariationAttribute>(prefisso);
+                                    combinazione.Add(new VariationAttribute() { name = att.name, option = opzione, id = att.id });
+                                    combinazioni.Add(combinazione);
                                 }
                             }
                         }
@@ -427,13 +427,13 @@ namespace BrivoTia
                     // Non-variation attributes are attached to every variation, each as a single
                     // option built by StringExtensions.Lista from all its options.
                     var attrivar = new List<VariationAttribute>();
-                    foreach (var atos in attri_go)
+                    foreach (var attributo in attri_go)
                     {
                         attrivar.Add(new VariationAttribute()
                         {
-                            id = atos.id,
-                            name = atos.name,
-                            option = StringExtensions.Lista(atos.options)
+                            id = attributo.id,
+                            name = attributo.name,
+                            option = StringExtensions.Lista(attributo.options)
                         });
                     }
 
@@ -444,26 +444,26 @@ namespace BrivoTia
 
                         // Add returns the server's copy. The local prices are put back because new
                         // variations take regular_price and sale_price from woopro further down.
-                        var oldo = woopro;
+                        var locale = woopro;
                         woopro = await wc.Product.Add(woopro);
-                        woopro.regular_price = oldo.regular_price;
-                        woopro.sale_price = oldo.sale_price;
+                        woopro.regular_price = locale.regular_price;
+                        woopro.sale_price = locale.sale_price;
                     }
                     else
                         varias = await wc.Product.Variations.GetAll(woopro.id);
                     variazioni = new List<Variation>();
                     woopro.variations = new List<int>();
 
-                    foreach (var ll in dizio)
+                    foreach (var combinazione in combinazioni)
                     {
                         // faccio desc
-                        string desco = "";
-                        foreach (var zot in ll)
-                            desco += zot.name + ":" + zot.option + " ";
+                        string descrizione = "";
+                        foreach (var attributo in combinazione)
+                            descrizione += attributo.name + ":" + attributo.option + " ";
 
-                        var pippo = new List<VariationAttribute>();
-                        pippo.AddRange(attrivar);
-                        pippo.AddRange(ll);
+                        var attributi = new List<VariationAttribute>();
+                        attributi.AddRange(attrivar);
+                        attributi.AddRange(combinazione);
                         if (woovar == null)
                             woovar = new List<Variation>();
 
@@ -471,52 +471,52 @@ namespace BrivoTia
                         // A variation passed in by the caller is matched when its description,
                         // after Strip(), equals the key. It is updated if the server still has
                         // that id, otherwise re-added with its id cleared.
-                        var esiste = woovar.Find(o => o.description.Strip() == desco);
+                        var esiste = woovar.Find(o => o.description.Strip() == descrizione);
                         if (esiste != null)
                         {
-                            var gals = varias.FirstOrDefault(o => o.id == esiste.id);
-                            if (gals != null)
+                            var variazione = varias.FirstOrDefault(o => o.id == esiste.id);
+                            if (variazione != null)
                             {
-                                gals.sku = esiste.sku;
-                                gals.sale_price = esiste.sale_price;
-                                gals.regular_price = esiste.regular_price;
-                                gals.image = esiste.image;
-                                gals.backorders_allowed = woopro.backorders_allowed;
-                                if (gals.backorders_allowed == true)
-                                    gals.backorders = "notify";
+                                variazione.sku = esiste.sku;
+                                variazione.sale_price = esiste.sale_price;
+                                variazione.regular_price = esiste.regular_price;
+                                variazione.image = esiste.image;
+                                variazione.backorders_allowed = woopro.backorders_allowed;
+                                if (variazione.backorders_allowed == true)
+                                    variazione.backorders = "notify";
                                 else
-                                    gals.backorders = "no";
-                                gals.attributes = pippo;
-                                var vr = await wc.Product.Variations.Update(esiste.id.Value, gals, woopro.id.Value);
+                                    variazione.backorders = "no";
+                                variazione.attributes = attributi;
+                                var vr = await wc.Product.Variations.Update(esiste.id.Value, variazione, woopro.id.Value);
                             }
                             else
                             {
                                 esiste.id = null;
-                                gals = await wc.Product.Variations.Add(esiste, woopro.id.Value);
+                                variazione = await wc.Product.Variations.Add(esiste, woopro.id.Value);
                             }
-                            woopro.variations.Add(gals.id.Value);
-                            variazioni.Add(gals);
+                            woopro.variations.Add(variazione.id.Value);
+                            variazioni.Add(variazione);
                         }
                         else
                         {
-                            var var1 = new Variation()
+                            var nuova = new Variation()
                             {
                                 regular_price = woopro.regular_price,
                                 sale_price = woopro.sale_price,
-                                attributes = pippo,
+                                attributes = attributi,
                                 manage_stock = true,
                                 backorders_allowed = woopro.backorders_allowed,
                                 backorders = woopro.backorders,
-                                description = desco
+                                description = descrizione
                             };
-                            if (var1.backorders_allowed == true)
-                                var1.backorders = "notify";
+                            if (nuova.backorders_allowed == true)
+                                nuova.backorders = "notify";
                             else
-                                var1.backorders = "no";
+                                nuova.backorders = "no";
                             // A combination with no match becomes a new variation with the
                             // product's prices. The sku and image are cleared, and a missing sale
                             // price is filled from the regular price, in the returned copy only.
-                            var vr = await wc.Product.Variations.Add(var1, woopro.id.Value);
+                            var vr = await wc.Product.Variations.Add(nuova, woopro.id.Value);
                             vr.sku = null;
                             vr.image = null;
                             if (!vr.sale_price.HasValue)
@@ -527,11 +527,11 @@ namespace BrivoTia
                         // Server variations whose description matches this combination are removed
                         // from varias. This must run before the loop below, which deletes whatever
                         // is left.
-                        varias.RemoveAll(o => o.description.Strip() == desco);
+                        varias.RemoveAll(o => o.description.Strip() == descrizione);
                     }
 
-                    foreach (var vario in varias)
-                        await wc.Product.Variations.Delete(vario.id.Value, woopro.id.Value, false);
+                    foreach (var residua in varias)
+                        await wc.Product.Variations.Delete(residua.id.Value, woopro.id.Value, false);
 
                     // The final update sends variations in combination order, holding only ids
                     // created or updated in this run.
@@ -541,14 +541,14 @@ namespace BrivoTia
             }
             catch (Exception ee) when (ee.HResult == -2146233076)
             {
-                var prque = await wc.Product.Get(woopro.id.Value);
-                prque.description = woopro.description;
-                prque.short_description = woopro.short_description;
-                prque.name = woopro.name;
-                prque.variations = woopro.variations;
-                prque.categories = woopro.categories;
-                prque.attributes = woopro.attributes;
-                var result = await wc.Product.Update(woopro.id.Value, prque);
+                var prodotto = await wc.Product.Get(woopro.id.Value);
+                prodotto.description = woopro.description;
+                prodotto.short_description = woopro.short_description;
+                prodotto.name = woopro.name;
+                prodotto.variations = woopro.variations;
+                prodotto.categories = woopro.categories;
+                prodotto.attributes = woopro.attributes;
+                var result = await wc.Product.Update(woopro.id.Value, prodotto);
                 return (result, variazioni);
             }
             catch (Exception ee)
@@ -577,40 +577,38 @@ namespace BrivoTia
                 {
                     // Orders are matched to local ones by WooCommerce id. A new one gets a fresh
                     // Guid and is announced with "AddOrdine".
-                    var oro = Ordini.Items.FirstOrDefault(o => o.WooOrder.id == ordine.id);
-                    if (oro == null)
+                    var esistente = Ordini.Items.FirstOrDefault(o => o.WooOrder.id == ordine.id);
+                    if (esistente == null)
                     {
-                        oro = new Ordine() { Id = Guid.NewGuid().ToString(), WooOrder = ordine };
+                        esistente = new Ordine() { Id = Guid.NewGuid().ToString(), WooOrder = ordine };
                         // The customer record is fetched only for a non-zero customer_id;
                         // otherwise WooCliente stays unset.
                         if (ordine.customer_id.HasValue && ordine.customer_id.Value != 0)
                         {
-                            var wocli = await wc.Customer.Get(ordine.customer_id.Value);
-                            oro.WooCliente = wocli;
+                            esistente.WooCliente = await wc.Customer.Get(ordine.customer_id.Value);
                         }
                         // Messages are sent on the main thread so subscribers run there.
-                        Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(oro, "AddOrdine"));
+                        Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(esistente, "AddOrdine"));
                     }
                     else
                     {
                         // Solo se è cambiato!
-                        if (oro.WooOrder.date_modified != ordine.date_modified)
+                        if (esistente.WooOrder.date_modified != ordine.date_modified)
                         {
                             if (ordine.customer_id.HasValue && ordine.customer_id.Value != 0)
                             {
-                                var wocli = await wc.Customer.Get(ordine.customer_id.Value);
-                                oro.WooCliente = wocli;
+                                esistente.WooCliente = await wc.Customer.Get(ordine.customer_id.Value);
                             }
-                            oro.WooOrder = ordine;
-                            Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(oro, "EditOrdine"));
+                            esistente.WooOrder = ordine;
+                            Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(esistente, "EditOrdine"));
                         }
                     }
                 }
             }
             catch (Exception ee)
             {
-                var erore = new Exception("Errore durante l'aggiornamento degli ordini E-commerce", ee);
-                Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(erore, "Error"));
+                var errore = new Exception("Errore durante l'aggiornamento degli ordini E-commerce", ee);
+                Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(errore, "Error"));
             }
 
             // Always returns true; failures surface only through the "Error" message.
@@ -638,40 +636,40 @@ namespace BrivoTia
                 // Connessione ecommerce
                 int jj = 100;
                 int i = 1;
-                var las = new List<ProductCategory>();
+                var categorie = new List<ProductCategory>();
                 // Keeps paging while a page returns 100 items. For example, 230 categories take
                 // pages of 100, 100 and 30, while exactly 200 need a third, empty request.
                 while (jj >= 100)
                 {
-                    var cato = await wc.Category.GetAll(new Dictionary<string, string>() { { "per_page", "100" }, { "page", i.ToString() } });
-                    jj = cato.Count;
+                    var pagina = await wc.Category.GetAll(new Dictionary<string, string>() { { "per_page", "100" }, { "page", i.ToString() } });
+                    jj = pagina.Count;
                     i++;
-                    las.AddRange(cato);
+                    categorie.AddRange(pagina);
                 }
                 AllCategory.Clear();
-                AllCategory.AddRange(las);
+                AllCategory.AddRange(categorie);
                 // Attributes, and the terms of each attribute, are read from the first page of 100
                 // only.
-                AllAtributes = await wc.Attribute.GetAll(new Dictionary<string, string>() { { "per_page", "100" } });
+                AllAttributes = await wc.Attribute.GetAll(new Dictionary<string, string>() { { "per_page", "100" } });
 
 
-                var varz = new Dictionary<int, List<ProductAttributeTerm>>();
-                foreach (var att in AllAtributes)
+                var terminiAttributi = new Dictionary<int, List<ProductAttributeTerm>>();
+                foreach (var att in AllAttributes)
                 {
                     var termini = await wc.Attribute.Terms.GetAll(att.id, new Dictionary<string, string>() { { "per_page", "100" } });
                     // Add throws on a repeated attribute id, and .Value throws on a missing one.
                     // Either ends the refresh in the catch.
-                    varz.Add(att.id.Value, termini);
+                    terminiAttributi.Add(att.id.Value, termini);
                 }
 
-                AllTerms = varz;
-                BindTreeCategries();
+                AllTerms = terminiAttributi;
+                BindTreeCategories();
                 // cetto per brand
-                var tozzo = await _client.CustomRequest.Get<List<JObject>>("wp/v2/" + AppManager.BRAND_KEYWORD + "?per_page=100");
+                var brands = await _client.CustomRequest.Get<List<JObject>>("wp/v2/" + AppManager.BRAND_KEYWORD + "?per_page=100");
                 AllBrand.Clear();
-                foreach (var bb in tozzo)
+                foreach (var brand in brands)
                 {
-                    AllBrand.Add(new Brand() { Name = bb.Value<string>("name"), Id = bb.Value<int>("id") });
+                    AllBrand.Add(new Brand() { Name = brand.Value<string>("name"), Id = brand.Value<int>("id") });
                 }
 
                 // Not awaited; the cache is written in the background and its failures do not
@@ -694,48 +692,48 @@ namespace BrivoTia
         /// met before its own turn is created on demand and reused later, so no node is added
         /// twice. A category whose parent is not in AllCategory is left out of the tree.
         /// </summary>
-        private static void BindTreeCategries()
+        private static void BindTreeCategories()
         {
             _categorie.Clear();
             _gamma.Clear();
-            foreach (var catodo in AllCategory)
+            foreach (var categoria in AllCategory)
             {
-                if (catodo.parent > 0)
+                if (categoria.parent > 0)
                 {
-                    var gio = _gamma.Find(o => o.Item.id == catodo.parent);
-                    if (gio == null)
+                    var padre = _gamma.Find(o => o.Item.id == categoria.parent);
+                    if (padre == null)
                     {
-                        var bepy = AllCategory.Find(o => o.id == catodo.parent);
-                        if (bepy == null)
+                        var categoriaPadre = AllCategory.Find(o => o.id == categoria.parent);
+                        if (categoriaPadre == null)
                             continue;
-                        gio = new ItemTreeNode<ProductCategory>(bepy);
-                        _gamma.Add(gio);
+                        padre = new ItemTreeNode<ProductCategory>(categoriaPadre);
+                        _gamma.Add(padre);
                         // A parent created on demand is listed as a root only if it has no parent
                         // itself. Otherwise it is attached when its own entry is processed.
-                        if (gio.Item.parent == 0)
-                            _categorie.Add(gio);
+                        if (padre.Item.parent == 0)
+                            _categorie.Add(padre);
                     }
 
-                    var him = _gamma.Find(o => o.Item.id == catodo.id);
+                    var nodo = _gamma.Find(o => o.Item.id == categoria.id);
 
-                    if (him == null)
+                    if (nodo == null)
                     {
-                        him = new ItemTreeNode<ProductCategory>(catodo);
-                        _gamma.Add(him);
+                        nodo = new ItemTreeNode<ProductCategory>(categoria);
+                        _gamma.Add(nodo);
                     }
-                    gio.SubItems.Add(him);
+                    padre.SubItems.Add(nodo);
                 }
                 else
                 {
 
 
-                    var pop = _gamma.Find(o => o.Item.id == catodo.id);
+                    var nodo = _gamma.Find(o => o.Item.id == categoria.id);
 
-                    if (pop == null)
+                    if (nodo == null)
                     {
-                        pop = new ItemTreeNode<ProductCategory>(catodo);
-                        _gamma.Add(pop);
-                        _categorie.Add(pop);
+                        nodo = new ItemTreeNode<ProductCategory>(categoria);
+                        _gamma.Add(nodo);
+                        _categorie.Add(nodo);
                     }
 
                 }
@@ -788,7 +786,7 @@ namespace BrivoTia
             await store.AddAllAsync(listaItems);
 
             var listaItemsA = new List<AttribItemDB>();
-            foreach (var cati in AllAtributes)
+            foreach (var cati in AllAttributes)
                 listaItemsA.Add(new AttribItemDB() { Attribute = Serializzatore<ProductAttribute>.SerializzaString(cati) }); ;
             LocalDB<AttribItemDB> storeA = new LocalDB<AttribItemDB>(Constants.DatabasePath);
             await storeA.ClearAsync();
@@ -813,14 +811,14 @@ namespace BrivoTia
             {
                 AllCategory.Add(Serializzatore<ProductCategory>.DeserializzaString(cat.Category));
             }
-            BindTreeCategries();
+            BindTreeCategories();
 
-            AllAtributes = new List<ProductAttribute>();
+            AllAttributes = new List<ProductAttribute>();
             LocalDB<AttribItemDB> storeA = new LocalDB<AttribItemDB>(Constants.DatabasePath);
             var listaItemsA = await storeA.GetItemsAsync();
             foreach (var cat in listaItemsA)
             {
-                AllAtributes.Add(Serializzatore<ProductAttribute>.DeserializzaString(cat.Attribute));
+                AllAttributes.Add(Serializzatore<ProductAttribute>.DeserializzaString(cat.Attribute));
             }
 
 
@@ -866,9 +864,9 @@ namespace BrivoTia
 
             // Primary Adapter  ( il default )
             bool remoto = true;
-            var hli = DependencyService.Get<IAdapter>();
-            hli.Init(API_Server);
-            PrimaryAdapter = hli;
+            var adapter = DependencyService.Get<IAdapter>();
+            adapter.Init(API_Server);
+            PrimaryAdapter = adapter;
 
 
 
@@ -1045,10 +1043,10 @@ namespace BrivoTia
             if (op != null)
             {
                 op.IsCompleted = true;
-                var nonche = _operazioni.FindAll(o => o.IsCompleted == false);
+                var incomplete = _operazioni.FindAll(o => o.IsCompleted == false);
                 // Once every recorded operation is completed, the batch counts as committed and
                 // the log is emptied, whatever the nesting count.
-                if (nonche.Count == 0)
+                if (incomplete.Count == 0)
                 {
                     // Commette il lavoro
                     Logger.Log(LogLevel.Debug, "CommitTransaction", idtrans);

@@ -34,8 +34,8 @@ namespace BrivoTia
                 foreach (var lo in doc.LottiOrdinati)
                 {
                     // The archived batch cost takes precedence over the cost carried on the
-                    // ordered batch; the latter is used only when GetItem2 returns null.
-                    Models.Lotto lm = AppManager.Lotti.GetItem2(lo.IdLotto);
+                    // ordered batch; the latter is used only when GetItem returns null.
+                    Models.Lotto lm = AppManager.Lotti.GetItem(lo.IdLotto);
                     if (lm != null)
                         costo += lm.Costo * lo.Netto;
                     else

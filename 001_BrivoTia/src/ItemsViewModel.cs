@@ -52,16 +52,6 @@ namespace BrivoTia
             }
         }
 
-        public T GetItem2(string id)
-        {
-            if (string.IsNullOrEmpty(id))
-                return null;
-
-            var ss = Items.FirstOrDefault(o => o.Id == id);
-            return ss;
-        }
-
-
         public T GetItem(string id)
         {
             if (String.IsNullOrEmpty(id))

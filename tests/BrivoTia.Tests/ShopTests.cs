@@ -29,7 +29,7 @@ namespace BrivoTia.Tests
             {
                 Wait(AppManager.Init_WC().ContinueWith(t => true));
                 Assert.Equal(2, AppManager.AllCategory.Count);
-                Assert.Equal(2, AppManager.AllAtributes.Count);
+                Assert.Equal(2, AppManager.AllAttributes.Count);
                 Assert.Equal(3, AppManager.AllTerms[15].Count);
                 Assert.Equal("Nova", AppManager.AllBrand[0].Name);
             });

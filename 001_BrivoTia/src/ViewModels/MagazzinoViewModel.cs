@@ -77,7 +77,7 @@ namespace BrivoTia.ViewModels
         /// otherwise a new Stock is created. The archive branch returns early so an archived lot is
         /// never re-added as live stock.
         /// </summary>
-        private void CeckLotto(Lotto lotto)
+        private void CheckLotto(Lotto lotto)
         {
             var item = Items.Where(o => o.Lotto.Id == lotto.Id).FirstOrDefault();
             if (item != null)
@@ -127,7 +127,7 @@ namespace BrivoTia.ViewModels
             });
             MessagingCenter.Subscribe<Lotto>(this, "PostEditLotto", (lotto) =>
             {
-                CeckLotto(lotto);
+                CheckLotto(lotto);
                 // Delta for an edit is the new Colli minus the previous Colli, so the online store
                 // only moves by the difference; e.g. Colli 12 with Precedente 10 adds 2.
                 int gg = lotto.Colli - (int)lotto.Precedente;
@@ -135,7 +135,7 @@ namespace BrivoTia.ViewModels
             });
             MessagingCenter.Subscribe<Lotto>(this, "PostAddLotto", (lotto) =>
             {
-                CeckLotto(lotto);
+                CheckLotto(lotto);
                 // A new lot adds all its Colli to the online stock.
                 AggiornaEcom(lotto, lotto.Colli);
             });

@@ -99,12 +99,12 @@ namespace BrivoTia.Views
 
         private async  void Button_Clicked(object sender, EventArgs e)
         {
-            var bb = sender as Button;
+            var button = sender as Button;
             // Each row's button inherits that row's Cliente as its BindingContext.
-            var xx = bb.BindingContext as Cliente;
-            if (xx == null)
+            var cliente = button.BindingContext as Cliente;
+            if (cliente == null)
                 return;
-            await Navigation.PushAsync(new NewClientePage(await AppManager.Clienti.GetItemAsync(xx.Id)));
+            await Navigation.PushAsync(new NewClientePage(await AppManager.Clienti.GetItemAsync(cliente.Id)));
 
             // Manually deselect item.
             ItemsListView.SelectedItem = null;
@@ -112,14 +112,14 @@ namespace BrivoTia.Views
 
         private async void Button_Clicked_1(object sender, EventArgs e)
         {
-            var bb = sender as Button;
-            var xx = bb.BindingContext as Cliente;
-            if (xx == null)
+            var button = sender as Button;
+            var cliente = button.BindingContext as Cliente;
+            if (cliente == null)
                 return;
-            var pp =  await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina","Annulla");
-            if (pp)
+            var conferma =  await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina","Annulla");
+            if (conferma)
             {
-                MessagingCenter.Send<Cliente>(xx, "DeleteCliente");
+                MessagingCenter.Send<Cliente>(cliente, "DeleteCliente");
                 // A filtered source is a separate list that does not follow later changes to
                 // Items: it is rebuilt here and again on ModifyListCliente, once the delete is done.
                 SearchBar_TextChanged(null, null);

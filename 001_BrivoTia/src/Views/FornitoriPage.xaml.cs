@@ -93,21 +93,21 @@ namespace BrivoTia.Views
 
         async void Button_Clicked(object sender, EventArgs e)
         {
-            Button bb = sender as Button;
+            Button button = sender as Button;
             // The button's BindingContext is the supplier of its row.
-            Fornitore xx = bb.BindingContext as Fornitore;
-            if (xx == null)
+            Fornitore fornitore = button.BindingContext as Fornitore;
+            if (fornitore == null)
                 return;
 
-            await Navigation.PushAsync(new NewFornitorePage(await AppManager.Fornitori.GetItemAsync(xx.Id)));
+            await Navigation.PushAsync(new NewFornitorePage(await AppManager.Fornitori.GetItemAsync(fornitore.Id)));
             ItemsListView.SelectedItem = null;
         }
 
         async void Button_Clicked_1(object sender, EventArgs e)
         {
-            Button bb = sender as Button;
-            Fornitore xx = bb.BindingContext as Fornitore;
-            if (xx == null)
+            Button button = sender as Button;
+            Fornitore fornitore = button.BindingContext as Fornitore;
+            if (fornitore == null)
                 return;
 
             var answer = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
@@ -115,7 +115,7 @@ namespace BrivoTia.Views
             {
                 // The deletion is done by whoever subscribes to this message; the list is rebuilt
                 // again when the view model's ModifyListFornitore message tells it is done.
-                MessagingCenter.Send(xx, "DeleteFornitore");
+                MessagingCenter.Send(fornitore, "DeleteFornitore");
                 SearchBar_TextChanged(null, null);
             }
         }

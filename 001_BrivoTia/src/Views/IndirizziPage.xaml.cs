@@ -75,25 +75,25 @@ namespace BrivoTia.Views
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-            Button bb = sender as Button;
-            IndirizzoSpedizione xx = bb.BindingContext as IndirizzoSpedizione;
-            if (xx == null) return;
+            Button button = sender as Button;
+            IndirizzoSpedizione indirizzo = button.BindingContext as IndirizzoSpedizione;
+            if (indirizzo == null) return;
 
-            await Navigation.PushAsync(new NewIndirizzoPage(xx));
+            await Navigation.PushAsync(new NewIndirizzoPage(indirizzo));
 
             ItemsListView.SelectedItem = null;
         }
 
         private async void Button_Clicked_1(object sender, EventArgs e)
         {
-            Button bb = sender as Button;
-            IndirizzoSpedizione xx = bb.BindingContext as IndirizzoSpedizione;
-            if (xx == null) return;
+            Button button = sender as Button;
+            IndirizzoSpedizione indirizzo = button.BindingContext as IndirizzoSpedizione;
+            if (indirizzo == null) return;
 
-            bool pp = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
-            if (pp)
+            bool conferma = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
+            if (conferma)
             {
-                Items.Remove(xx);
+                Items.Remove(indirizzo);
                 MessagingCenter.Send(_cliente, "EditCliente");
             }
         }

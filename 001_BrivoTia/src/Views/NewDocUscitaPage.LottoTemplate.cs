@@ -1,7 +1,4 @@
 using Xamarin.Forms;
-using BrivoTia;
-using Xamarin.Forms.Xaml;
-using BrivoTia.Converters;
 namespace BrivoTia.Views
 {
     public partial class NewDocUscitaPage : ContentPage, ICleanUp
@@ -14,13 +11,11 @@ namespace BrivoTia.Views
         Button infos;
         ListView LottiListView;
 
-        object LoadLottoTemplate() => DataTemplate_LoadData();
-
         /// <summary>
         /// Builds the cell for one document row: a 3×2 grid of labels below a 2-unit accent bar,
         /// bound to the item's Titolo1/2, Dettaglio1/2, Costi1/2 and TextColor.
         /// </summary>
-        private ViewCell DataTemplate_LoadData()
+        private ViewCell LoadLottoTemplate()
         {
   var grid = new Grid();
                 grid.Padding =  10;
@@ -73,18 +68,11 @@ namespace BrivoTia.Views
                 {
                     LineBreakMode =  LineBreakMode.NoWrap
                 };
-                var binding = new Binding();
+                costi1Label.SetBinding(Label.TextProperty, new Binding("Costi1"));
 
-                binding.Path =  "Costi1";
-                costi1Label.SetBinding(Label.TextProperty, binding);
-
-                var binding1 = new Binding();
-
-                binding1.Path =  "TextColor";
                 // The bound TextColor is a local value, so it takes precedence over any colour set
                 // by the dynamic style.
-                costi1Label.SetBinding(Label.TextColorProperty, binding1);
-                costi1Label.LineBreakMode =  LineBreakMode.NoWrap;
+                costi1Label.SetBinding(Label.TextColorProperty, new Binding("TextColor"));
                 costi1Label.SetDynamicResource(VisualElement.StyleProperty, "ListItemTextStyle");
                 costi1Label.FontSize =  13;
                 grid.Children.Add(costi1Label, 2, 0);
@@ -93,11 +81,7 @@ namespace BrivoTia.Views
                 {
                     LineBreakMode = LineBreakMode.NoWrap
                 };
-                var binding2 = new Binding();
-
-                binding2.Path =  "Costi2";
-                costi2Label.SetBinding(Label.TextProperty, binding2);
-                costi2Label.LineBreakMode =  LineBreakMode.NoWrap;
+                costi2Label.SetBinding(Label.TextProperty, new Binding("Costi2"));
                 costi2Label.SetDynamicResource(VisualElement.StyleProperty, "ListItemDetailTextStyle");
                 costi2Label.FontSize =  13;
                 grid.Children.Add(costi2Label, 2, 1);

@@ -67,7 +67,6 @@ namespace BrivoTia.Views
             SfTreeViewCat.CheckBoxMode = CheckBoxMode.Default;
             SfTreeViewCat.ChildPropertyName = "SubItems";
             SfTreeViewCat.SetBinding(SfTreeView.CheckedItemsProperty, "CheckedItems");
-            SfTreeViewCat.ItemTemplate = new DataTemplate(LoadCategoriaItemTemplate);
             grid.Children.Add(SfTreeViewCat, 1, 8);
 
             // Second column: logistics, prices and attributes
@@ -126,8 +125,8 @@ namespace BrivoTia.Views
             SfTreeViewAttrib.CheckBoxMode = CheckBoxMode.Recursive;
             SfTreeViewAttrib.ChildPropertyName = "SubItems";
             SfTreeViewAttrib.SetBinding(SfTreeView.CheckedItemsProperty, "CheckedAttributi");
-            SfTreeViewAttrib.ItemTemplate = new DataTemplate(LoadAttributoItemTemplate);
             grid.Children.Add(SfTreeViewAttrib, 3, 8);
+            SetTreeViewItemTemplates();
 
             Content = grid;
         }

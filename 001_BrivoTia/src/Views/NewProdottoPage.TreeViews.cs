@@ -1,14 +1,6 @@
-using System.Text.Json;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
-using System.Linq.Expressions;
-using WordPressPCL.Models;
 using Syncfusion.XForms.TreeView;
 using Syncfusion.XForms.Buttons;
-using static System.Net.Mime.MediaTypeNames;
-using Xamarin.Forms.Internals;
-using Plugin.FilePicker.Abstractions;
 
 namespace BrivoTia.Views
 {
@@ -16,9 +8,6 @@ namespace BrivoTia.Views
     {
         SfTreeView SfTreeViewCat;
         SfTreeView SfTreeViewAttrib;
-
-        object LoadCategoriaItemTemplate() => CreateCheckBoxCell("Content.Item.name");
-        object LoadAttributoItemTemplate() => CreateCheckBoxCell("Content.Name");
 
         /// <summary>
         /// Each tree builds its rows from the same checkbox cell; only the bound text path differs,

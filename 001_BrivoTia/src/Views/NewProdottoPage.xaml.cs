@@ -36,7 +36,7 @@ namespace BrivoTia.Views
                     Item.Brand = findBrand;
             }
 
-            foreach (ProductAttribute attr in AppManager.AllAtributes)
+            foreach (ProductAttribute attr in AppManager.AllAttributes)
             {
                 ProductAttributeLine findAttr = prodotto.WooProduct.attributes?.Find(o => o.id == attr.id);
                 CheckItem conversion = new CheckItem {Id = attr.id.Value, Name = attr.name };
@@ -100,7 +100,7 @@ namespace BrivoTia.Views
                 SfTreeViewAttrib.CheckedItems = new System.Collections.ObjectModel.ObservableCollection<object>();
                 foreach (var attr in prodotto.WooProduct.attributes)
                 {
-                    // Attributes missing from AllAtributes are skipped. Options are matched to
+                    // Attributes missing from AllAttributes are skipped. Options are matched to
                     // terms by exact name, and unmatched options are left unchecked.
                     var sottoalbero = Attributi.Find(o => o.Id == attr.id);
                     if (sottoalbero == null)
@@ -186,10 +186,10 @@ namespace BrivoTia.Views
                         var attr = Item.WooProduct.attributes.FirstOrDefault(o => o.id == parente.Id);
                         // A term may come before its parent in the checked nodes, or its parent
                         // may not be checked itself. In that case the line is built here from
-                        // AllAtributes. If the attribute is not found there, the term is ignored.
+                        // AllAttributes. If the attribute is not found there, the term is ignored.
                         if (attr == null)
                         {
-                            var exists = AppManager.AllAtributes.Find(o => o.id == parente.Id);
+                            var exists = AppManager.AllAttributes.Find(o => o.id == parente.Id);
                             if (exists != null)
                             {
                                 attr = new ProductAttributeLine() { id = (int)exists.id, name = exists.name, visible = true, options = new List<string>() };

@@ -72,24 +72,24 @@ namespace BrivoTia.Views
 
         async void Button_Clicked(System.Object sender, System.EventArgs e)
         {
-            var bb = sender as Button;
+            var button = sender as Button;
 
-            var xx = bb.BindingContext as Ordine;
-            if (xx == null) return;
+            var ordine = button.BindingContext as Ordine;
+            if (ordine == null) return;
             ItemsListView.SelectedItem = null;
 
         }
 
         async void Button_Clicked_1(System.Object sender, System.EventArgs e)
         {
-            var bb = sender as Button;
+            var button = sender as Button;
 
-            var xx = bb.BindingContext as Ordine;
-            if (xx == null) return;
-            bool pp = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
-            if (pp)
+            var ordine = button.BindingContext as Ordine;
+            if (ordine == null) return;
+            bool conferma = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
+            if (conferma)
             {
-                MessagingCenter.Send(xx, "DeleteOrdine");
+                MessagingCenter.Send(ordine, "DeleteOrdine");
                 // Refilters after sending the delete so a filtered list is rebuilt. An empty
                 // search shows viewModel.Items directly.
                 SearchBar_TextChanged(null, null);

@@ -88,25 +88,25 @@ namespace BrivoTia.Views
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-            var bb = sender as Button;
-            var xx = bb.BindingContext as Prodotto;
-            if (xx == null) return;
+            var button = sender as Button;
+            var prodotto = button.BindingContext as Prodotto;
+            if (prodotto == null) return;
 
-            await Navigation.PushAsync(new NewProdottoPage(await AppManager.Prodotti.GetItemAsync(xx.Id)));
+            await Navigation.PushAsync(new NewProdottoPage(await AppManager.Prodotti.GetItemAsync(prodotto.Id)));
             // Manually deselect item.
             ItemsListView.SelectedItem = null;
         }
 
         private async void Button_Clicked_1(object sender, EventArgs e)
         {
-            var bb = sender as Button;
-            var xx = bb.BindingContext as Prodotto;
-            if (xx == null) return;
+            var button = sender as Button;
+            var prodotto = button.BindingContext as Prodotto;
+            if (prodotto == null) return;
 
-            var b = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
-            if (b)
+            var conferma = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
+            if (conferma)
             {
-                MessagingCenter.Send(xx, "DeleteProdotto");
+                MessagingCenter.Send(prodotto, "DeleteProdotto");
                 // Reruns the filter through the debounce so the deleted item leaves the visible
                 // list too.
                 SearchBar_TextChanged(null, null);

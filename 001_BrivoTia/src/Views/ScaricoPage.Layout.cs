@@ -22,8 +22,8 @@ namespace BrivoTia.Views
         Label dettaglio2;
         Entry prezzo_entry;
         Entry colli_entry;
-        Button tastone;
-        Button tastdue;
+        Button aggiungi_button;
+        Button varie_button;
         ListView LottiListView;
 
         private void InitializeComponent()
@@ -32,13 +32,11 @@ namespace BrivoTia.Views
             var clienteConverter = new ClienteConverter();
             var fornitoreConverter = new FornitoreConverter();
             var currencyConverter = new CurrencyConverter();
-            var resources = new ResourceDictionary();
-            Resources = resources;
-            resources.Add("IntEnum", intEnumConverter);
-            resources.Add("fconv", clienteConverter);
-            resources.Add("foconv", fornitoreConverter);
-            resources.Add("cconv", currencyConverter);
-            Resources = resources;
+            Resources = new ResourceDictionary();
+            Resources.Add("IntEnum", intEnumConverter);
+            Resources.Add("fconv", clienteConverter);
+            Resources.Add("foconv", fornitoreConverter);
+            Resources.Add("cconv", currencyConverter);
 
             var smallLabel = Device.GetNamedSize(NamedSize.Small, typeof(Label));
             var smallEntry = Device.GetNamedSize(NamedSize.Small, typeof(Entry));
@@ -182,12 +180,12 @@ namespace BrivoTia.Views
                 Orientation = StackOrientation.Horizontal,
                 Padding = new Thickness(5)
             };
-            tastone = new Button { Text = "Aggiungi", HorizontalOptions = LayoutOptions.FillAndExpand };
-            tastone.Clicked += Aggiungi_Clicked;
-            pulsanti.Children.Add(tastone);
-            tastdue = new Button { Text = "Aggiungi Varie", HorizontalOptions = LayoutOptions.FillAndExpand };
-            tastdue.Clicked += Aggiungi_Clicked;
-            pulsanti.Children.Add(tastdue);
+            aggiungi_button = new Button { Text = "Aggiungi", HorizontalOptions = LayoutOptions.FillAndExpand };
+            aggiungi_button.Clicked += Aggiungi_Clicked;
+            pulsanti.Children.Add(aggiungi_button);
+            varie_button = new Button { Text = "Aggiungi Varie", HorizontalOptions = LayoutOptions.FillAndExpand };
+            varie_button.Clicked += Aggiungi_Clicked;
+            pulsanti.Children.Add(varie_button);
             dettaglio.Children.Add(pulsanti, 3, 2);
 
             root.Children.Add(dettaglio);
@@ -201,7 +199,7 @@ namespace BrivoTia.Views
             LottiListView.SetBinding(ListView.ItemsSourceProperty, "Pesata.Lotti");
             LottiListView.SetBinding(ListView.RefreshCommandProperty, "LoadItemsCommand");
             LottiListView.SetBinding(ListView.IsRefreshingProperty, "IsBusy", BindingMode.OneWay);
-            LottiListView.ItemTemplate = new DataTemplate(new ik { root = this }.LoadDataTemplate);
+            LottiListView.ItemTemplate = new DataTemplate(new LottoCellTemplate { page = this }.LoadDataTemplate);
             LottiListView.ItemSelected += OnItemSelected;
             root.Children.Add(LottiListView);
 

@@ -1,20 +1,19 @@
 namespace BrivoTia.Views {
     using Xamarin.Forms;
-    using System;
     
     
     public partial class ScaricoPage : Xamarin.Forms.ContentPage {
         
-        private sealed partial class ik {
+        private sealed class LottoCellTemplate {
 
-            internal ScaricoPage root;
+            internal ScaricoPage page;
             
             internal object LoadDataTemplate() {
                 object accent;
                 // The page's own resources are checked first, and the application's "Accent" is
                 // used only when the page has none. Both lookups fail if neither defines it, and
                 // the cast that follows needs a Color.
-                if (!root.Resources.TryGetValue("Accent", out accent))
+                if (!page.Resources.TryGetValue("Accent", out accent))
                     accent = Application.Current.Resources["Accent"];
 
                 var separator = new BoxView {
@@ -61,7 +60,7 @@ namespace BrivoTia.Views {
                 };
                 // Both buttons use the page's handlers, so the handlers have to find the record
                 // from the button's binding context.
-                editButton.Clicked += new EventHandler(root.Button_Clicked);
+                editButton.Clicked += page.Button_Clicked;
                 Grid.SetColumn(editButton, 3);
                 Grid.SetRow(editButton, 0);
                 // A row span of 3 runs past the two defined rows, so the grid adds an extra
@@ -72,7 +71,7 @@ namespace BrivoTia.Views {
                 var deleteButton = new Button {
                     Image = "delete.png"
                 };
-                deleteButton.Clicked += new EventHandler(root.Cancella_Clicked);
+                deleteButton.Clicked += page.Cancella_Clicked;
                 Grid.SetColumn(deleteButton, 4);
                 Grid.SetRow(deleteButton, 0);
                 Grid.SetRowSpan(deleteButton, 3);

@@ -133,8 +133,7 @@ namespace BrivoTia.Views
                     }
                     else
                     {
-                        var aa = AppManager.Magazzino.GetFirstBarcode(testo);
-                        Item = aa;
+                        Item = AppManager.Magazzino.GetFirstBarcode(testo);
                         if (Item != null)
                         {
                             // The found stock and its lot are duplicated before they are edited,
@@ -287,7 +286,7 @@ namespace BrivoTia.Views
             // The miscellaneous button replaces Item with a new placeholder, unless it is saving
             // an edited miscellaneous line. It offers 100 pieces, so counts up to 100 pass the
             // availability check.
-            if (sender==tastdue && editing == null)
+            if (sender==varie_button && editing == null)
             {
                 Item = new Stock()
                 {
@@ -362,10 +361,10 @@ namespace BrivoTia.Views
             OnPropertyChanged(nameof(Pesata));
             OnPropertyChanged("Pesata.Lotti");
 
-            tastone.Text = "Aggiungi";
-            tastdue.Text = "Aggiungi varie";
-            tastone.IsEnabled = true;
-            tastdue.IsEnabled = true;
+            aggiungi_button.Text = "Aggiungi";
+            varie_button.Text = "Aggiungi varie";
+            aggiungi_button.IsEnabled = true;
+            varie_button.IsEnabled = true;
             colli_entry.Text = "1";
             Prezzo = decimal.Zero;
             OnPropertyChanged(nameof(Prezzo));
@@ -417,9 +416,9 @@ namespace BrivoTia.Views
             });
 
             var testo = barcode_entry.Text.ToLower();
-            List<Stock> zippo = AppManager.Magazzino.Filtered(testo);
+            List<Stock> trovati = AppManager.Magazzino.Filtered(testo);
 
-            await Navigation.PushAsync(new StockSearchPage(zippo, true));
+            await Navigation.PushAsync(new StockSearchPage(trovati, true));
         }
 
         private async void Fornitore_Clicked(object sender, EventArgs e)
@@ -444,32 +443,32 @@ namespace BrivoTia.Views
 
         private async void Cancella_Clicked(object sender, EventArgs e)
         {
-            Button bb = sender as Button;
-            LottoOrdinato xx = bb.BindingContext as LottoOrdinato;
-            if (xx == null) return;
+            Button button = sender as Button;
+            LottoOrdinato riga = button.BindingContext as LottoOrdinato;
+            if (riga == null) return;
 
-            bool pp = await DisplayAlert("Rimozione", "Rimuovere l'oggetto selezionato?", "Rimuovi", "Annulla");
-            if (pp)
-                AppManager.Pesata.Lotti.Remove(xx);
+            bool conferma = await DisplayAlert("Rimozione", "Rimuovere l'oggetto selezionato?", "Rimuovi", "Annulla");
+            if (conferma)
+                AppManager.Pesata.Lotti.Remove(riga);
         }
 
         private void Button_Clicked(object sender, EventArgs e)
         {
-            Button bb = sender as Button;
-            LottoOrdinato xx = bb.BindingContext as LottoOrdinato;
-            if (xx == null)
+            Button button = sender as Button;
+            LottoOrdinato riga = button.BindingContext as LottoOrdinato;
+            if (riga == null)
                 return;
 
-            editing = xx.Id;
+            editing = riga.Id;
 
-            barcode_entry.Text = xx.Lotto.BarCode;
+            barcode_entry.Text = riga.Lotto.BarCode;
 
             // A miscellaneous line gets a fresh placeholder stock wrapped around the line's own
             // lot. Only the miscellaneous button stays active, and it turns into "Modifica".
-            if (xx.Lotto.CodiceArticolo == "varie")
+            if (riga.Lotto.CodiceArticolo == "varie")
             {
-                tastdue.Text = "Modifica";
-                tastone.IsEnabled = false;
+                varie_button.Text = "Modifica";
+                aggiungi_button.IsEnabled = false;
                 Item = new Stock()
                 {
                     CodiceArticolo = "varie",
@@ -477,17 +476,17 @@ namespace BrivoTia.Views
                     Id = Guid.NewGuid().ToString(),
                     PesoResiduo = 100,
                 };
-                Item.Lotto = xx.Lotto;
+                Item.Lotto = riga.Lotto;
 
-                colli_entry.Text = string.Format("{0:n0}", xx.NumeroColli);
+                colli_entry.Text = string.Format("{0:n0}", riga.NumeroColli);
 
-                Prezzo = xx.Prezzo;
+                Prezzo = riga.Prezzo;
                 OnPropertyChanged(nameof(Prezzo));
             }
             else
             {
-                tastone.Text = "Modifica";
-                tastdue.IsEnabled = false;
+                aggiungi_button.Text = "Modifica";
+                varie_button.IsEnabled = false;
 
                 // The current Item is kept if one is already loaded, and is looked up by the
                 // line's barcode only when empty. Setting barcode_entry.Text above has usually
@@ -495,24 +494,24 @@ namespace BrivoTia.Views
                 // duplicated, as the lookup does, so the shared lot is not changed below.
                 if (Item == null)
                 {
-                    var iitem = AppManager.Magazzino.GetAllBarcode(xx.Lotto.BarCode);
-                    if (iitem == null)
+                    var stock = AppManager.Magazzino.GetAllBarcode(riga.Lotto.BarCode);
+                    if (stock == null)
                         return;
 
-                    Item = AppManager.Magazzino.Duplica(iitem);
+                    Item = AppManager.Magazzino.Duplica(stock);
                     Item.Lotto = AppManager.Lotti.Duplica(Item.Lotto);
                 }
 
-                colli_entry.Text = string.Format("{0:n0}", xx.NumeroColli);
+                colli_entry.Text = string.Format("{0:n0}", riga.NumeroColli);
 
 
                 // The stock's lot receives the packaging and tare from the edited line, so saving
                 // the line keeps the packaging chosen earlier.
-                Item.Lotto.IdImballo = xx.Lotto.IdImballo;
-                Item.Lotto.CodiceImballo = xx.Lotto.CodiceImballo;
-                Item.Lotto.DescrizioneImballo = xx.Lotto.DescrizioneImballo;
-                Item.Lotto.Tara = xx.Lotto.Tara;
-                Prezzo = xx.Prezzo;
+                Item.Lotto.IdImballo = riga.Lotto.IdImballo;
+                Item.Lotto.CodiceImballo = riga.Lotto.CodiceImballo;
+                Item.Lotto.DescrizioneImballo = riga.Lotto.DescrizioneImballo;
+                Item.Lotto.Tara = riga.Lotto.Tara;
+                Prezzo = riga.Prezzo;
             }
         }
 

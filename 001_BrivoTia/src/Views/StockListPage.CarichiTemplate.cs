@@ -22,62 +22,60 @@ namespace BrivoTia.Views {
             // Auto height lets the row grow when the first label wraps.
             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
-            Label label1 = new Label();
-            label1.SetBinding(Label.TextProperty, new Binding("DataFornitore"));
+            Label dataFornitore = new Label();
+            dataFornitore.SetBinding(Label.TextProperty, new Binding("DataFornitore"));
             // Word wrap here is the only way long dates fit the flexible column; the other labels
             // never wrap and get clipped instead.
-            label1.LineBreakMode = LineBreakMode.WordWrap;
-            Grid.SetColumn(label1, 0);
-            Grid.SetRow(label1, 0);
-            grid.Children.Add(label1);
+            dataFornitore.LineBreakMode = LineBreakMode.WordWrap;
+            Grid.SetColumn(dataFornitore, 0);
+            Grid.SetRow(dataFornitore, 0);
+            grid.Children.Add(dataFornitore);
 
-            Label label2 = new Label();
-            label2.SetBinding(Label.TextProperty, new Binding("Lotto.Quanto"));
-            label2.LineBreakMode = LineBreakMode.NoWrap;
-            Grid.SetColumn(label2, 1);
-            Grid.SetRow(label2, 0);
-            label2.HorizontalTextAlignment = TextAlignment.Center;
-            grid.Children.Add(label2);
+            Label quanto = new Label();
+            quanto.SetBinding(Label.TextProperty, new Binding("Lotto.Quanto"));
+            quanto.LineBreakMode = LineBreakMode.NoWrap;
+            Grid.SetColumn(quanto, 1);
+            Grid.SetRow(quanto, 0);
+            quanto.HorizontalTextAlignment = TextAlignment.Center;
+            grid.Children.Add(quanto);
 
-            Label label3 = new Label();
-            label3.SetBinding(Label.TextProperty, new Binding("Lotto.Colli"));
-            label3.LineBreakMode = LineBreakMode.NoWrap;
-            Grid.SetColumn(label3, 2);
-            Grid.SetRow(label3, 0);
-            label3.HorizontalTextAlignment = TextAlignment.Center;
-            grid.Children.Add(label3);
+            Label colli = new Label();
+            colli.SetBinding(Label.TextProperty, new Binding("Lotto.Colli"));
+            colli.LineBreakMode = LineBreakMode.NoWrap;
+            Grid.SetColumn(colli, 2);
+            Grid.SetRow(colli, 0);
+            colli.HorizontalTextAlignment = TextAlignment.Center;
+            grid.Children.Add(colli);
 
-            Label label4 = new Label();
+            Label variante = new Label();
             // The currency format applies only when the bound value is numeric; otherwise the text
             // shows unformatted.
-            label4.SetBinding(Label.TextProperty, new Binding("Variante", stringFormat: "{0:c}"));
-            label4.LineBreakMode = LineBreakMode.NoWrap;
-            Grid.SetColumn(label4, 3);
-            Grid.SetRow(label4, 0);
-            label4.HorizontalTextAlignment = TextAlignment.Center;
-            grid.Children.Add(label4);
+            variante.SetBinding(Label.TextProperty, new Binding("Variante", stringFormat: "{0:c}"));
+            variante.LineBreakMode = LineBreakMode.NoWrap;
+            Grid.SetColumn(variante, 3);
+            Grid.SetRow(variante, 0);
+            variante.HorizontalTextAlignment = TextAlignment.Center;
+            grid.Children.Add(variante);
 
-            Label label5 = new Label();
+            Label costoLotto = new Label();
             // No format string, so the lot cost shows in its default string form, unlike the price
             // column.
-            label5.SetBinding(Label.TextProperty, new Binding("CostoLotto"));
-            label5.LineBreakMode = LineBreakMode.NoWrap;
-            Grid.SetColumn(label5, 4);
-            Grid.SetRow(label5, 0);
-            label5.HorizontalTextAlignment = TextAlignment.End;
-            grid.Children.Add(label5);
+            costoLotto.SetBinding(Label.TextProperty, new Binding("CostoLotto"));
+            costoLotto.LineBreakMode = LineBreakMode.NoWrap;
+            Grid.SetColumn(costoLotto, 4);
+            Grid.SetRow(costoLotto, 0);
+            costoLotto.HorizontalTextAlignment = TextAlignment.End;
+            grid.Children.Add(costoLotto);
 
-            Label label6 = new Label();
-            label6.SetBinding(Label.TextProperty, new Binding("Lotto.PrezzoConsigliato", stringFormat: "{0:c}"));
-            label6.LineBreakMode = LineBreakMode.NoWrap;
-            Grid.SetColumn(label6, 5);
-            Grid.SetRow(label6, 0);
-            label6.HorizontalTextAlignment = TextAlignment.End;
-            grid.Children.Add(label6);
+            Label prezzoConsigliato = new Label();
+            prezzoConsigliato.SetBinding(Label.TextProperty, new Binding("Lotto.PrezzoConsigliato", stringFormat: "{0:c}"));
+            prezzoConsigliato.LineBreakMode = LineBreakMode.NoWrap;
+            Grid.SetColumn(prezzoConsigliato, 5);
+            Grid.SetRow(prezzoConsigliato, 0);
+            prezzoConsigliato.HorizontalTextAlignment = TextAlignment.End;
+            grid.Children.Add(prezzoConsigliato);
 
-            ViewCell viewcell1 = new ViewCell();
-            viewcell1.View = grid;
-            return viewcell1;
+            return new ViewCell { View = grid };
         }
     }
 }

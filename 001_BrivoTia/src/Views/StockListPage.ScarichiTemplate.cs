@@ -20,7 +20,7 @@ namespace BrivoTia.Views
 
             // The factory runs once per created cell, so each row gets its own grid, labels and
             // divider rather than sharing views.
-            var DataSource = new DataTemplate(() =>
+            return new DataTemplate(() =>
                 {
                     //Create Columns
                     #region columns
@@ -40,12 +40,12 @@ namespace BrivoTia.Views
 
                     // NoWrap keeps every row on a single line; text longer than its fifth is cut
                     // instead of growing the row.
-                    var nomeTaglia = new Label { LineBreakMode = LineBreakMode.NoWrap, };
-                    nomeTaglia.SetBinding(Label.TextProperty, new Binding("DataString"));
-                    nomeTaglia.SetValue(Grid.ColumnProperty, 0);
-                    nomeTaglia.SetValue(Grid.RowProperty, 0);
-                    nomeTaglia.SetValue(Label.HorizontalTextAlignmentProperty, TextAlignment.Center);
-                    columns.Children.Add(nomeTaglia);
+                    var data = new Label { LineBreakMode = LineBreakMode.NoWrap, };
+                    data.SetBinding(Label.TextProperty, new Binding("DataString"));
+                    data.SetValue(Grid.ColumnProperty, 0);
+                    data.SetValue(Grid.RowProperty, 0);
+                    data.SetValue(Label.HorizontalTextAlignmentProperty, TextAlignment.Center);
+                    columns.Children.Add(data);
 
 
                     var pezzi = new Label { LineBreakMode = LineBreakMode.NoWrap };
@@ -77,12 +77,12 @@ namespace BrivoTia.Views
                     columns.Children.Add(importo);
 
 
-                    var Taglialbl = new Label { LineBreakMode = LineBreakMode.NoWrap };
-                    Taglialbl.SetBinding(Label.TextProperty, new Binding("Taglia"));
-                    Taglialbl.SetValue(Grid.ColumnProperty, 4);
-                    Taglialbl.SetValue(Grid.RowProperty, 0);
-                    Taglialbl.SetValue(Label.HorizontalTextAlignmentProperty, TextAlignment.Center);
-                    columns.Children.Add(Taglialbl);
+                    var taglia = new Label { LineBreakMode = LineBreakMode.NoWrap };
+                    taglia.SetBinding(Label.TextProperty, new Binding("Taglia"));
+                    taglia.SetValue(Grid.ColumnProperty, 4);
+                    taglia.SetValue(Grid.RowProperty, 0);
+                    taglia.SetValue(Label.HorizontalTextAlignmentProperty, TextAlignment.Center);
+                    columns.Children.Add(taglia);
 
 
 
@@ -101,8 +101,6 @@ namespace BrivoTia.Views
 
 
             #endregion
-
-            return DataSource;
         }
     }
 }
