@@ -101,12 +101,12 @@ namespace BrivoTia.ViewModels
                 // A new lot inherits list settings from an existing live stock of the same
                 // article, supplier and cost whose list is active, so repeated purchases keep
                 // their pricing.
-                var zz = Items.FirstOrDefault(o => o.InfoListino.AttivoListino && o.CodiceArticolo == lotto.CodiceArticolo && o.Lotto.IdFornitore == lotto.IdFornitore && o.Lotto.Costo == lotto.Costo);
-                if (zz != null)
+                var attivo = Items.FirstOrDefault(o => o.InfoListino.AttivoListino && o.CodiceArticolo == lotto.CodiceArticolo && o.Lotto.IdFornitore == lotto.IdFornitore && o.Lotto.Costo == lotto.Costo);
+                if (attivo != null)
                 {
                     // Cloned so the new stock does not share and overwrite the InfoListino of the
                     // existing one; only the price is then taken from the new lot.
-                    stock.InfoListino = zz.InfoListino.BinaryClone();
+                    stock.InfoListino = attivo.InfoListino.BinaryClone();
                     stock.InfoListino.PrezzoC = stock.Lotto.Prezzo;
                 }
                 MessagingCenter.Send(stock, "AddStock");
@@ -130,8 +130,8 @@ namespace BrivoTia.ViewModels
                 CheckLotto(lotto);
                 // Delta for an edit is the new Colli minus the previous Colli, so the online store
                 // only moves by the difference; e.g. Colli 12 with Precedente 10 adds 2.
-                int gg = lotto.Colli - (int)lotto.Precedente;
-                AggiornaEcom(lotto, gg);
+                int differenza = lotto.Colli - (int)lotto.Precedente;
+                AggiornaEcom(lotto, differenza);
             });
             MessagingCenter.Subscribe<Lotto>(this, "PostAddLotto", (lotto) =>
             {
@@ -162,18 +162,18 @@ namespace BrivoTia.ViewModels
         /// </summary>
         async void AggiornaEcom(Lotto lotto, int quanto)
         {
-            var arto = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == lotto.CodiceArticolo);
-            if (arto != null)
+            var articolo = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == lotto.CodiceArticolo);
+            if (articolo != null)
             {
-                if (arto.WooProduct.type == "variable")
+                if (articolo.WooProduct.type == "variable")
                 {
-                    var ginos = arto.Variazioni.FirstOrDefault(o => o.description == lotto.Descrizione);
-                    if (ginos != null)
-                        await AppManager.ChangeStock(arto.WooProduct.id.Value, quanto, ginos.id.Value);
+                    var variante = articolo.Variazioni.FirstOrDefault(o => o.description == lotto.Descrizione);
+                    if (variante != null)
+                        await AppManager.ChangeStock(articolo.WooProduct.id.Value, quanto, variante.id.Value);
                 }
                 else
                 {
-                    await AppManager.ChangeStock(arto.WooProduct.id.Value, quanto);
+                    await AppManager.ChangeStock(articolo.WooProduct.id.Value, quanto);
                 }
             }
         }
@@ -197,13 +197,13 @@ namespace BrivoTia.ViewModels
             {
                 try
                 {
-                    var arto = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == gruppo.First().CodiceArticolo);
-                    if (arto != null)
+                    var articolo = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == gruppo.First().CodiceArticolo);
+                    if (articolo != null)
                     {
-                        if (arto.WooProduct.type == "variable")
+                        if (articolo.WooProduct.type == "variable")
                         {
                             int toto = 0;
-                            foreach (var varia in arto.Variazioni.ToList())
+                            foreach (var varia in articolo.Variazioni.ToList())
                             {
                                 var filtra = gruppo.Where(o => o.Lotto != null && o.Lotto.Descrizione == varia.description);
                                 // Remaining pieces are loaded Quanto minus unloaded Pezzi; the
@@ -216,8 +216,8 @@ namespace BrivoTia.ViewModels
                                 if (colli < 0)
                                     colli = 0;
                                 if (colli > 20)
-                                    Console.WriteLine(arto.Codice);
-                                await AppManager.SetStock(arto.WooProduct.id.Value, colli, varia.id.Value);
+                                    Console.WriteLine(articolo.Codice);
+                                await AppManager.SetStock(articolo.WooProduct.id.Value, colli, varia.id.Value);
                                 toto += colli;
                                 // Pauses between variation calls and between products to space out
                                 // requests to the online store.
@@ -225,7 +225,7 @@ namespace BrivoTia.ViewModels
                             }
                             // The parent of a variable product gets the sum of the values set on
                             // its variations.
-                            await AppManager.SetStock(arto.WooProduct.id.Value, toto);
+                            await AppManager.SetStock(articolo.WooProduct.id.Value, toto);
                         }
                         else
                         {
@@ -236,7 +236,7 @@ namespace BrivoTia.ViewModels
                                 colli = quanto;
                             if (colli < 0)
                                 colli = 0;
-                            await AppManager.SetStock(arto.WooProduct.id.Value, colli);
+                            await AppManager.SetStock(articolo.WooProduct.id.Value, colli);
                         }
                         await Task.Delay(2000);
                     }
@@ -341,9 +341,9 @@ namespace BrivoTia.ViewModels
                     stock.Scarichi = rea.Scarichi;
                     stock.Lotto = rea.Lotto;
                 }
-                var zz = stock.Scarichi.Where(o => o.IdPesata == pesata.Id).ToList();
-                foreach (var gg in zz)
-                    stock.Scarichi.Remove(gg);
+                var scarichi = stock.Scarichi.Where(o => o.IdPesata == pesata.Id).ToList();
+                foreach (var scarico in scarichi)
+                    stock.Scarichi.Remove(scarico);
             }
             // A weighing with cause Altro only removes its unloads and adds none.
             if (pesata.Causale != CausalePesata.Altro)
@@ -416,22 +416,22 @@ namespace BrivoTia.ViewModels
             {
                 if (lotto.Lotto.CodiceArticolo == "varie")
                     continue;
-                var arto = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == lotto.Lotto.CodiceArticolo);
-                if (arto != null)
+                var articolo = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == lotto.Lotto.CodiceArticolo);
+                if (articolo != null)
                 {
-                    if (arto.WooProduct.type == "variable")
+                    if (articolo.WooProduct.type == "variable")
                     {
-                        var ginos = arto.Variazioni.FirstOrDefault(o => o.description == lotto.Lotto.Descrizione);
+                        var variante = articolo.Variazioni.FirstOrDefault(o => o.description == lotto.Lotto.Descrizione);
                         // Sets the online figure to the ResiduoEcom of every live lot of this
                         // variation; archived lots count as 0.
                         int quanto = Items.Where(o => o.CodiceArticolo == lotto.Lotto.CodiceArticolo && o.Lotto.Descrizione == lotto.Lotto.Descrizione).Sum(o => o.ResiduoEcom);
-                        if (ginos != null)
-                            await AppManager.SetStock(arto.WooProduct.id.Value, quanto, ginos.id.Value);
+                        if (variante != null)
+                            await AppManager.SetStock(articolo.WooProduct.id.Value, quanto, variante.id.Value);
                     }
                     else
                     {
                         int quanto = Items.Where(o => o.CodiceArticolo == lotto.Lotto.CodiceArticolo).Sum(o => o.ResiduoEcom);
-                        await AppManager.SetStock(arto.WooProduct.id.Value, quanto);
+                        await AppManager.SetStock(articolo.WooProduct.id.Value, quanto);
                     }
                 }
             }
@@ -531,12 +531,12 @@ namespace BrivoTia.ViewModels
             var temp = lista.GroupBy(o => o.Lotto.IdFornitore).ToList();
             foreach (var gp in temp)
             {
-                var zz = new StatFornitore
+                var stat = new StatFornitore
                 {
                     IdFornitore = gp.Key
                 };
-                zz.Gruppi = GetStatisticheFornitori(zz.IdFornitore, gp.ToList());
-                ris.Add(zz);
+                stat.Gruppi = GetStatisticheFornitori(stat.IdFornitore, gp.ToList());
+                ris.Add(stat);
             }
             // Suppliers with the most recent load come first.
             var final = ris.OrderByDescending(o => o.UltimoCarico).ToList();
@@ -559,9 +559,9 @@ namespace BrivoTia.ViewModels
             var temp = lista.GroupBy(o => o.CodiceArticolo);
             foreach (var gp in temp)
             {
-                var zz = new GruppoLotti();
-                zz.AddRange(gp);
-                ris.Add(zz);
+                var gruppo = new GruppoLotti();
+                gruppo.AddRange(gp);
+                ris.Add(gruppo);
             }
 
             return ris;
@@ -573,9 +573,9 @@ namespace BrivoTia.ViewModels
             var temp = lb.GroupBy(o => o.CodiceArticolo);
             foreach (var gp in temp)
             {
-                var zz = new GruppoLotti();
-                zz.AddRange(gp);
-                ris.Add(zz);
+                var gruppo = new GruppoLotti();
+                gruppo.AddRange(gp);
+                ris.Add(gruppo);
             }
             return ris;
         }
@@ -589,22 +589,22 @@ namespace BrivoTia.ViewModels
             List<GruppoLotti> ris = new List<GruppoLotti>();
             var fin = dataFin.Date.AddDays(1);
             var ini = dataIni.Date;
-            List<Stock> ssss = null;
+            List<Stock> filtrati = null;
             if (string.IsNullOrEmpty(idfornitore))
-                ssss = Items.Where(o => !o.IsEsaurito && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).OrderBy(o => o.CodiceArticolo).ToList();
+                filtrati = Items.Where(o => !o.IsEsaurito && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).OrderBy(o => o.CodiceArticolo).ToList();
             else
             {
                 if (!cliente)
-                    ssss = Items.Where(o => !o.IsEsaurito && o.Lotto.IdFornitore == idfornitore && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).OrderBy(o => o.CodiceArticolo).ToList();
+                    filtrati = Items.Where(o => !o.IsEsaurito && o.Lotto.IdFornitore == idfornitore && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).OrderBy(o => o.CodiceArticolo).ToList();
                 else
-                    ssss = Items.Where(o => !o.IsEsaurito && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini && o.Scarichi.FirstOrDefault(a => a.IdCliente == idfornitore) != null).OrderBy(o => o.CodiceArticolo).ToList();
+                    filtrati = Items.Where(o => !o.IsEsaurito && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini && o.Scarichi.FirstOrDefault(a => a.IdCliente == idfornitore) != null).OrderBy(o => o.CodiceArticolo).ToList();
             }
-            var temp = ssss.GroupBy(o => o.CodiceArticolo);
+            var temp = filtrati.GroupBy(o => o.CodiceArticolo);
             foreach (var gp in temp)
             {
-                var zz = new GruppoLotti();
-                zz.AddRange(gp);
-                ris.Add(zz);
+                var gruppo = new GruppoLotti();
+                gruppo.AddRange(gp);
+                ris.Add(gruppo);
             }
 
             return ris;
@@ -617,17 +617,17 @@ namespace BrivoTia.ViewModels
             List<GruppoLotti> ris = new List<GruppoLotti>();
             var fin = dataFin.Date.AddDays(1);
             var ini = dataIni.Date;
-            List<Stock> ssss = null;
+            List<Stock> filtrati = null;
             if (idfornitore.Count > 0)
-                ssss = lista.Where(o => !o.IsEsaurito && idfornitore.Contains(o.Lotto.IdFornitore) && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).ToList();
+                filtrati = lista.Where(o => !o.IsEsaurito && idfornitore.Contains(o.Lotto.IdFornitore) && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).ToList();
             else
-                ssss = lista.Where(o => !o.IsEsaurito && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).ToList();
-            var temp = ssss.GroupBy(o => o.CodiceArticolo);
+                filtrati = lista.Where(o => !o.IsEsaurito && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).ToList();
+            var temp = filtrati.GroupBy(o => o.CodiceArticolo);
             foreach (var gp in temp)
             {
-                var zz = new GruppoLotti();
-                zz.AddRange(gp);
-                ris.Add(zz);
+                var gruppo = new GruppoLotti();
+                gruppo.AddRange(gp);
+                ris.Add(gruppo);
             }
 
             return ris;
@@ -640,21 +640,21 @@ namespace BrivoTia.ViewModels
             List<GruppoLotti> ris = new List<GruppoLotti>();
             var fin = dataFin.Date.AddDays(1);
             var ini = dataIni.Date;
-            List<Stock> ssss = null;
+            List<Stock> filtrati = null;
             if (string.IsNullOrEmpty(idfornitore))
-                ssss = lista.Where(o => o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).ToList();
+                filtrati = lista.Where(o => o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).ToList();
             else
-                ssss = lista.Where(o => o.Lotto.IdFornitore == idfornitore && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).ToList();
+                filtrati = lista.Where(o => o.Lotto.IdFornitore == idfornitore && o.Lotto.DataCreazione < fin && o.Lotto.DataCreazione >= ini).ToList();
             if (!string.IsNullOrEmpty(idcliente))
             {
-                ssss = ssss.Where(o => o.Scarichi.FirstOrDefault(a => a.IdCliente == idcliente) != null).ToList();
+                filtrati = filtrati.Where(o => o.Scarichi.FirstOrDefault(a => a.IdCliente == idcliente) != null).ToList();
             }
-            var temp = ssss.GroupBy(o => o.CodiceArticolo);
+            var temp = filtrati.GroupBy(o => o.CodiceArticolo);
             foreach (var gp in temp)
             {
-                var zz = new GruppoLotti();
-                zz.AddRange(gp);
-                ris.Add(zz);
+                var gruppo = new GruppoLotti();
+                gruppo.AddRange(gp);
+                ris.Add(gruppo);
             }
 
             return ris;
@@ -666,9 +666,9 @@ namespace BrivoTia.ViewModels
             var temp = lb.GroupBy(o => o.CodiceArticolo);
             foreach (var gp in temp)
             {
-                var zz = new GruppoLotti();
-                zz.AddRange(gp);
-                ris.Add(zz);
+                var gruppo = new GruppoLotti();
+                gruppo.AddRange(gp);
+                ris.Add(gruppo);
             }
             return ris;
         }

@@ -223,15 +223,15 @@ namespace BrivoTia.Views
                 var listone = ItemsListView.ItemsSource as List<BrivoTia.Util.GruppoLotti>;
                 if (listone == null)
                     return;
-                var giostra = new List<Item> { };
+                var righe = new List<Item> { };
                 foreach (var gruppo in listone.OrderBy(o => o.DescrizioneArticolo).ToList())
                 {
                     if (gruppo.PezziResidui < 1.0m)
                         continue;
 
-                    var ss = gruppo.Where(o => o.PezziResidui > 0);
+                    var disponibili = gruppo.Where(o => o.PezziResidui > 0);
                     var sb = new StringBuilder();
-                    foreach (var variante in ss)
+                    foreach (var variante in disponibili)
                     {
                         sb.Append($"{variante.Variante}, ");
                     }
@@ -240,7 +240,7 @@ namespace BrivoTia.Views
                     if (sb.Length> 0)
                         sb.Remove(sb.Length - 2, 2);
 
-                    var it = new Stock
+                    var riga = new Stock
                     {
                         CodiceArticolo = gruppo[0].CodiceArticolo,
                         Lotto = Serializzatore<Lotto>.BinaryClone(gruppo[0].Lotto),
@@ -248,15 +248,15 @@ namespace BrivoTia.Views
                     };
                     // Remaining pieces are truncated to whole units, e.g. 3.7 prints as 3. Groups
                     // below one piece were skipped above.
-                    it.Lotto.Quanto = (int)gruppo.PezziResidui;
+                    riga.Lotto.Quanto = (int)gruppo.PezziResidui;
                     // Print price is 60% of the price with the 1.22 divisor removed, e.g. 12.20
                     // becomes 0.6 * 12.20 / 1.22 = 6.00. The lot is cloned first so the lot shown
                     // in the list keeps its price.
-                    it.Lotto.Prezzo = 0.6m * it.Lotto.Prezzo / 1.22m;
-                    giostra.Add(it);
+                    riga.Lotto.Prezzo = 0.6m * riga.Lotto.Prezzo / 1.22m;
+                    righe.Add(riga);
                 }
 
-                await DependencyService.Get<IStampa>().Stampa(giostra, "Magazzino", "Al " + DateTime.Now.ToShortDateString(), null, Parent as Page);
+                await DependencyService.Get<IStampa>().Stampa(righe, "Magazzino", "Al " + DateTime.Now.ToShortDateString(), null, Parent as Page);
             }
         }
 
@@ -281,14 +281,14 @@ namespace BrivoTia.Views
             // Clearing the field removes the supplier filter.
             if (testo.Length > 0)
             {
-                var strozzo = privato_entry.Text;
+                var codice = privato_entry.Text;
                 var cerca = privato_entry.Text.ToLower();
                 // Short input is also tried as a customer code left-padded with zeros to 7
                 // characters, e.g. "42" becomes "0000042". Name matching uses the unpadded
                 // lowercase text, and the first supplier matching either way is taken.
-                if (strozzo.Length < 8)
-                    strozzo = strozzo.PadLeft(7, '0');
-                _fornitore = AppManager.Fornitori.Items.FirstOrDefault(o => o.CodiceCliente == strozzo || o.Nome.ToLower().Contains(cerca));
+                if (codice.Length < 8)
+                    codice = codice.PadLeft(7, '0');
+                _fornitore = AppManager.Fornitori.Items.FirstOrDefault(o => o.CodiceCliente == codice || o.Nome.ToLower().Contains(cerca));
 
             }
             else

@@ -87,7 +87,7 @@ namespace BrivoTia.Views
 
         public string InMagazzino { get => _mag; set { _mag = value; OnPropertyChanged("InMagazzino"); } }
 
-        void SetProdotto(Prodotto select, string coce)
+        void SetProdotto(Prodotto select, string codice)
         {
             if (select == null)
             {
@@ -114,11 +114,11 @@ namespace BrivoTia.Views
                     variante.ItemsSource = (System.Collections.IList)select.Variazioni;
                     // A variant whose sku equals the typed text exactly is preselected. Otherwise
                     // the first variant is chosen, and none if the list is empty.
-                    var vaa = select.Variazioni?.FirstOrDefault(o => o.sku == coce);
+                    var variazione = select.Variazioni?.FirstOrDefault(o => o.sku == codice);
 
-                    if (vaa != null)
+                    if (variazione != null)
                     {
-                        variante.SelectedItem = vaa;
+                        variante.SelectedItem = variazione;
                     }
                     else if (select.Variazioni?.Count > 0)
                     {
@@ -128,10 +128,10 @@ namespace BrivoTia.Views
                 else
                 {
                     variante.ItemsSource = (System.Collections.IList)select.Variazioni;
-                    var mag = AppManager.Magazzino.Items.Where(o => o.CodiceArticolo == select.Codice);
+                    var giacenze = AppManager.Magazzino.Items.Where(o => o.CodiceArticolo == select.Codice);
                     // PesoResiduo is summed as shop stock and PezziResidui as online stock. Both
                     // are shown with no decimals.
-                    InMagazzino = $"Disponibilità in negozio: {mag.Sum(o => o.PesoResiduo):n0}\r\n\r\nDisponibili per e-commerce: {mag.Sum(o => o.PezziResidui):n0}";
+                    InMagazzino = $"Disponibilità in negozio: {giacenze.Sum(o => o.PesoResiduo):n0}\r\n\r\nDisponibili per e-commerce: {giacenze.Sum(o => o.PezziResidui):n0}";
 
                 }
                 entry_articolo.TextColor = Color.Green;
@@ -167,10 +167,10 @@ namespace BrivoTia.Views
                 Item.Prezzo = Item.PrezzoConsigliato;
                 if (variante.SelectedItem != null)
                 {
-                    var itemz = (variante.SelectedItem as WooCommerceNET.WooCommerce.v3.Variation);
-                    Item.Descrizione = itemz.description;
+                    var variazione = (variante.SelectedItem as WooCommerceNET.WooCommerce.v3.Variation);
+                    Item.Descrizione = variazione.description;
                     Item.Varieta = "";
-                    foreach (var attri in itemz.attributes)
+                    foreach (var attri in variazione.attributes)
                     {
                         // Only attributes that AppManager marks as variations go into Varieta.
                         // Each is followed by a space, so the text ends with a trailing space.
@@ -212,8 +212,8 @@ namespace BrivoTia.Views
                 }
                 else
                 {
-                    var mag = AppManager.Magazzino.Items.Where(o => o.CodiceArticolo == Item.CodiceArticolo);
-                    InMagazzino = $"Disponibilità in negozio: {mag.Sum(o => o.PesoResiduo):n0}\r\n\r\nDisponibili per e-commerce: {mag.Sum(o => o.PezziResidui):n0}";
+                    var giacenze = AppManager.Magazzino.Items.Where(o => o.CodiceArticolo == Item.CodiceArticolo);
+                    InMagazzino = $"Disponibilità in negozio: {giacenze.Sum(o => o.PesoResiduo):n0}\r\n\r\nDisponibili per e-commerce: {giacenze.Sum(o => o.PezziResidui):n0}";
                 }
                 OnPropertyChanged("InMagazzino");
 
@@ -257,19 +257,19 @@ namespace BrivoTia.Views
 
         private void entry_articolo_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var flex = e.NewTextValue ?? "";
+            var testo = e.NewTextValue ?? "";
             // The match is not case sensitive, since the typed text is upper-cased. Codice and
             // Barcode must equal it, but a variant sku only has to contain it.
-            var strip = flex.ToUpper();
-            if (strip.Length > 0)
+            var codice = testo.ToUpper();
+            if (codice.Length > 0)
             {
-                var item = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == strip
-                || o.Barcode == strip || (o.Variazioni?.FirstOrDefault(a => (a.sku ?? "").ToUpper().Contains(strip)) != null));
-                SetProdotto(item, strip);
+                var item = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == codice
+                || o.Barcode == codice || (o.Variazioni?.FirstOrDefault(a => (a.sku ?? "").ToUpper().Contains(codice)) != null));
+                SetProdotto(item, codice);
             }
             else
             {
-                SetProdotto(null, flex);
+                SetProdotto(null, testo);
             }
 
         }
@@ -281,13 +281,13 @@ namespace BrivoTia.Views
 
         private void Picker_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var entri = variante.SelectedItem as WooCommerceNET.WooCommerce.v3.Variation;
-            if (entri == null)
+            var variazione = variante.SelectedItem as WooCommerceNET.WooCommerce.v3.Variation;
+            if (variazione == null)
                 return;
             // Variants are matched to warehouse batches by their description, with Strip applied
             // to both sides.
-            var mag = AppManager.Magazzino.Items.Where(o => o.CodiceArticolo == Item.CodiceArticolo && o.Lotto.Descrizione.Strip() == entri.description.Strip());
-            InMagazzino = $"Disponibilità in negozio: {mag.Sum(o => o.PesoResiduo):n0}\r\n\r\nDisponibili per e-commerce: {mag.Sum(o => o.PezziResidui):n0}";
+            var giacenze = AppManager.Magazzino.Items.Where(o => o.CodiceArticolo == Item.CodiceArticolo && o.Lotto.Descrizione.Strip() == variazione.description.Strip());
+            InMagazzino = $"Disponibilità in negozio: {giacenze.Sum(o => o.PesoResiduo):n0}\r\n\r\nDisponibili per e-commerce: {giacenze.Sum(o => o.PezziResidui):n0}";
         }
 
         private async void Fornitore_Clicked(object sender, EventArgs e)

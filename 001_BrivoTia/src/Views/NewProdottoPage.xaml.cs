@@ -107,9 +107,9 @@ namespace BrivoTia.Views
                         continue;
                     foreach (string option in attr.options)
                     {
-                        var toadd = sottoalbero.SubItems.FirstOrDefault(o=>o.Name == option);
-                        if (toadd != null)
-                            SfTreeViewAttrib.CheckedItems.Add(toadd);
+                        var termine = sottoalbero.SubItems.FirstOrDefault(o=>o.Name == option);
+                        if (termine != null)
+                            SfTreeViewAttrib.CheckedItems.Add(termine);
                     }
                 }
             }
@@ -216,12 +216,12 @@ namespace BrivoTia.Views
             Item.WooProduct.categories = new List<ProductCategoryLine>();
             foreach (var nodo in SfTreeViewCat.GetCheckedNodes())
             {
-                var catodo = nodo.Content as ItemTreeNode<ProductCategory>;
+                var categoria = nodo.Content as ItemTreeNode<ProductCategory>;
                 Item.WooProduct.categories.Add(new ProductCategoryLine()
                 {
-                    id = catodo.Item.id,
-                    name = catodo.Item.name,
-                    slug = catodo.Item.slug
+                    id = categoria.Item.id,
+                    name = categoria.Item.name,
+                    slug = categoria.Item.slug
                 });
             }
 

@@ -56,8 +56,8 @@ namespace BrivoTia.Views
             if (inesaurimento)
             {
                 // Lists lots not yet used up with 10 or less weight or 10 or less pieces left.
-                var tem = AppManager.Magazzino.Items.Where(o => !o.IsEsaurito && (o.PesoResiduo <= 10 || o.PezziResidui <= 10));
-                Items = new ObservableCollection<Stock>(tem);
+                var scorte = AppManager.Magazzino.Items.Where(o => !o.IsEsaurito && (o.PesoResiduo <= 10 || o.PezziResidui <= 10));
+                Items = new ObservableCollection<Stock>(scorte);
             }
             else
             if (load)
@@ -92,7 +92,7 @@ namespace BrivoTia.Views
             // Matching is case-insensitive by lowering both sides; null fields count as empty, so
             // a lot without Lotto can still match on its own codes.
             string fi = searchbar1.Text.ToLower();
-            var dat = Items.AsParallel()
+            var filtrati = Items.AsParallel()
                 .Where(o =>
                 (o.CodiceArticolo ?? "").ToLower().Contains(fi)
                 || (o.Lotto?.DescArticolo ?? "").ToLower().Contains(fi)
@@ -101,7 +101,7 @@ namespace BrivoTia.Views
                 || (o.CodiceVariante ?? "").ToLower().Contains(fi) );
             // Setting ItemsSource directly overrides the Items binding until the search text is
             // empty again.
-            ItemsListView.ItemsSource = dat;
+            ItemsListView.ItemsSource = filtrati;
         }
         private void ToolbarItem_Clicked(object sender, EventArgs e)
         {
@@ -185,9 +185,9 @@ namespace BrivoTia.Views
             var item = senderButton.BindingContext as Stock;
             if (item == null)
                 return;
-            var r = DependencyService.Get<IStampa>();
+            var stampa = DependencyService.Get<IStampa>();
             // Prints one copy of the lot's label.
-            await r.Stampa(item.Lotto, Parent as Page, 1);
+            await stampa.Stampa(item.Lotto, Parent as Page, 1);
         }
 
         private void LastControl_Clicked(object sender, EventArgs e)
