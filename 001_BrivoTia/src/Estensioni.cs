@@ -10,7 +10,7 @@ namespace BrivoTia
         /// </summary>
         internal static AbsoluteLayout CreateAwaiter(string testo)
         {
-            AbsoluteLayout l = new AbsoluteLayout();
+            AbsoluteLayout overlay = new AbsoluteLayout();
             ActivityIndicator aiAwaiter = new ActivityIndicator
             {
                 IsVisible = true,
@@ -36,10 +36,10 @@ namespace BrivoTia
             AbsoluteLayout.SetLayoutFlags(layoutAwaiter, AbsoluteLayoutFlags.All);
 
             // The background is added first so the text and spinner draw on top of it.
-            l.Children.Add(layoutAwaiterBackground);
-            l.Children.Add(layoutAwaiter);
+            overlay.Children.Add(layoutAwaiterBackground);
+            overlay.Children.Add(layoutAwaiter);
 
-            return l;
+            return overlay;
         }
     }
 }

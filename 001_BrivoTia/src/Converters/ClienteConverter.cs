@@ -31,8 +31,8 @@ namespace BrivoTia.Converters
             else
             {
                 // Any other value is taken as a customer id through ToString().
-                Cliente temp = AppManager.Clienti.Items.FirstOrDefault(o => o.Id == value.ToString());
-                return temp?.Text ?? "";
+                Cliente cliente = AppManager.Clienti.Items.FirstOrDefault(o => o.Id == value.ToString());
+                return cliente?.Text ?? "";
             }
         }
 

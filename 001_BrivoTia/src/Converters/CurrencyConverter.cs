@@ -29,11 +29,11 @@ namespace BrivoTia.Converters
             
             // Fallback: keeps digits only and reads them as cents, e.g. "1a250" gives 12.50;
             // empty, overlong or zero input gives 0.
-            var value1 = Regex.Replace(value.ToString(), "\\D", "");
-            if (value1.Length == 0)
+            var cifre = Regex.Replace(value.ToString(), "\\D", "");
+            if (cifre.Length == 0)
                 return 0.0m;
             long result;
-            if (!long.TryParse(value1, out result))
+            if (!long.TryParse(cifre, out result))
                 return 0.0m;
             if (result <=0)
                 return 0.0m;

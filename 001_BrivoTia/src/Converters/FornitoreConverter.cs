@@ -18,19 +18,19 @@ namespace BrivoTia.Converters
 
             if(value.GetType() == typeof(Lotto))
             {
-                Lotto _chino = value as Lotto;
-                if (_chino == null)
+                Lotto lotto = value as Lotto;
+                if (lotto == null)
                     return "";
-                Fornitore temp1 = AppManager.Fornitori.Items.FirstOrDefault(o => o.Id == _chino.IdFornitore);
+                Fornitore fornitore = AppManager.Fornitori.Items.FirstOrDefault(o => o.Id == lotto.IdFornitore);
                 // For a lot the supplier's Nome is shown; for an id its Text, so the two paths can
                 // differ.
-                return temp1?.Nome??"";
+                return fornitore?.Nome??"";
             }
             else
             {
                 // An unknown id yields an empty string.
-                Fornitore temp = AppManager.Fornitori.Items.FirstOrDefault(o => o.Id == value.ToString());
-                return temp?.Text??"";
+                Fornitore fornitore = AppManager.Fornitori.Items.FirstOrDefault(o => o.Id == value.ToString());
+                return fornitore?.Text??"";
             }
         }
 

@@ -130,13 +130,13 @@ namespace BrivoTia.Persist
         /// Pulls the text between the first TITLE tags of an HTML error page; throws if either tag
         /// is absent.
         /// </summary>
-        private string ExtractError(string bb)
+        private string ExtractError(string html)
         {
-            var x = bb.IndexOf("<TITLE>", System.StringComparison.OrdinalIgnoreCase);
-            var y = bb.IndexOf("</TITLE>", System.StringComparison.OrdinalIgnoreCase);
+            var x = html.IndexOf("<TITLE>", System.StringComparison.OrdinalIgnoreCase);
+            var y = html.IndexOf("</TITLE>", System.StringComparison.OrdinalIgnoreCase);
 
             // 7 is the length of "<TITLE>", so the substring starts right after the opening tag.
-            return "Server response: " + bb.Substring(x + 7, y - x - 7);
+            return "Server response: " + html.Substring(x + 7, y - x - 7);
         }
         #region IAdapter Members
 
@@ -180,8 +180,7 @@ namespace BrivoTia.Persist
         /// </summary>
         public async void ExecuteAsync(string command_string)
         {
-            HttpContent vv = new StringContent(command_string);
-            await PostAsync("EXECUTE", vv);
+            await PostAsync("EXECUTE", new StringContent(command_string));
         }
 
         /// <summary>
@@ -200,9 +199,7 @@ namespace BrivoTia.Persist
 
             // A null or empty payload here makes the List constructor throw if Deserializza
             // returns null.
-            var aa = Serializzatore<PersistUnit[]>.Deserializza(response.Result, true);
-
-            return new List<PersistUnit>(aa);
+            return new List<PersistUnit>(Serializzatore<PersistUnit[]>.Deserializza(response.Result, true));
         }
         
 
@@ -229,27 +226,21 @@ namespace BrivoTia.Persist
             // route.
             var response = await GetResultAsync(string.Format("READ/NAME/{0}/GUID/{1}", pu.Name, pu.Uid));
 
-            var aa = Serializzatore<PersistUnit>.Deserializza(response.Result, true);
-
-            return aa;
+            return Serializzatore<PersistUnit>.Deserializza(response.Result, true);
         }
 
         public async Task<PersistUnit> ReadAsync(Guid uid, string name)
         {
             var response = await GetResultAsync(string.Format("READ/NAME/{0}/GUID/{1}", name, uid));
 
-            var aa = Serializzatore<PersistUnit>.Deserializza(response.Result, true);
-
-            return aa;
+            return Serializzatore<PersistUnit>.Deserializza(response.Result, true);
         }
 
         public async Task<List<PersistUnit>> ReadListAsync(PersistUnit pu)
         {
             var response = await GetResultAsync(string.Format("READ/NAME/{0}", pu.Name));
 
-            var aa = Serializzatore<PersistUnit[]>.Deserializza(response.Result, true );
-
-            return new List<PersistUnit>(aa);
+            return new List<PersistUnit>(Serializzatore<PersistUnit[]>.Deserializza(response.Result, true ));
         }
 
         /// <summary>
@@ -265,9 +256,7 @@ namespace BrivoTia.Persist
 
             var response = await PostAsync(string.Format("READ/WHERE/NAME/{0}",pu.Name),content);
 
-            var aa = Serializzatore<PersistUnit[]>.Deserializza(response.Result, true);
-
-            return new List<PersistUnit>(aa);
+            return new List<PersistUnit>(Serializzatore<PersistUnit[]>.Deserializza(response.Result, true));
         }
 
         public async Task<string> DeleteAsync(PersistUnit pu)
@@ -291,9 +280,7 @@ namespace BrivoTia.Persist
 
             var response = await PostAsync("SAVE",content);
 
-            var aa = Serializzatore<PersistUnit>.Deserializza(response.Result, true);
-
-            return aa;
+            return Serializzatore<PersistUnit>.Deserializza(response.Result, true);
         }
         #endregion
     }
