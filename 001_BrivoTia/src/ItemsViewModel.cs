@@ -57,8 +57,7 @@ namespace BrivoTia
             if (String.IsNullOrEmpty(id))
                 return null;
 
-            var ss = Items.FirstOrDefault(o => o.Id == id);
-            return ss;
+            return Items.FirstOrDefault(o => o.Id == id);
         }
 
         /// <summary>
@@ -291,14 +290,14 @@ namespace BrivoTia
 
             try
             {
-                var itt2 = new List<string>();
-                foreach (var aa in itt2)
+                var ids = new List<string>();
+                foreach (var id in ids)
                 {
-                    var item = GetItem(aa);
+                    var item = GetItem(id);
                     if (item != null)
                     {
-                        var item2 = Items.FirstOrDefault(arg => arg.Id == item.Id);
-                        if (item2 == null)
+                        var presente = Items.FirstOrDefault(arg => arg.Id == item.Id);
+                        if (presente == null)
                             Items.Add(item);
                     }
                 }
@@ -372,12 +371,12 @@ namespace BrivoTia
         /// </summary>
         protected virtual void Sort()
         {
-            var ll = Items.ToList();
-            ll.Sort((a, b) => a.CompareTo(b));
+            var ordinati = Items.ToList();
+            ordinati.Sort((a, b) => a.CompareTo(b));
             Items.Clear();
-            for (int i = 0; i < ll.Count(); i++)
+            for (int i = 0; i < ordinati.Count(); i++)
 
-                Items.Add(ll[i]);
+                Items.Add(ordinati[i]);
         }
 
         /// <summary>

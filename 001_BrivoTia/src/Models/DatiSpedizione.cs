@@ -64,6 +64,6 @@ namespace BrivoTia.Models
         /// <summary>
         /// Restituisce la data completa relativa al ritiro delle merci
         /// </summary>
-        [JsonIgnore] public DateTime Data { get { var dd = DataRitiro;return dd.AddTicks(OraRitiro.Ticks); } }
+        [JsonIgnore] public DateTime Data { get { return DataRitiro.AddTicks(OraRitiro.Ticks); } }
     }
 }

@@ -28,8 +28,8 @@ namespace BrivoTia.ViewModels
         /// </summary>
         protected override async Task OperationAdd(Models.Prodotto item)
         {
-            Models.Prodotto pippo = Items.FirstOrDefault(o => o.Codice == item.Codice);
-            if (pippo != null)
+            Models.Prodotto esistente = Items.FirstOrDefault(o => o.Codice == item.Codice);
+            if (esistente != null)
                 throw new ArgumentException("Il codice articolo è già utilizzato!");
 
             (item.WooProduct, item.Variazioni) = await AppManager.EditProduct(item.WooProduct, item.Variazioni);

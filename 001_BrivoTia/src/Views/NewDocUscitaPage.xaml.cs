@@ -136,8 +136,8 @@ namespace BrivoTia.Views
             else
             if (tb.Text == "Scontrino")
             {
-                bool pp = await DisplayAlert("Stampa scontrino", string.Format("Salvare e stampare lo scontrino pari a {0:c}? L'operazione non potrà essere annullata.",Item.Totale), "Procedi", "Annulla");
-                if (!pp) return;
+                bool conferma = await DisplayAlert("Stampa scontrino", string.Format("Salvare e stampare lo scontrino pari a {0:c}? L'operazione non potrà essere annullata.",Item.Totale), "Procedi", "Annulla");
+                if (!conferma) return;
                 PreparaPesate();
                 // Saved before contacting the printer, so the document persists even if the
                 // receipt fails.
@@ -302,8 +302,8 @@ namespace BrivoTia.Views
                         pes.Lotti.Add(pad);
                     }
                 }
-                ScaricoPage pp = new ScaricoPage(pes);
-                pp.OnEditPesata += (ss, select) =>
+                ScaricoPage scarico = new ScaricoPage(pes);
+                scarico.OnEditPesata += (mittente, select) =>
                   {
                       // Replaces the weighing that has the same Id, or adds it if none matches.
                       // The document is then realigned, relinked and saved right away.
@@ -318,7 +318,7 @@ namespace BrivoTia.Views
 
 
                   };
-                await Navigation.PushAsync(pp);
+                await Navigation.PushAsync(scarico);
             }
             // Clears the selection so tapping the same row raises the event again.
             LottiListView.SelectedItem = null;
@@ -375,8 +375,8 @@ namespace BrivoTia.Views
 
         private void Ste_ValueChanged(object sender, ValueChangedEventArgs e)
         {
-            Stepper ss = sender as Stepper;
-            LottoOrdinato lo = ss.BindingContext as LottoOrdinato;
+            Stepper stepper = sender as Stepper;
+            LottoOrdinato lo = stepper.BindingContext as LottoOrdinato;
             if (lo == null)
                 return;
             // Clears Titolo1 when the stepper changes the lot.

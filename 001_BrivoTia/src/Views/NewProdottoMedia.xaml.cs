@@ -45,18 +45,18 @@ namespace BrivoTia.Views
 
 
 
-                    Image i = new Image
+                    Image immagine = new Image
                     {
                         Source = ImageSource.FromUri(new Uri(filepath.src)),
                         WidthRequest = 300,
                         HeightRequest = 300
                     };
 
-                    StackLayout sl = new StackLayout { Orientation = StackOrientation.Horizontal };
+                    StackLayout riga = new StackLayout { Orientation = StackOrientation.Horizontal };
 
-                    sl.Children.Add(new Label { Text = filepath.name, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalTextAlignment = TextAlignment.Center });
-                    Button b = new Button { ImageSource = "delete.png" };
-                    b.Clicked += async (aa, bb) =>
+                    riga.Children.Add(new Label { Text = filepath.name, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalTextAlignment = TextAlignment.Center });
+                    Button elimina = new Button { ImageSource = "delete.png" };
+                    elimina.Clicked += async (mittente, args) =>
                      {
 
                          if (await this.DisplayAlert("Rimozione immagine", "Rimuovere l'immagine selezionata? Si ricorda che per rendere definitive le modifiche è necessario salvare l'articolo.", "Rimuovi", "Annulla"))
@@ -72,12 +72,12 @@ namespace BrivoTia.Views
 
                      };
 
-                    sl.Children.Add(b);
+                    riga.Children.Add(elimina);
 
-                    StackLayout ss = new StackLayout();
-                    ss.Children.Add(i);
-                    ss.Children.Add(sl);
-                    flexLayout.Children.Add(ss);
+                    StackLayout tessera = new StackLayout();
+                    tessera.Children.Add(immagine);
+                    tessera.Children.Add(riga);
+                    flexLayout.Children.Add(tessera);
 
                 }
             }
@@ -109,19 +109,19 @@ namespace BrivoTia.Views
 
                 if (action == "Dal sitoweb")
                 {
-                    PickMediaPage pii = new PickMediaPage();
-                    pii.Picked += (ee, img) =>
+                    PickMediaPage picker = new PickMediaPage();
+                    picker.Picked += (ee, img) =>
                                     {
                                         // A null pick means the user closed the picker without
                                         // choosing, so the list is left unchanged.
                                         if (img == null) return;
 
-                                        WooCommerceNET.WooCommerce.v3.ProductImage newimg = new WooCommerceNET.WooCommerce.v3.ProductImage { id = (long)img.Id, name = img.Title.Rendered, alt = img.AltText, position = Item.WooProduct.images.Count, src = img.SourceUrl };
+                                        WooCommerceNET.WooCommerce.v3.ProductImage newimg = new WooCommerceNET.WooCommerce.v3.ProductImage { id = img.Id, name = img.Title.Rendered, alt = img.AltText, position = Item.WooProduct.images.Count, src = img.SourceUrl };
                                         Item.WooProduct.images.Add(newimg);
                                         LoadBitmapCollection();
                                     };
 
-                    await this.Navigation.PushModalAsync(pii);
+                    await this.Navigation.PushModalAsync(picker);
                 }
                 else if (action == "Da file")
                 {

@@ -30,36 +30,35 @@ namespace BrivoTia.Views
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-            var b = sender as Button;
+            var button = sender as Button;
             // Each button inherits its row's Variation as its binding context. Taps on anything
             // else are ignored.
-            if (b.BindingContext is Variation pp)
+            if (button.BindingContext is Variation variazione)
             {
                 var action = await DisplayActionSheet("Aggiungi immagine", "Annulla", null, "Da file", "Dal sitoweb", "Da link");
 
                 if (action == "Dal sitoweb")
                 {
-                    PickMediaPage p = new PickMediaPage();
+                    PickMediaPage picker = new PickMediaPage();
                     // The handler runs only when the picker raises Picked. Pushing the modal page
                     // does not wait for a choice, so the handler resets the bindings itself once
                     // the image is set.
-                    p.Picked += (ee, img) =>
+                    picker.Picked += (ee, img) =>
                       {
                           if (img != null)
                           {
-                              VariationImage i = new VariationImage()
+                              variazione.image = new VariationImage()
                               {
                                   id = img.Id,
                                   name = img.Title.Rendered,
                                   alt = img.AltText,
                                   src = img.SourceUrl
                               };
-                              pp.image = i;
                               BindingContext = null;
                               BindingContext = this;
                           }
                       };
-                    await Navigation.PushModalAsync(p);
+                    await Navigation.PushModalAsync(picker);
                 }
                 else if (action == "Da file")
                 {
@@ -76,14 +75,13 @@ namespace BrivoTia.Views
                         var media = await AppManager.AddMedia(file);
                         if (media == null)
                             return;
-                        VariationImage i = new VariationImage()
+                        variazione.image = new VariationImage()
                         {
                             alt = Item.WooProduct.name,
                             src = media.SourceUrl,
                             id = media.Id,
                             name = media.Title.Rendered
                         };
-                        pp.image = i;
                     }
                     IsBusy = false;
                 }
@@ -96,17 +94,16 @@ namespace BrivoTia.Views
                     var media = await AppManager.AddMedia(link);
                     if (media == null)
                         return;
-                    VariationImage i = new VariationImage()
+                    variazione.image = new VariationImage()
                     {
                         alt = Item.WooProduct.name,
                         src = media.SourceUrl,
                         id = media.Id,
                         name = media.Title.Rendered
                     };
-                    pp.image = i;
                 }
                 // Resetting the binding context to null and back forces every row to re-read its
-                // bindings. This is needed because assigning pp.image may not raise a change
+                // bindings. This is needed because assigning variazione.image may not raise a change
                 // notification, so without the reset the picture would stay stale.
                 BindingContext = null;
                 BindingContext = this;
@@ -115,15 +112,15 @@ namespace BrivoTia.Views
 
         private async void Button_Clicked_1(object sender, EventArgs e)
         {
-            var b = sender as Button;
-            if (b.BindingContext is Variation pp)
+            var button = sender as Button;
+            if (button.BindingContext is Variation variazione)
             {
                 var result = await DisplayAlert("Rimozione immagine", "Rimuovere l'immagine", "Rimuovi", "Annulla");
                 if (result)
                 {
                     // Only clears the reference on the variation. The media item itself stays in
                     // the site's library.
-                    pp.image = null;
+                    variazione.image = null;
                     BindingContext = null;
                     BindingContext = this;
                 }

@@ -132,8 +132,8 @@ namespace BrivoTia.Views
 
         async void Button_Clicked(object sender, EventArgs e)
         {
-            Button tb = sender as Button;
-            Contatto item = tb.BindingContext as Contatto;
+            Button button = sender as Button;
+            Contatto item = button.BindingContext as Contatto;
             if (item != null)
             {
                 // The contact is removed only through the "DeleteContatto" message, after the user

@@ -69,13 +69,13 @@ namespace BrivoTia.Views
         {
 
             var button = sender as Button;
-            var obj=button.BindingContext as Vettore;
-            if (obj == null)
+            var vettore=button.BindingContext as Vettore;
+            if (vettore == null)
                 return;
 
             // The carrier is fetched again by Id so the edit page works on the stored record, not
             // the row bound in the list.
-            await Navigation.PushAsync(new NewVettorePage(await AppManager.Vettori.GetItemAsync(obj.Id)));
+            await Navigation.PushAsync(new NewVettorePage(await AppManager.Vettori.GetItemAsync(vettore.Id)));
 
             // Manually deselect item.
             ItemsListView.SelectedItem = null;
@@ -84,8 +84,8 @@ namespace BrivoTia.Views
         async void Button_Clicked_1(object sender, System.EventArgs e)
         {
             var button = sender as Button;
-            var obj = button.BindingContext as Vettore;
-            if (obj == null)
+            var vettore = button.BindingContext as Vettore;
+            if (vettore == null)
                 return;
             var result = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
             if(result)
@@ -93,7 +93,7 @@ namespace BrivoTia.Views
                 // Deletion is only signalled here; the list is refreshed right after, so the
                 // filtered view is rebuilt from viewModel.Items as they stand once the message has
                 // been handled.
-                MessagingCenter.Send(obj, "DeleteVettore");
+                MessagingCenter.Send(vettore, "DeleteVettore");
                 SearchBar_TextChanged(null, null);
             }
         }
