@@ -67,7 +67,7 @@ namespace BrivoTia.UWP
                 {
                     var documento = item as DocumentoUscita;
                     if (documento == null)
-                        return await Task.FromResult(true);
+                        return true;
                     // The file name is built from the spaced causale, the date parts without zero
                     // padding and the number. For example, 5 March 2024 with number 12 gives
                     // "...-2024-3-5.12.pdf".
@@ -77,12 +77,12 @@ namespace BrivoTia.UWP
                     if (destinatario != null && destinatario.Nome == "ESPORTAPDF")
                     {
                         docnum = documento.Numero;
-                        var dd = Windows.Storage.ApplicationData.Current.LocalFolder;
+                        var cartella = Windows.Storage.ApplicationData.Current.LocalFolder;
                         // If a file named only "<numero>.pdf" already exists in the app's local
                         // folder, the method returns before any layout or navigation. That name is
                         // not the same as _nomedoc.
-                        if (await dd.TryGetItemAsync($"{docnum}.pdf") != null)
-                            return await Task.FromResult(true);
+                        if (await cartella.TryGetItemAsync($"{docnum}.pdf") != null)
+                            return true;
                     }
                     else
                     {
@@ -96,7 +96,7 @@ namespace BrivoTia.UWP
                         await
                             DisplayAlert("Stampa",
                                 "Impossibile stampare il documento. Controllare l'importo totale!", "Ok");
-                        return await Task.FromResult(true);
+                        return true;
                     }
                     
                     _numcopie = 1;
@@ -176,15 +176,15 @@ namespace BrivoTia.UWP
 
                     // The fixed page size used for every measurement. The page break logic is
                     // based only on this size, not on the printer's real page.
-                    var ss = new Windows.Foundation.Size(760, 1056);
+                    var sizepage = new Windows.Foundation.Size(760, 1056);
 
-                    _table.Measure(ss);
+                    _table.Measure(sizepage);
                     // Space left for line items on a single-page document: the page height minus
                     // header, totals, optional transport and notes, minus a 30 margin. For
                     // example, 1056 − 200 header − 150 totals − 30 = 676.
-                    var maxheight = ss.Height - _table.DesiredSize.Height; 
+                    var maxheight = sizepage.Height - _table.DesiredSize.Height; 
                     var totali = PageToPrint.GetTotali(documento, blackFillBrush, greyFillBrush);
-                    totali.Measure(ss);
+                    totali.Measure(sizepage);
                     maxheight = maxheight - totali.DesiredSize.Height;
                     var trasporto = new Grid();
                     // The transport block is measured and reserved only for non-service DDT and
@@ -192,7 +192,7 @@ namespace BrivoTia.UWP
                     if (documento.IsServizio == false && (documento.Causale == CausaleDocumentoUscita.DDT || documento.Causale == CausaleDocumentoUscita.DDTReso))
                     {
                         trasporto = PageToPrint.GetTrasporto(documento, blackFillBrush, greyFillBrush);
-                        trasporto.Measure(ss);
+                        trasporto.Measure(sizepage);
                         maxheight = maxheight - trasporto.DesiredSize.Height;
                     }
 
@@ -208,7 +208,7 @@ namespace BrivoTia.UWP
                     else
                     {
                         dicitura = PageToPrint.GetDicitura(blackFillBrush);
-                        dicitura.Measure(ss);
+                        dicitura.Measure(sizepage);
                         maxheight = maxheight - dicitura.DesiredSize.Height;
                     }
                     maxheight = maxheight - 30;
@@ -274,13 +274,13 @@ namespace BrivoTia.UWP
                         // The grid is measured again before each item. Once the items exceed the
                         // space that also has to hold totals, transport and notes, the current
                         // page is closed as a continuation page.
-                        _lotti.Measure(ss);
+                        _lotti.Measure(sizepage);
                         if (_lotti.DesiredSize.Height > maxheight)
                         {
                             // A continuation page does not carry totals, transport or notes. It is
                             // filled with further items until less than 90 units of height remain
                             // below header and items.
-                            maxheight = ss.Height - _table.DesiredSize.Height - _lotti.DesiredSize.Height; ;
+                            maxheight = sizepage.Height - _table.DesiredSize.Height - _lotti.DesiredSize.Height;
                             while (maxheight > 90 && i < lotti.Count)
                             {
                                 lotto = lotti[i];
@@ -304,8 +304,8 @@ namespace BrivoTia.UWP
                                 // already points at the first item not yet placed, which the code
                                 // below adds to the new page.
                                 i++;
-                                _lotti.Measure(ss);
-                                maxheight = ss.Height - _table.DesiredSize.Height - _lotti.DesiredSize.Height; ;
+                                _lotti.Measure(sizepage);
+                                maxheight = sizepage.Height - _table.DesiredSize.Height - _lotti.DesiredSize.Height;
                             }
 
                             PageToPrint.AddFooterLotti(_lotti, row,
@@ -320,7 +320,7 @@ namespace BrivoTia.UWP
 
                             _table.RowDefinitions.Add(new Windows.UI.Xaml.Controls.RowDefinition
                                                           { Height = new Windows.UI.Xaml.GridLength(1, Windows.UI.Xaml.GridUnitType.Auto) });
-                            var _contdo = new Windows.UI.Xaml.Controls.TextBlock()
+                            var testoContinua = new Windows.UI.Xaml.Controls.TextBlock()
                                           {
                                               Text = "continua nella pagina successiva ...",
                                               FontSize = 8,
@@ -329,9 +329,9 @@ namespace BrivoTia.UWP
                                               Foreground =
                                                   new Windows.UI.Xaml.Media.SolidColorBrush(Windows.UI.Colors.Red)
                                           };
-                            _table.Children.Add(_contdo);
-                            Grid.SetColumn(_contdo, 0);
-                            Grid.SetRow(_contdo, numero++);
+                            _table.Children.Add(testoContinua);
+                            Grid.SetColumn(testoContinua, 0);
+                            Grid.SetRow(testoContinua, numero++);
 
                             _table.RowDefinitions.Add(new Windows.UI.Xaml.Controls.RowDefinition
                                                           { Height = new Windows.UI.Xaml.GridLength(1, Windows.UI.Xaml.GridUnitType.Auto) });
@@ -410,20 +410,20 @@ namespace BrivoTia.UWP
                                     Grid.SetRow(sottosottointestazione1, numero++);
                                 }
                             }
-                            _table.Measure(ss);
+                            _table.Measure(sizepage);
                             // The budget for the new page is recomputed on the assumption that it
                             // may be the last page, so totals, transport and notes are subtracted
                             // again.
-                            maxheight = ss.Height - _table.DesiredSize.Height;
+                            maxheight = sizepage.Height - _table.DesiredSize.Height;
                             totali = PageToPrint.GetTotali(documento, blackFillBrush, greyFillBrush);
-                            totali.Measure(ss);
+                            totali.Measure(sizepage);
                             maxheight = maxheight - totali.DesiredSize.Height;
                             trasporto = new Grid();
                             if (documento.IsServizio == false && (documento.Causale == CausaleDocumentoUscita.DDT ||
                                                                   documento.Causale == CausaleDocumentoUscita.DDTReso))
                             {
                                 trasporto = PageToPrint.GetTrasporto(documento, blackFillBrush, greyFillBrush);
-                                trasporto.Measure(ss);
+                                trasporto.Measure(sizepage);
                                 maxheight = maxheight - trasporto.DesiredSize.Height;
                             }
 
@@ -434,7 +434,7 @@ namespace BrivoTia.UWP
                                 documento.Causale != CausaleDocumentoUscita.RicevutaFiscale)
                             {
                                 dicitura = PageToPrint.GetDicitura(blackFillBrush);
-                                dicitura.Measure(ss);
+                                dicitura.Measure(sizepage);
                                 maxheight = maxheight - dicitura.DesiredSize.Height;
                             }
 
@@ -538,7 +538,7 @@ namespace BrivoTia.UWP
             {
                 MessagingCenter.Send<Exception>(e, "Error");
             }
-            return await Task.FromResult(true);
+            return true;
         }
     }
 }

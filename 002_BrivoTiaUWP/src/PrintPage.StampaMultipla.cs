@@ -122,11 +122,11 @@ namespace BrivoTia.UWP {
                         // whole list for that date, not only over the rows on this page.
                         if (doc.Data.Date != ladata)
                         {
-                            var dget = items.Where(o => o.Data.Date == ladata);
-                            var totimponibile = dget.Sum(o => o.ImponibileContabile);
-                            var totiva = dget.Sum(o => o.IVAContabile);
-                            var totoTotale = dget.Sum(o => o.TotaleContabile);
-                            PageToPrint.InserisciTotale(container, ir, ladata, new decimal[] { totimponibile, 0, totiva, totoTotale }, borderColor, back2);
+                            var giorno = items.Where(o => o.Data.Date == ladata);
+                            var imponibileGiorno = giorno.Sum(o => o.ImponibileContabile);
+                            var ivaGiorno = giorno.Sum(o => o.IVAContabile);
+                            var totaleGiorno = giorno.Sum(o => o.TotaleContabile);
+                            PageToPrint.InserisciTotale(container, ir, ladata, new decimal[] { imponibileGiorno, 0, ivaGiorno, totaleGiorno }, borderColor, back2);
                             // A daily total takes two rows, so the index skips by 2 to keep the
                             // next document below it.
                             ir += 2;
@@ -227,11 +227,11 @@ namespace BrivoTia.UWP {
 
                     // The last day never meets a change of date inside the loop, so its total is
                     // written here once the loop has ended.
-                    var odget = items.Where(o => o.Data.Date == ladata);
-                    var ototimponibile = odget.Sum(o => o.ImponibileContabile);
-                    var ototiva = odget.Sum(o => o.IVAContabile);
-                    var ototoTotale = odget.Sum(o => o.TotaleContabile);
-                    PageToPrint.InserisciTotale(container, ir, ladata, new decimal[] { ototimponibile, 0, ototiva, ototoTotale }, borderColor, back2);
+                    var ultimoGiorno = items.Where(o => o.Data.Date == ladata);
+                    var imponibileUltimoGiorno = ultimoGiorno.Sum(o => o.ImponibileContabile);
+                    var ivaUltimoGiorno = ultimoGiorno.Sum(o => o.IVAContabile);
+                    var totaleUltimoGiorno = ultimoGiorno.Sum(o => o.TotaleContabile);
+                    PageToPrint.InserisciTotale(container, ir, ladata, new decimal[] { imponibileUltimoGiorno, 0, ivaUltimoGiorno, totaleUltimoGiorno }, borderColor, back2);
                     ir += 2;
 
                     PageToPrint.AddFooterDocs(container, ir, borderColor);
@@ -711,8 +711,7 @@ namespace BrivoTia.UWP {
                 // before the failure stay in the static list.
                 Xamarin.Forms.MessagingCenter.Send(e1, "Error");
             }
-            Boolean e = await Task.FromResult( true );
-            return e;
+            return true;
         }
         #endregion
     }

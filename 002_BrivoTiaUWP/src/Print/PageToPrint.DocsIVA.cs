@@ -48,24 +48,24 @@ namespace BrivoTia.UWP.Print
 			Grid.SetColumn(borderCodIVA, 0);
 			Grid.SetRow(borderCodIVA, 0);
 
-			var elementimp = new TextBlock() { FontSize = fontSize, Text = "Imponibile", HorizontalTextAlignment = TextAlignment.Center };
-			var borderimp = new Border() { Child = elementimp, Background = sfondo, BorderBrush = colorebold, BorderThickness = new Thickness(0, 0, 0, 1) };
-			gridASSIVA.Children.Add(borderimp);
-			Grid.SetColumn(borderimp, 1);
-			Grid.SetRow(borderimp, 0);
+			var elementImponibile = new TextBlock() { FontSize = fontSize, Text = "Imponibile", HorizontalTextAlignment = TextAlignment.Center };
+			var borderImponibile = new Border() { Child = elementImponibile, Background = sfondo, BorderBrush = colorebold, BorderThickness = new Thickness(0, 0, 0, 1) };
+			gridASSIVA.Children.Add(borderImponibile);
+			Grid.SetColumn(borderImponibile, 1);
+			Grid.SetRow(borderImponibile, 0);
 
 			var elementIVA = new TextBlock() { FontSize = fontSize, Text = "% IVA", HorizontalTextAlignment = TextAlignment.Center };
-			var borderiva = new Border() { Child = elementIVA, Background = sfondo, BorderBrush = colorebold, BorderThickness = new Thickness(0, 0, 0, 1) };
-			gridASSIVA.Children.Add(borderiva);
-			Grid.SetColumn(borderiva, 2);
-			Grid.SetRow(borderiva, 0);
+			var borderIVA = new Border() { Child = elementIVA, Background = sfondo, BorderBrush = colorebold, BorderThickness = new Thickness(0, 0, 0, 1) };
+			gridASSIVA.Children.Add(borderIVA);
+			Grid.SetColumn(borderIVA, 2);
+			Grid.SetRow(borderIVA, 0);
 
 
-			var elementiva = new TextBlock() { FontSize = fontSize, Text = "Imposta", HorizontalTextAlignment = TextAlignment.Center };
-			var borderimpo = new Border() { Child = elementiva, Background = sfondo, BorderBrush = colorebold, BorderThickness = new Thickness(0, 0, 0, 1) };
-			gridASSIVA.Children.Add(borderimpo);
-			Grid.SetColumn(borderimpo, 3);
-			Grid.SetRow(borderimpo, 0);
+			var elementImposta = new TextBlock() { FontSize = fontSize, Text = "Imposta", HorizontalTextAlignment = TextAlignment.Center };
+			var borderImposta = new Border() { Child = elementImposta, Background = sfondo, BorderBrush = colorebold, BorderThickness = new Thickness(0, 0, 0, 1) };
+			gridASSIVA.Children.Add(borderImposta);
+			Grid.SetColumn(borderImposta, 3);
+			Grid.SetRow(borderImposta, 0);
 
 			// Both totals below are summed from this same list, so they always match the printed
 			// rows.
@@ -85,74 +85,74 @@ namespace BrivoTia.UWP.Print
 				Grid.SetRow(elementiCodIVA, ind);
 
 				// The "c" format uses the current culture's currency symbol and decimals.
-				var elementiI = new TextBlock() { FontSize = fontSize, Text = $"{ob.Imponibile:c}", HorizontalTextAlignment = TextAlignment.Right, Padding = new Thickness(5, 3, 5, 3) };
-				gridASSIVA.Children.Add(elementiI);
-				Grid.SetColumn(elementiI, 1);
-				Grid.SetRow(elementiI, ind);
+				var elementiImponibile = new TextBlock() { FontSize = fontSize, Text = $"{ob.Imponibile:c}", HorizontalTextAlignment = TextAlignment.Right, Padding = new Thickness(5, 3, 5, 3) };
+				gridASSIVA.Children.Add(elementiImponibile);
+				Grid.SetColumn(elementiImponibile, 1);
+				Grid.SetRow(elementiImponibile, ind);
 
 				// The rate has no format specifier, so it prints in the value's default text form.
-				var elementiA = new TextBlock() { FontSize = fontSize, Text = $"{ob.Percentuale}", HorizontalTextAlignment = TextAlignment.Right, Padding = new Thickness(5, 3, 5, 3) };
-				gridASSIVA.Children.Add(elementiA);
-				Grid.SetColumn(elementiA, 2);
-				Grid.SetRow(elementiA, ind);
+				var elementiPercentuale = new TextBlock() { FontSize = fontSize, Text = $"{ob.Percentuale}", HorizontalTextAlignment = TextAlignment.Right, Padding = new Thickness(5, 3, 5, 3) };
+				gridASSIVA.Children.Add(elementiPercentuale);
+				Grid.SetColumn(elementiPercentuale, 2);
+				Grid.SetRow(elementiPercentuale, ind);
 
-				var elementit = new TextBlock() { FontSize = fontSize, Text = $"{ob.IVA:c}", HorizontalTextAlignment = TextAlignment.Right, Padding = new Thickness(5, 3, 5, 3) };
-				gridASSIVA.Children.Add(elementit);
-				Grid.SetColumn(elementit, 3);
-				Grid.SetRow(elementit, ind++);
+				var elementiImposta = new TextBlock() { FontSize = fontSize, Text = $"{ob.IVA:c}", HorizontalTextAlignment = TextAlignment.Right, Padding = new Thickness(5, 3, 5, 3) };
+				gridASSIVA.Children.Add(elementiImposta);
+				Grid.SetColumn(elementiImposta, 3);
+				Grid.SetRow(elementiImposta, ind++);
 			}
 
 			// With an empty list, the separator falls in row 1 and the totals show zero amounts.
 			gridASSIVA.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
 			// Equal MinHeight and MaxHeight give a one-pixel rule, inset 10 on each side.
-			var spaziolin = new Border
+			var separatore = new Border
 			{
 				Background = colorebold,
 				MinHeight = 1,
 				MaxHeight = 1,
 				Margin = new Thickness(10, 0, 10, 0)
 			};
-			gridASSIVA.Children.Add(spaziolin);
-			Grid.SetColumn(spaziolin, 0);
+			gridASSIVA.Children.Add(separatore);
+			Grid.SetColumn(separatore, 0);
 			// Advanced here so the totals row comes after the separator.
-			Grid.SetRow(spaziolin, ind++);
-			Grid.SetColumnSpan(spaziolin, 4);
+			Grid.SetRow(separatore, ind++);
+			Grid.SetColumnSpan(separatore, 4);
 
 
 			gridASSIVA.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
 
-			var eletiv = new TextBlock() { FontSize = fontSize, Text = $"Totale imposte", HorizontalTextAlignment = TextAlignment.Center };
-			gridASSIVA.Children.Add(eletiv);
-			Grid.SetColumn(eletiv, 0);
-			Grid.SetRow(eletiv, ind);
+			var totaleTitolo = new TextBlock() { FontSize = fontSize, Text = $"Totale imposte", HorizontalTextAlignment = TextAlignment.Center };
+			gridASSIVA.Children.Add(totaleTitolo);
+			Grid.SetColumn(totaleTitolo, 0);
+			Grid.SetRow(totaleTitolo, ind);
 
-			var eletive = new TextBlock() { FontSize = fontSize, Text = $" ", HorizontalTextAlignment = TextAlignment.Center };
-			gridASSIVA.Children.Add(eletive);
-			Grid.SetColumn(eletive, 0);
-			Grid.SetRow(eletive, ind);
+			var spazioTitolo = new TextBlock() { FontSize = fontSize, Text = $" ", HorizontalTextAlignment = TextAlignment.Center };
+			gridASSIVA.Children.Add(spazioTitolo);
+			Grid.SetColumn(spazioTitolo, 0);
+			Grid.SetRow(spazioTitolo, ind);
 
-			var eletiva = new TextBlock() { FontSize = fontSize, Text = $"{rep.Sum(o => o.Imponibile):c}", HorizontalTextAlignment = TextAlignment.Right };
-			gridASSIVA.Children.Add(eletiva);
-			Grid.SetColumn(eletiva, 1);
-			Grid.SetRow(eletiva, ind);
+			var totaleImponibile = new TextBlock() { FontSize = fontSize, Text = $"{rep.Sum(o => o.Imponibile):c}", HorizontalTextAlignment = TextAlignment.Right };
+			gridASSIVA.Children.Add(totaleImponibile);
+			Grid.SetColumn(totaleImponibile, 1);
+			Grid.SetRow(totaleImponibile, ind);
 
-			var alt = new TextBlock() { FontSize = fontSize, Text = $" ", HorizontalTextAlignment = TextAlignment.Right };
-			gridASSIVA.Children.Add(alt);
-			Grid.SetColumn(alt, 2);
-			Grid.SetRow(alt, ind);
+			var spazioPercentuale = new TextBlock() { FontSize = fontSize, Text = $" ", HorizontalTextAlignment = TextAlignment.Right };
+			gridASSIVA.Children.Add(spazioPercentuale);
+			Grid.SetColumn(spazioPercentuale, 2);
+			Grid.SetRow(spazioPercentuale, ind);
 
-			var elelt = new TextBlock() { FontSize = fontSize, Text = $"{rep.Sum(o => o.IVA):c}", HorizontalTextAlignment = TextAlignment.Right };
-			gridASSIVA.Children.Add(elelt);
-			Grid.SetColumn(elelt, 3);
-			Grid.SetRow(elelt, ind);
+			var totaleImposta = new TextBlock() { FontSize = fontSize, Text = $"{rep.Sum(o => o.IVA):c}", HorizontalTextAlignment = TextAlignment.Right };
+			gridASSIVA.Children.Add(totaleImposta);
+			Grid.SetColumn(totaleImposta, 3);
+			Grid.SetRow(totaleImposta, ind);
 
 			// A star-height row takes any height the parent gives beyond the rows' content.
 			gridASSIVA.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
 
-			var elepe34 = new TextBlock() { FontSize = fontSize, Text = $" ", HorizontalTextAlignment = TextAlignment.Right };
-			gridASSIVA.Children.Add(elepe34);
-			Grid.SetColumn(elepe34, 0);
-			Grid.SetRow(elepe34, ind);
+			var spazioFinale = new TextBlock() { FontSize = fontSize, Text = $" ", HorizontalTextAlignment = TextAlignment.Right };
+			gridASSIVA.Children.Add(spazioFinale);
+			Grid.SetColumn(spazioFinale, 0);
+			Grid.SetRow(spazioFinale, ind);
 
 
 

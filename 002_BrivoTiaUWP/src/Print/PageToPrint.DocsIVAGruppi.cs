@@ -31,77 +31,77 @@ namespace BrivoTia.UWP.Print
             vg.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
             vg.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
             vg.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
-            double VarFontSize = Convert.ToDouble(14);
-            var itbl = new TextBlock()
+            double fontSize = 14;
+            var codiceTitolo = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = "Cod. IVA",
                 HorizontalTextAlignment = TextAlignment.Left,
                
             };
             // Header cells are wrapped in Borders so they can carry the background brush and a
             // bottom rule. Detail cells are plain TextBlocks with padding.
-            var itb2 = new Border()
+            var codiceBordo = new Border()
             {
-                Child = itbl,
+                Child = codiceTitolo,
                 Background = sfondo,
                 BorderBrush = colorebold,
                 BorderThickness = new Thickness(0, 0, 0, 1)
             };
-            vg.Children.Add(itb2);
-            Grid.SetColumn(itb2, 0);
-            Grid.SetRow(itb2, 0);
-            var itbl1 = new TextBlock()
+            vg.Children.Add(codiceBordo);
+            Grid.SetColumn(codiceBordo, 0);
+            Grid.SetRow(codiceBordo, 0);
+            var imponibileTitolo = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = "Imponibile",
                 HorizontalTextAlignment = TextAlignment.Left,
                
             };
-            var itb3 = new Border()
+            var imponibileBordo = new Border()
             {
-                Child = itbl1,
+                Child = imponibileTitolo,
                 Background = sfondo,
                 BorderBrush = colorebold,
                 BorderThickness = new Thickness(0, 0, 0, 1)
             };
-            vg.Children.Add(itb3);
-            Grid.SetColumn(itb3, 1);
-            Grid.SetRow(itb3, 0);
-            var itbl2 = new TextBlock()
+            vg.Children.Add(imponibileBordo);
+            Grid.SetColumn(imponibileBordo, 1);
+            Grid.SetRow(imponibileBordo, 0);
+            var percentualeTitolo = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = "% IVA",
                 HorizontalTextAlignment = TextAlignment.Left,
                 
             };
-            var itb4 = new Border()
+            var percentualeBordo = new Border()
             {
-                Child = itbl2,
+                Child = percentualeTitolo,
                 Background = sfondo,
                 BorderBrush = colorebold,
                 BorderThickness = new Thickness(0, 0, 0, 1)
             };
-            vg.Children.Add(itb4);
-            Grid.SetColumn(itb4, 2);
-            Grid.SetRow(itb4, 0);
-            var itbl3 = new TextBlock()
+            vg.Children.Add(percentualeBordo);
+            Grid.SetColumn(percentualeBordo, 2);
+            Grid.SetRow(percentualeBordo, 0);
+            var impostaTitolo = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = "Imposta",
                 HorizontalTextAlignment = TextAlignment.Left,
               
             };
-            var itb5 = new Border()
+            var impostaBordo = new Border()
             {
-                Child = itbl3,
+                Child = impostaTitolo,
                 Background = sfondo,
                 BorderBrush = colorebold,
                 BorderThickness = new Thickness(0, 0, 0, 1)
             };
-            vg.Children.Add(itb5);
-            Grid.SetColumn(itb5, 3);
-            Grid.SetRow(itb5, 0);
+            vg.Children.Add(impostaBordo);
+            Grid.SetColumn(impostaBordo, 3);
+            Grid.SetRow(impostaBordo, 0);
             // Row 0 holds the header, so detail rows start at 1. i always points to the next free
             // row index.
             int i = 1;
@@ -145,131 +145,131 @@ namespace BrivoTia.UWP.Print
                 if(riep.Codice == "ES15")
                     riep.Imponibile = docs.Sum(o => o.GruppoIVA.CauzioneContabile);
                 vg.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
-                var itblx = new TextBlock()
+                var codice = new TextBlock()
                 {
-                    FontSize = VarFontSize,
+                    FontSize = fontSize,
                     Text = riep.Codice,
                     HorizontalTextAlignment = TextAlignment.Left,
                     Padding = new Thickness(5, 3, 5, 3),
                    
                 };
-                vg.Children.Add(itblx);
-                Grid.SetColumn(itblx, 0);
-                Grid.SetRow(itblx, i);
-                var itbl1x = new TextBlock()
+                vg.Children.Add(codice);
+                Grid.SetColumn(codice, 0);
+                Grid.SetRow(codice, i);
+                var imponibile = new TextBlock()
                 {
-                    FontSize = VarFontSize,
+                    FontSize = fontSize,
                     Text = $"{riep.Imponibile:c}",
                     HorizontalTextAlignment = TextAlignment.Right,
                     Padding = new Thickness(5, 3, 5, 3),
                    
                 };
-                vg.Children.Add(itbl1x);
-                Grid.SetColumn(itbl1x, 1);
-                Grid.SetRow(itbl1x, i);
-                var itbl2x = new TextBlock()
+                vg.Children.Add(imponibile);
+                Grid.SetColumn(imponibile, 1);
+                Grid.SetRow(imponibile, i);
+                var percentuale = new TextBlock()
                 {
-                    FontSize = VarFontSize,
+                    FontSize = fontSize,
                     Text = $"{riep.Percentuale}",
                     HorizontalTextAlignment = TextAlignment.Right,
                     Padding = new Thickness(5, 3, 5, 3),
                  
                 };
-                vg.Children.Add(itbl2x);
-                Grid.SetColumn(itbl2x, 2);
-                Grid.SetRow(itbl2x, i);
-                var itbl3x = new TextBlock()
+                vg.Children.Add(percentuale);
+                Grid.SetColumn(percentuale, 2);
+                Grid.SetRow(percentuale, i);
+                var imposta = new TextBlock()
                 {
-                    FontSize = VarFontSize,
+                    FontSize = fontSize,
                     Text = $"{riep.IVA:c}",
                     HorizontalTextAlignment = TextAlignment.Right,
                     Padding = new Thickness(5, 3, 5, 3),
                     
                 };
-                vg.Children.Add(itbl3x);
-                Grid.SetColumn(itbl3x, 3);
+                vg.Children.Add(imposta);
+                Grid.SetColumn(imposta, 3);
                 // The post-increment moves i forward only after the last cell of the row is
                 // placed, so all four cells share the same row.
-                Grid.SetRow(itbl3x, i++);
+                Grid.SetRow(imposta, i++);
             }
             // Separator row: a 1-pixel bar, sized by MinHeight and MaxHeight, spanning all four
             // columns with side margins.
             vg.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
-            var itbl3xyb1aa = new Border()
+            var separatore = new Border()
             {
                 Background = colorebold,
                 MinHeight = 1,
                 MaxHeight = 1,
                 Margin = new Thickness(10, 0, 10, 0),
             };
-            vg.Children.Add(itbl3xyb1aa);
-            Grid.SetColumn(itbl3xyb1aa, 0);
-            Grid.SetRow(itbl3xyb1aa, i++);
-            Grid.SetColumnSpan(itbl3xyb1aa, 4);
+            vg.Children.Add(separatore);
+            Grid.SetColumn(separatore, 0);
+            Grid.SetRow(separatore, i++);
+            Grid.SetColumnSpan(separatore, 4);
             vg.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
-            var itaal = new TextBlock()
+            var totaleTitolo = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = "Totale imposte",
                 HorizontalTextAlignment = TextAlignment.Left,
                 
             };
-            vg.Children.Add(itaal);
-            Grid.SetColumn(itaal, 0);
-            Grid.SetRow(itaal, i);
-            var itaal1 = new TextBlock()
+            vg.Children.Add(totaleTitolo);
+            Grid.SetColumn(totaleTitolo, 0);
+            Grid.SetRow(totaleTitolo, i);
+            var spazioTitolo = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = $" ",
                 HorizontalTextAlignment = TextAlignment.Left,
                
             };
-            vg.Children.Add(itaal1);
-            Grid.SetColumn(itaal1, 0);
-            Grid.SetRow(itaal1, i);
-            var itaax = new TextBlock()
+            vg.Children.Add(spazioTitolo);
+            Grid.SetColumn(spazioTitolo, 0);
+            Grid.SetRow(spazioTitolo, i);
+            var totaleImponibile = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = $"{riepiloghiva.Sum(o=>o.Imponibile):c}",
                 HorizontalTextAlignment = TextAlignment.Right,
                 
             };
-            vg.Children.Add(itaax);
-            Grid.SetColumn(itaax, 1);
-            Grid.SetRow(itaax, i);
-            var itaax1 = new TextBlock()
+            vg.Children.Add(totaleImponibile);
+            Grid.SetColumn(totaleImponibile, 1);
+            Grid.SetRow(totaleImponibile, i);
+            var spazioPercentuale = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = $" ",
                 HorizontalTextAlignment = TextAlignment.Right,
                
             };
-            vg.Children.Add(itaax1);
-            Grid.SetColumn(itaax1, 2);
-            Grid.SetRow(itaax1, i);
-            var itaaxx = new TextBlock()
+            vg.Children.Add(spazioPercentuale);
+            Grid.SetColumn(spazioPercentuale, 2);
+            Grid.SetRow(spazioPercentuale, i);
+            var totaleImposta = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = $"{riepiloghiva.Sum(o => o.IVA):c}",
                 HorizontalTextAlignment = TextAlignment.Right,
                
             };
-            vg.Children.Add(itaaxx);
-            Grid.SetColumn(itaaxx, 3);
-            Grid.SetRow(itaaxx, i);
+            vg.Children.Add(totaleImposta);
+            Grid.SetColumn(totaleImposta, 3);
+            Grid.SetRow(totaleImposta, i);
             // This last row is star-sized, so any extra height given to the grid goes here and the
             // rows above stay at their natural height.
             vg.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) });
-            var itaal1xx = new TextBlock()
+            var spazioFinale = new TextBlock()
             {
-                FontSize = VarFontSize,
+                FontSize = fontSize,
                 Text = $" ",
                 HorizontalTextAlignment = TextAlignment.Right,
                 
             };
-            vg.Children.Add(itaal1xx);
-            Grid.SetColumn(itaal1xx, 0);
-            Grid.SetRow(itaal1xx, i);
+            vg.Children.Add(spazioFinale);
+            Grid.SetColumn(spazioFinale, 0);
+            Grid.SetRow(spazioFinale, i);
             return vg;
         }
         #endregion

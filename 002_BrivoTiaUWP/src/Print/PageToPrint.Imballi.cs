@@ -177,7 +177,7 @@ namespace BrivoTia.UWP.Print
             Grid.SetRow(borderconcodice, j);
             Grid.SetColumnSpan(borderconcodice, 2);
             TextBlock campoimballatoa = new TextBlock() { FontSize = fontsize, Text = " ", HorizontalTextAlignment = TextAlignment.Center };
-            Border borderconrif = new Border() { Child = campoimballatoa, BorderBrush = colorebold, BorderThickness = new Thickness() { Left = 1 } }; ;
+            Border borderconrif = new Border() { Child = campoimballatoa, BorderBrush = colorebold, BorderThickness = new Thickness() { Left = 1 } };
 
             grid1.Children.Add(borderconrif);
             Grid.SetColumn(borderconrif, 3);
@@ -185,7 +185,7 @@ namespace BrivoTia.UWP.Print
             Grid.SetColumnSpan(borderconrif, 2);
            
             TextBlock codcl = new TextBlock() { FontSize = fontsize, Text = " ", HorizontalTextAlignment = TextAlignment.Center };
-            Border bordercodcl = new Border() { Child = codcl, BorderBrush = colorebold, BorderThickness = new Thickness() { Left = 1 } }; ;
+            Border bordercodcl = new Border() { Child = codcl, BorderBrush = colorebold, BorderThickness = new Thickness() { Left = 1 } };
          
             grid1.Children.Add(bordercodcl);
             Grid.SetColumn(bordercodcl, 5);
