@@ -30,7 +30,7 @@ namespace BrivoTia.UWP
             timer.Stop();
             AppManager.Logger.Log(LogLevel.Debug, "StampaPage", "Pre quit");
             // Save only when there is a document number above zero or a document string.
-            if (docnum > 0 || docsctring != null)
+            if (docnum > 0 || docstring != null)
             {
                 await SavePdf(true);
             }

@@ -178,7 +178,7 @@ namespace BrivoTia.UWP
                         available -= 30;
 
                         Grid headerLotti = new Grid();
-                        bool caolor2 = false;
+                        bool colore2 = false;
                         PageToPrint.AddHeaderLotti(d, headerLotti, gray100, graylessthantwenty, countIsOdd);
                         int rc = headerLotti.RowDefinitions.Count;
 
@@ -235,13 +235,13 @@ namespace BrivoTia.UWP
                                 while (available > 90 && x < iLots.Count)
                                 {
                                     ordlot = iLots[x];
-                                    if (caolor2)
+                                    if (colore2)
                                         PageToPrint.AddLotto(d, ordlot, headerLotti, rc++, gray100, graylessthantwenty, countIsOdd);
                                     else
                                         PageToPrint.AddLotto(d, ordlot, headerLotti, rc++, gray100, white, countIsOdd);
 
                                     // Swaps the row background between light gray and white.
-                                    caolor2 = !caolor2;
+                                    colore2 = !colore2;
 
                                     // This loop moves x itself. When the for loop then adds one
                                     // more, the row at the new x is added by the check below
@@ -364,7 +364,7 @@ namespace BrivoTia.UWP
                                 available -= 30;
 
                                 headerLotti = new Grid();
-                                caolor2 = false;
+                                colore2 = false;
                                 PageToPrint.AddHeaderLotti(d, headerLotti, gray100, graylessthantwenty, false);
                                 rc = headerLotti.RowDefinitions.Count;
 
@@ -374,12 +374,12 @@ namespace BrivoTia.UWP
                             if (x < iLots.Count)
                             {
                                 ordlot = iLots[x];
-                                if (caolor2)
+                                if (colore2)
                                     PageToPrint.AddLotto(d, ordlot, headerLotti, rc++, gray100, graylessthantwenty, countIsOdd);
                                 else
                                     PageToPrint.AddLotto(d, ordlot, headerLotti, rc++, gray100, white, countIsOdd);
 
-                                caolor2 = !caolor2;
+                                colore2 = !colore2;
                             }
                         }
                         // Closes the table on the last page. The totals, transport and wording

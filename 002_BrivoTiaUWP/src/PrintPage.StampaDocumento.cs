@@ -101,30 +101,30 @@ namespace BrivoTia.UWP
 				// everything measured, and that drives all the page breaks below.
 				var sizepage = new Windows.Foundation.Size(760, 1056);
 				page.Measure(sizepage);
-				// heigtDispo starts as the room left after the headers. The totals, transport
+				// heightDispo starts as the room left after the headers. The totals, transport
 				// block, legal note and bottom padding are then taken off, because all of them
 				// must fit below the rows on the last page.
-				double heigtDispo = sizepage.Height - page.DesiredSize.Height;
+				double heightDispo = sizepage.Height - page.DesiredSize.Height;
 				Grid footer = PageToPrint.GetTotali(doc, headerBackground, lottiBackgroundEven);
 				footer.Measure(sizepage);
-				heigtDispo -= footer.DesiredSize.Height;
+				heightDispo -= footer.DesiredSize.Height;
 				Grid trasporto = new Grid();
 				if (!doc.IsServizio && (doc.Causale == CausaleDocumentoUscita.FatturaImmediata || doc.Causale == CausaleDocumentoUscita.BuonoConsegna))
 				{
 					trasporto = PageToPrint.GetTrasporto(doc, headerBackground, lottiBackgroundEven);
 					trasporto.Measure(sizepage);
-					heigtDispo -= trasporto.DesiredSize.Height;
+					heightDispo -= trasporto.DesiredSize.Height;
 				}
 				Grid dicitura = new Grid();
 				if (doc.Causale != CausaleDocumentoUscita.RicevutaFiscale && doc.Causale != CausaleDocumentoUscita.CorrispettivoElettronico && !doc.IsServizio)
 				{
 					dicitura = PageToPrint.GetDicitura(headerBackground);
 					dicitura.Measure(sizepage);
-					heigtDispo -= dicitura.DesiredSize.Height;
+					heightDispo -= dicitura.DesiredSize.Height;
 				}
 				// This reserves 30 units for the bottom padding, which Measure does not include
 				// here.
-				heigtDispo -= 30; //padding bottom
+				heightDispo -= 30; //padding bottom
 				Grid tableContent = new Grid();
 				bool lottoEven = false;
 				PageToPrint.AddHeaderLotti(doc, tableContent, headerBackground, lottiBackgroundEven, completo);
@@ -176,14 +176,14 @@ namespace BrivoTia.UWP
 					// A page break is needed. From here on, rows are packed against the page
 					// without the footer blocks, because only the last page carries totals,
 					// transport and the legal note.
-					if (tableContent.DesiredSize.Height > heigtDispo)
+					if (tableContent.DesiredSize.Height > heightDispo)
 					{
 						// On a continued page only the headers count. The reserved footer space is
 						// given back to the rows.
-						heigtDispo = sizepage.Height - page.DesiredSize.Height - tableContent.DesiredSize.Height;
+						heightDispo = sizepage.Height - page.DesiredSize.Height - tableContent.DesiredSize.Height;
 						// Rows keep being added while more than 90 units remain. Each row updates
 						// the free height so the table stops before it overflows.
-						while (heigtDispo > 90 && i < elementoDaStampare.Count)
+						while (heightDispo > 90 && i < elementoDaStampare.Count)
 						{
 							l = elementoDaStampare[i];
 							if (lottoEven)
@@ -193,7 +193,7 @@ namespace BrivoTia.UWP
 							lottoEven = !lottoEven;
 							i++;
 							tableContent.Measure(sizepage);
-							heigtDispo = sizepage.Height - page.DesiredSize.Height - tableContent.DesiredSize.Height;
+							heightDispo = sizepage.Height - page.DesiredSize.Height - tableContent.DesiredSize.Height;
 						}
 						// Each full page closes its table, then gets a "continued" marker and a
 						// page number. It is then queued before a fresh page is started.
@@ -266,24 +266,24 @@ namespace BrivoTia.UWP
 						// The free height is recomputed for the new page, with the footer blocks
 						// reserved again. This is in case it turns out to be the last page.
 						page.Measure(sizepage);
-						heigtDispo = sizepage.Height - page.DesiredSize.Height;
+						heightDispo = sizepage.Height - page.DesiredSize.Height;
 						footer = PageToPrint.GetTotali(doc, headerBackground, lottiBackgroundEven);
 						footer.Measure(sizepage);
-						heigtDispo -= footer.DesiredSize.Height;
+						heightDispo -= footer.DesiredSize.Height;
 						trasporto = new Grid();
 						if (!doc.IsServizio && (doc.Causale == CausaleDocumentoUscita.FatturaImmediata || doc.Causale == CausaleDocumentoUscita.BuonoConsegna))
 						{
 							trasporto = PageToPrint.GetTrasporto(doc, headerBackground, lottiBackgroundEven);
 							trasporto.Measure(sizepage);
-							heigtDispo -= trasporto.DesiredSize.Height;
+							heightDispo -= trasporto.DesiredSize.Height;
 						}
 						if (!doc.IsServizio && doc.Causale != CausaleDocumentoUscita.RicevutaFiscale && doc.Causale != CausaleDocumentoUscita.CorrispettivoElettronico)
 						{
 							dicitura = PageToPrint.GetDicitura(headerBackground);
 							dicitura.Measure(sizepage);
-							heigtDispo -= dicitura.DesiredSize.Height;
+							heightDispo -= dicitura.DesiredSize.Height;
 						}
-						heigtDispo -= 30; //padding bottom
+						heightDispo -= 30; //padding bottom
 						tableContent = new Grid();
 						// The row striping restarts on each new table, so every page begins with
 						// the same background.

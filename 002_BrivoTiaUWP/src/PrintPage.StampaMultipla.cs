@@ -684,7 +684,7 @@ namespace BrivoTia.UWP {
                     // only the ones on the last page. Quanto is cast to decimal so the product
                     // stays in decimal. For example, 2 lots at 3.50 × 4 = 28.00 give 56.00. The :c
                     // format uses the current culture's currency.
-                    var decDocTotale = items.Sum(o => o.Lotto.Prezzo * (decimal)o.Lotto.Quanto);
+                    var decDocTotale = items.Sum(o => o.Lotto.Prezzo * o.Lotto.Quanto);
                     Container.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
                     TextBlock totale = new TextBlock { Text = $"Totale: {decDocTotale:c}", FontSize = 16, TextAlignment = TextAlignment.Right, FontWeight = FontWeights.Bold };
                     Container.Children.Add(totale);

@@ -32,9 +32,9 @@ namespace BrivoTia.UWP
         private static bool secondpage;
         private ToolbarItem print;
         private Switch logo;
-        private ContentView cavolo;
+        private ContentView anteprima;
         private DispatcherTimer timer = null;
-        private StackPanel ll = null;
+        private StackPanel pagine = null;
 
         public PrintPage()
         {
@@ -69,11 +69,11 @@ namespace BrivoTia.UWP
             intestazione.Children.Add(new Label { Text = "Logo", FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)) });
             intestazione.Children.Add(logo);
 
-            cavolo = new ContentView { Content = new Label { Text = "Stampa" } };
+            anteprima = new ContentView { Content = new Label { Text = "Stampa" } };
 
             var contenuto = new StackLayout { BackgroundColor = Color.LightGray };
             contenuto.Children.Add(intestazione);
-            contenuto.Children.Add(new ScrollView { Content = cavolo });
+            contenuto.Children.Add(new ScrollView { Content = anteprima });
             Content = contenuto;
         }
 
@@ -111,55 +111,55 @@ namespace BrivoTia.UWP
             if (docnum > 0)
                 timer.Start();
             else
-                if (docsctring != null)
+                if (docstring != null)
                 timer.Start();
             AppManager.Logger.Log(LogLevel.Info, "StampaPage", "Appearing");
             // Portrait paper size. Landscape swaps it to 1123.2 wide by 796.8 high.
             var papersize = new Windows.Foundation.Size(796.8, 1123.2);
-            ll = new StackPanel();
+            pagine = new StackPanel();
             var mat = new ScaleTransform();
             mat.ScaleX = mat.ScaleY = 3;
             if (etichetta)
             {
-                ll.MaxWidth = 345.6;
-                ll.MinWidth = 345.6;
-                ll.MaxHeight = 115.2;
-                ll.MinHeight = 115.2;
+                pagine.MaxWidth = 345.6;
+                pagine.MinWidth = 345.6;
+                pagine.MaxHeight = 115.2;
+                pagine.MinHeight = 115.2;
                 papersize = new Windows.Foundation.Size(345.6, 115.2);
             }
             else if (landscape)
             {
-                ll.MaxWidth = 1123.2;
-                ll.MinWidth = 1123.2;
+                pagine.MaxWidth = 1123.2;
+                pagine.MinWidth = 1123.2;
                 papersize = new Windows.Foundation.Size(1123.2, 796.8);
             }
             else
             {
-                ll.MaxWidth = 796.8;
-                ll.MinWidth = 796.8;
+                pagine.MaxWidth = 796.8;
+                pagine.MinWidth = 796.8;
             }
-            ll.HorizontalAlignment = Windows.UI.Xaml.HorizontalAlignment.Center;
-            ll.BorderThickness = new Windows.UI.Xaml.Thickness(4, 4, 4, 4);
-            ll.BorderBrush = (Brush)new SolidColorBrush(Windows.UI.Colors.Gray);
-            ll.Background = (Brush)new SolidColorBrush(Windows.UI.Colors.White);
-            var brushbordo = (Brush)new SolidColorBrush(Windows.UI.Colors.LightGray);
+            pagine.HorizontalAlignment = Windows.UI.Xaml.HorizontalAlignment.Center;
+            pagine.BorderThickness = new Windows.UI.Xaml.Thickness(4, 4, 4, 4);
+            pagine.BorderBrush = new SolidColorBrush(Windows.UI.Colors.Gray);
+            pagine.Background = new SolidColorBrush(Windows.UI.Colors.White);
+            var brushbordo = new SolidColorBrush(Windows.UI.Colors.LightGray);
             for (int i = 0; i < _elementsstoPrint.Count; i++)
             {
                 var copia = _elementsstoPrint[i] as Grid;
-                copia.Background = ll.Background;
+                copia.Background = pagine.Background;
                 // Each page is stretched to at least the paper size, so short content still
                 // previews as a full sheet.
                 copia.MinHeight = papersize.Height;
                 copia.MinWidth = papersize.Width;
-                ll.Children.Add(_elementsstoPrint[i]);
+                pagine.Children.Add(_elementsstoPrint[i]);
                 // An 8-unit gray strip separates pages, with none after the last one.
                 if (i < _elementsstoPrint.Count -1)
                 {
-                    ll.Children.Add(new Border() { MinHeight = 8, Background = ll.BorderBrush });
+                    pagine.Children.Add(new Border() { MinHeight = 8, Background = pagine.BorderBrush });
                 }
             }
             // The native StackPanel is wrapped so it can sit inside the Forms ScrollView.
-            cavolo.Content = new Xamarin.Forms.Platform.UWP.NativeViewWrapper(ll);
+            anteprima.Content = new Xamarin.Forms.Platform.UWP.NativeViewWrapper(pagine);
         }
 
         private async void ToolbarItem_Clicked(object sender, EventArgs e)
@@ -172,7 +172,7 @@ namespace BrivoTia.UWP
                 buttons.Add(new FormsButton("Chiudi"));
                 await DisplayDialog(buttons);
             }
-            else if(docsctring!=null)
+            else if(docstring!=null)
             {
                 await Print141Printstring();
             }
@@ -299,7 +299,7 @@ namespace BrivoTia.UWP
         private static bool landscape = false;
         private static bool etichetta = false;
         private static uint _numcopie = 1;
-        private static string docsctring = null;
+        private static string docstring = null;
 
         public async Task<bool> Invia(Item item, Contatto destinatario, Xamarin.Forms.Page parent)
         {

@@ -49,11 +49,11 @@ namespace BrivoTia.UWP.Print
             TextBlock TipoDocumento = new TextBlock();
             TipoDocumento.Text = "tipo di documento";
             TipoDocumento.FontSize = headerSize;
-            var piembox = TipoDocumento;
-            grid.Children.Add(piembox);
+            var cella = TipoDocumento;
+            grid.Children.Add(cella);
 
-            Grid.SetRow(piembox, 0);
-            Grid.SetColumn(piembox, 0);
+            Grid.SetRow(cella, 0);
+            Grid.SetColumn(cella, 0);
 
 
             //numero
@@ -62,13 +62,13 @@ namespace BrivoTia.UWP.Print
             sx.FontSize = headerSize;
             sx.TextAlignment = Windows.UI.Xaml.TextAlignment.Center;
 
-            // piembox is reused, so each SetRow/SetColumn call applies to the block just assigned
+            // cella is reused, so each SetRow/SetColumn call applies to the block just assigned
             // to it.
-            piembox = sx;
-            grid.Children.Add(piembox);
+            cella = sx;
+            grid.Children.Add(cella);
 
-            Grid.SetRow(piembox, 0);
-            Grid.SetColumn(piembox, 1);
+            Grid.SetRow(cella, 0);
+            Grid.SetColumn(cella, 1);
 
             //data
             var dx = new TextBlock();
@@ -76,11 +76,11 @@ namespace BrivoTia.UWP.Print
             dx.FontSize = headerSize;
             dx.TextAlignment = Windows.UI.Xaml.TextAlignment.Center;
 
-            piembox = dx;
-            grid.Children.Add(piembox);
+            cella = dx;
+            grid.Children.Add(cella);
 
-            Grid.SetRow(piembox, 0);
-            Grid.SetColumn(piembox, 2);
+            Grid.SetRow(cella, 0);
+            Grid.SetColumn(cella, 2);
 
             //bordo gross
             var bordogross = new Border()

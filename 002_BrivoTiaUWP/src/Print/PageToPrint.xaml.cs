@@ -51,11 +51,11 @@ namespace BrivoTia.UWP.Print
             // A throwaway PageToPrint is created only to borrow its BaseUri, so the relative
             // "logo_azienda.png" resolves against this page's package location. Each call also
             // runs InitializeComponent on that instance.
-            var bi3 = new BitmapImage(new Uri(new PageToPrint().BaseUri, "logo_azienda.png"));
+            var immagineLogo = new BitmapImage(new Uri(new PageToPrint().BaseUri, "logo_azienda.png"));
             var logo = new Image()
             {
                 VerticalAlignment = VerticalAlignment.Center,
-                Source = bi3,
+                Source = immagineLogo,
                 Margin = new Thickness(10, 0, 0, 0),
             };
             logo.MaxHeight = 50;
@@ -89,7 +89,7 @@ namespace BrivoTia.UWP.Print
             // Spanning both columns makes the rule run the full label width.
             Grid.SetColumnSpan(border1, 2);
 
-            tb1 = new Run() { FontSize = 8, Text = string.Format("Lotto:\r") };
+            tb1 = new Run() { FontSize = 8, Text = "Lotto:\r" };
             tb2 = new Run() { FontSize = 10, Text = string.Format("{0}", lotto.BarCode), FontWeight = FontWeights.Bold };
             paragrafo = new Paragraph { Margin = new Thickness(20, 0, 0, 0) };
             paragrafo.Inlines.Add(tb1);
@@ -113,15 +113,15 @@ namespace BrivoTia.UWP.Print
             Grid.SetColumn(border2, 0);
             Grid.SetColumnSpan(border2, 2);
 
-            tb1 = new Run() { FontSize = 8, Text = string.Format("Prodotto:  ") };
+            tb1 = new Run() { FontSize = 8, Text = "Prodotto:  " };
             tb2 = new Run() { FontSize = 12, Text = string.Format("{0}", lotto.Descrizione) };
-            var tb3 = new Run() { FontSize = 8, Text = string.Format("\rVarietà:  ") };
+            var tb3 = new Run() { FontSize = 8, Text = "\rVarietà:  " };
             var tb4 = new Run() { FontSize = 12, Text = string.Format("{0}", lotto.Varieta) };
-            var tb5 = new Run() { FontSize = 8, Text = string.Format("\rPro.Orig.  :") };
+            var tb5 = new Run() { FontSize = 8, Text = "\rPro.Orig.  :" };
             var tb6 = new Run() { FontSize = 12, Text = string.Format("{0}", lotto.Origine) };
-            var tb7 = new Run() { FontSize = 8, Text = string.Format("\rCalibro:  ") };
+            var tb7 = new Run() { FontSize = 8, Text = "\rCalibro:  " };
             var tb8 = new Run() { FontSize = 12, Text = string.Format("{0}", lotto.Calibro) };
-            var tb9 = new Run() { FontSize = 8, Text = string.Format("\rCategoria  :") };
+            var tb9 = new Run() { FontSize = 8, Text = "\rCategoria  :" };
             var tb10 = new Run() { FontSize = 12, Text = string.Format("{0}", lotto.Categoria) };
             paragrafo = new Paragraph { Margin = new Thickness(20, 0, 0, 0) };
             paragrafo.Inlines.Add(tb1);
@@ -161,11 +161,11 @@ namespace BrivoTia.UWP.Print
             // px so the 120 px logo cap and the rule still have room.
             layoutRoot.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto), MinHeight = 125 });
 
-            var bi3 = new BitmapImage(new Uri(new PageToPrint().BaseUri, "logo_azienda.png"));
+            var immagineLogo = new BitmapImage(new Uri(new PageToPrint().BaseUri, "logo_azienda.png"));
             var logo = new Image()
             {
                 VerticalAlignment = VerticalAlignment.Top,
-                Source = bi3,
+                Source = immagineLogo,
             };
             logo.MaxHeight = 120;
             logo.Visibility = Visibility.Collapsed;
