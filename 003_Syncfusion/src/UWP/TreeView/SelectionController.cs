@@ -339,8 +339,8 @@ namespace Syncfusion.UWP.TreeView
         /// <param name="itemdata">The itemdata information holds the selected item.</param>
         internal void ProcessExtendedSelection(TreeViewItemInfoBase itemInfo, bool isShiftKeyPressed, object itemdata = null)
         {
-            object itemdate = itemInfo == null ? itemdata : itemInfo.Node;
-            itemdate = this.ResolveTreeNodeContent(itemdate);
+            object targetItem = itemInfo == null ? itemdata : itemInfo.Node;
+            targetItem = this.ResolveTreeNodeContent(targetItem);
             if (isShiftKeyPressed && this.TreeView.CurrentItem != null && this.TreeView.SelectedItem != null)
             {
                 List<object> newitemdata = new List<object>();
@@ -353,7 +353,7 @@ namespace Syncfusion.UWP.TreeView
                 }
 
                 var currentTreeNodeIndex = this.TreeView.View.RootNode.IndexOf(this.TreeView.CurrentItem);
-                var itemIndex = this.TreeView.View.RootNode.IndexOf(itemdate);
+                var itemIndex = this.TreeView.View.RootNode.IndexOf(targetItem);
                 var selectedTreeNodeIndex = this.TreeView.View.RootNode.IndexOf(this.TreeView.SelectedItem);
 
                 // On the second and later Shift selections in a row, the anchor becomes
@@ -374,19 +374,19 @@ namespace Syncfusion.UWP.TreeView
                 // ProcessItemSelection makes the new CurrentItem.
                 if (currentTreeNodeIndex < itemIndex)
                 {
-                    newitemdata.Add(itemdate);
+                    newitemdata.Add(targetItem);
                     for (; currentTreeNodeIndex <= itemIndex; currentTreeNodeIndex++)
                     {
                         var node = this.TreeView.View.RootNode[currentTreeNodeIndex];
-                        var itemdeta = this.ResolveTreeNodeContent(node);
-                        if (!newitemdata.Contains(itemdeta))
+                        var nodeContent = this.ResolveTreeNodeContent(node);
+                        if (!newitemdata.Contains(nodeContent))
                         {
-                            newitemdata.Add(itemdeta);
+                            newitemdata.Add(nodeContent);
                         }
 
-                        if (removeditemdata.Contains(itemdeta))
+                        if (removeditemdata.Contains(nodeContent))
                         {
-                            removeditemdata.Remove(itemdeta);
+                            removeditemdata.Remove(nodeContent);
                         }
                     }
                 }
@@ -397,11 +397,11 @@ namespace Syncfusion.UWP.TreeView
                     while (itemIndex <= currentTreeNodeIndex)
                     {
                         var node = this.TreeView.View.RootNode[itemIndex];
-                        var itemdeta = this.ResolveTreeNodeContent(node);
-                        newitemdata.Add(itemdeta);
-                        if (removeditemdata.Contains(itemdeta))
+                        var nodeContent = this.ResolveTreeNodeContent(node);
+                        newitemdata.Add(nodeContent);
+                        if (removeditemdata.Contains(nodeContent))
                         {
-                            removeditemdata.Remove(itemdeta);
+                            removeditemdata.Remove(nodeContent);
                         }
 
                         itemIndex++;
@@ -831,11 +831,11 @@ namespace Syncfusion.UWP.TreeView
 
                     break;
                 case VirtualKey.Space:
-                    var ittemdata1 = this.ResolveTreeNodeContent(this.TreeView.View.RootNode[itemindex]);
+                    var currentContent = this.ResolveTreeNodeContent(this.TreeView.View.RootNode[itemindex]);
 
                     if ((selectionMode == SelectionMode.SingleDeselect) || (selectionMode == SelectionMode.Multiple))
                     {
-                        var itemInfo = this.TreeView.LayoutManager.GetItemInfo(ittemdata1);
+                        var itemInfo = this.TreeView.LayoutManager.GetItemInfo(currentContent);
                         // An item that is selected but not marked current is left alone.
                         if (itemInfo != null && !itemInfo.IsCurrentItem && itemInfo.IsSelectedItem)
                         {
@@ -844,21 +844,21 @@ namespace Syncfusion.UWP.TreeView
 
                         if (selectionMode == SelectionMode.SingleDeselect)
                         {
-                            this.ProcessSingleSelection(null, ittemdata1);
+                            this.ProcessSingleSelection(null, currentContent);
                         }
                         else
                         {
-                            this.ProcessMultipleSelection(null, ittemdata1);
+                            this.ProcessMultipleSelection(null, currentContent);
                         }
                     }
                     else if (selectionMode == SelectionMode.Single)
                     {
-                        var itemInfo = this.TreeView.LayoutManager.GetItemInfo(ittemdata1);
+                        var itemInfo = this.TreeView.LayoutManager.GetItemInfo(currentContent);
                         // Single mode selects with Space only when the item is marked current.
                         // Pressing Space again on the selected item changes nothing.
                         if (itemInfo != null && itemInfo.IsCurrentItem)
                         {
-                            this.ProcessSingleSelection(null, ittemdata1);
+                            this.ProcessSingleSelection(null, currentContent);
                         }
                     }
 

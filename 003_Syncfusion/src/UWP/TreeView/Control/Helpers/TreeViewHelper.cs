@@ -36,10 +36,10 @@ namespace Syncfusion.UWP.TreeView.Control.Helpers
 
             if (element is Panel)
             {
-                var content1 = element as Panel;
-                if (!content1.Children.Contains(child))
+                var panel = element as Panel;
+                if (!panel.Children.Contains(child))
                 {
-                    content1.Children.Add(child);
+                    panel.Children.Add(child);
                 }
             }
         }
@@ -163,9 +163,9 @@ namespace Syncfusion.UWP.TreeView.Control.Helpers
             if (itemInfoBase.TreeNodeView == null)
                 return;
             var showExpanderAnimation = itemInfoBase.Node.ShowExpanderAnimation;
-            var exanderView = itemInfoBase.TreeNodeView.ExpanderView.Content as ProgressRing;
-            if ((showExpanderAnimation && exanderView == null) ||
-                    (!showExpanderAnimation && exanderView != null && !itemInfoBase.NeedToReloadExpanderView))
+            var expanderView = itemInfoBase.TreeNodeView.ExpanderView.Content as ProgressRing;
+            if ((showExpanderAnimation && expanderView == null) ||
+                    (!showExpanderAnimation && expanderView != null && !itemInfoBase.NeedToReloadExpanderView))
                 itemInfoBase.NeedToReloadExpanderView = true;
         }
         #endregion
