@@ -11,7 +11,7 @@ using BrivoTia.Util;
 
 namespace BrivoTia
 {
-    public class ItemsViewModel<T> : BaseViewModel<T>, IRollbackItem, ILodingItems where T : Item
+    public class ItemsViewModel<T> : BaseViewModel<T>, IRollbackItem, ILoadingItems where T : Item
     {
         protected string DataStoreName;
         protected string SubscribeString;

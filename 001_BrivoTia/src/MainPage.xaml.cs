@@ -48,7 +48,7 @@ namespace BrivoTia
 
         private void aggiorna_Clicked(object sender, EventArgs e)
         {
-            foreach (Util.ILodingItems lista in new Util.ILodingItems[] { AppManager.Impostazioni, AppManager.CodiciIVA, AppManager.Fornitori,
+            foreach (Util.ILoadingItems lista in new Util.ILoadingItems[] { AppManager.Impostazioni, AppManager.CodiciIVA, AppManager.Fornitori,
                 AppManager.Prodotti, AppManager.Clienti, AppManager.Ordini, AppManager.Arrivi, AppManager.Categorie, AppManager.Lotti,
                 AppManager.Magazzino, AppManager.DDTUscita, AppManager.Vettori })
                 lista.LoadItemsCommand.Execute(null);

@@ -8,7 +8,7 @@ namespace BrivoTia.Util
     /// </summary>
     public class LoadingItem: Item
     {
-        public LoadingItem(ILodingItems model, bool show=false)
+        public LoadingItem(ILoadingItems model, bool show=false)
         {
             if (show)
                 model.PropertyChanged += model_PropertyChanged;
@@ -39,6 +39,6 @@ namespace BrivoTia.Util
         public double Loading { get; set; }
         public bool InProgress { get; set; }
 
-        private ILodingItems _model;
+        private ILoadingItems _model;
     }
 }

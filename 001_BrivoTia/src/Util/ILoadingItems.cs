@@ -6,7 +6,7 @@ namespace BrivoTia.Util
     /// <summary>
     /// View model that reports loading progress.
     /// </summary>
-    public interface ILodingItems : INotifyPropertyChanged
+    public interface ILoadingItems : INotifyPropertyChanged
     {
         double PercentualeLoaded { get; }
         string Title { get; set; }
