@@ -157,13 +157,13 @@ namespace BrivoTia.Views
 
         async void Button_Clicked(System.Object sender, System.EventArgs e)
         {
-            Button b = sender as Button;
-            DocumentoUscita Item = b.BindingContext as DocumentoUscita;
+            Button button = sender as Button;
+            DocumentoUscita documento = button.BindingContext as DocumentoUscita;
 
-            if (Item == null)
+            if (documento == null)
                 return;
 
-            await this.Navigation.PushAsync(new NewDocUscitaTabbedPage(await AppManager.DDTUscita.GetItemAsync(Item.Id)));
+            await this.Navigation.PushAsync(new NewDocUscitaTabbedPage(await AppManager.DDTUscita.GetItemAsync(documento.Id)));
 
             //Manually deselect item
             ItemsListView.SelectedItem = null;
@@ -171,17 +171,17 @@ namespace BrivoTia.Views
 
         async void Button_Clicked_1(System.Object sender, System.EventArgs e)
         {
-            Button b = sender as Button;
-            DocumentoUscita Item = b.BindingContext as DocumentoUscita;
+            Button button = sender as Button;
+            DocumentoUscita documento = button.BindingContext as DocumentoUscita;
 
-            if (Item == null)
+            if (documento == null)
                 return;
 
             bool answer = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
 
             if (answer)
             {
-                AppManager.DDTUscita.EliminaDocumento(Item);
+                AppManager.DDTUscita.EliminaDocumento(documento);
             }
         }
 
@@ -212,41 +212,41 @@ namespace BrivoTia.Views
 
         async void Button_Clicked_2(System.Object sender, System.EventArgs e)
         {
-            Button b = sender as Button;
-            DocumentoUscita Item = b.BindingContext as DocumentoUscita;
+            Button button = sender as Button;
+            DocumentoUscita documento = button.BindingContext as DocumentoUscita;
 
-            if (Item == null)
+            if (documento == null)
                 return;
 
-            Contatto c = null;
+            Contatto contatto = null;
             // The first contact of the customer is used for printing, or none if the list is
             // empty.
-            if (Item.Cliente.Contatti.Count > 0)
-                c = Item.Cliente.Contatti[0];
+            if (documento.Cliente.Contatti.Count > 0)
+                contatto = documento.Cliente.Contatti[0];
 
-            await DependencyService.Get<IStampa>().Stampa(Item, c, this);
+            await DependencyService.Get<IStampa>().Stampa(documento, contatto, this);
         }
 
         async void Button_Clicked_3(System.Object sender, System.EventArgs e)
         {
-            Button b = sender as Button;
-            DocumentoUscita Item = b.BindingContext as DocumentoUscita;
+            Button button = sender as Button;
+            DocumentoUscita documento = button.BindingContext as DocumentoUscita;
 
-            if (Item == null)
+            if (documento == null)
                 return;
 
             // Only receipts can be sent to the fiscal printer.
-            if (Item.Causale != CausaleDocumentoUscita.Ricevuta)
+            if (documento.Causale != CausaleDocumentoUscita.Ricevuta)
                 return;
 
-            bool answer = await DisplayAlert("Stampa scontrino", $"Salvare e stampare lo scontrino pari a {Item.Totale:c}? L'operazione non potrà essere annullata.", "Procedi", "Annulla");
+            bool answer = await DisplayAlert("Stampa scontrino", $"Salvare e stampare lo scontrino pari a {documento.Totale:c}? L'operazione non potrà essere annullata.", "Procedi", "Annulla");
 
             if (!answer)
                 return;
 
-            var caricati = Item.LottiOrdinati.ToList();
+            var caricati = documento.LottiOrdinati.ToList();
 
-            foreach (var pes in Item.Pesate)
+            foreach (var pes in documento.Pesate)
             {
                 foreach (LottoOrdinato loto in pes.Lotti.ToList())
                 {
@@ -281,7 +281,7 @@ namespace BrivoTia.Views
                 {
                     string comando = "";
 
-                    foreach (LottoOrdinato lotto in Item.LottiOrdinati)
+                    foreach (LottoOrdinato lotto in documento.LottiOrdinati)
                     {
                         comando = $"3/S/**%**//{lotto.NumeroColli}/{lotto.Prezzo}/3/{lotto.Lotto.CodiceIVA.Codice}/";
 
@@ -342,9 +342,9 @@ namespace BrivoTia.Views
             // The receipt is flagged and saved only after the socket is closed; if connecting or
             // writing fails, the error is shown, the document stays unflagged and can be sent
             // again.
-            Item.ScontrinoFatto = true;
+            documento.ScontrinoFatto = true;
 
-            AppManager.DDTUscita.SalvaDocumento(Item);
+            AppManager.DDTUscita.SalvaDocumento(documento);
         }
 
         static byte[] ToBuffer(string comando)
