@@ -105,28 +105,28 @@ namespace BrivoTia.Views
 
 		async void Button_Clicked(object sender, EventArgs e)
 		{
-			var b = sender as Button;
-			var value = b.BindingContext as CodiceIVA;
-			if (value == null)
+			var button = sender as Button;
+			var codice = button.BindingContext as CodiceIVA;
+			if (codice == null)
 				return;
 			
 			
-			await Navigation.PushAsync(new NewCodiceIvaPage(AppManager.CodiciIVA.Duplica(value)));
+			await Navigation.PushAsync(new NewCodiceIvaPage(AppManager.CodiciIVA.Duplica(codice)));
 			
 			ItemsListView.SelectedItem = null;
 		}
 
 		async void Button_Clicked_1(object sender, EventArgs e)
 		{
-			var b = sender as Button;
-			var value = b.BindingContext as CodiceIVA;
-			if (value == null)
+			var button = sender as Button;
+			var codice = button.BindingContext as CodiceIVA;
+			if (codice == null)
 				return;
 
 			bool result = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
 			// Removal is left to subscribers of "DeleteCodIva", and only after the user confirms.
 			if (result)
-				MessagingCenter.Send(value, "DeleteCodIva");
+				MessagingCenter.Send(codice, "DeleteCodIva");
 
 		}
 

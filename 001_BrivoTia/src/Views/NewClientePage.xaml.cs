@@ -117,13 +117,13 @@ namespace BrivoTia.Views
 
         private async void Button_Clicked(object sender, EventArgs e)
         {
-            Button b = sender as Button;
-            Contatto cc = b.BindingContext as Contatto;
-            if (cc == null) return;
+            Button button = sender as Button;
+            Contatto contatto = button.BindingContext as Contatto;
+            if (contatto == null) return;
 
             bool result = await DisplayAlert("Eliminazione", "Eliminare l'oggetto selezonato?", "Elimina", "Annulla");
             if(result)
-                MessagingCenter.Send(cc, "DeleteContatto");
+                MessagingCenter.Send(contatto, "DeleteContatto");
         }
 
         async void Contatto_Clicked(object sender, EventArgs e)
