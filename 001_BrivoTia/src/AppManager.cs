@@ -98,8 +98,7 @@ namespace BrivoTia
                 {
                     using (Stream s = file.GetStream())
                     {
-                        MediaItem md = await _client.Media.Create(s, file.FileName);
-                        return md;
+                        return await _client.Media.Create(s, file.FileName);
                     }
                 }
 
@@ -132,8 +131,7 @@ namespace BrivoTia
                 {
                     using (var s = await http.GetStreamAsync(link))
                     {
-                        MediaItem md = await _client.Media.Create(s, filename);
-                        return md;
+                        return await _client.Media.Create(s, filename);
                     }
                 }
 
@@ -780,21 +778,21 @@ namespace BrivoTia
             // Salva per caching
             var listaItems = new List<CatItemDB>();
             foreach (var cati in AllCategory)
-                listaItems.Add(new CatItemDB() { Category = Serializzatore<ProductCategory>.SerializzaString(cati) }); ;
+                listaItems.Add(new CatItemDB() { Category = Serializzatore<ProductCategory>.SerializzaString(cati) });
             LocalDB<CatItemDB> store = new LocalDB<CatItemDB>(Constants.DatabasePath);
             await store.ClearAsync();
             await store.AddAllAsync(listaItems);
 
             var listaItemsA = new List<AttribItemDB>();
             foreach (var cati in AllAttributes)
-                listaItemsA.Add(new AttribItemDB() { Attribute = Serializzatore<ProductAttribute>.SerializzaString(cati) }); ;
+                listaItemsA.Add(new AttribItemDB() { Attribute = Serializzatore<ProductAttribute>.SerializzaString(cati) });
             LocalDB<AttribItemDB> storeA = new LocalDB<AttribItemDB>(Constants.DatabasePath);
             await storeA.ClearAsync();
             await storeA.AddAllAsync(listaItemsA);
 
             var listaItemsT = new List<TermItemDB>();
             foreach (var cati in AllTerms)
-                listaItemsT.Add(new TermItemDB() { Term = Serializzatore<List<ProductAttributeTerm>>.SerializzaString(cati.Value), ParentId = cati.Key }); ;
+                listaItemsT.Add(new TermItemDB() { Term = Serializzatore<List<ProductAttributeTerm>>.SerializzaString(cati.Value), ParentId = cati.Key });
             LocalDB<TermItemDB> storeT = new LocalDB<TermItemDB>(Constants.DatabasePath);
             await storeT.ClearAsync();
             await storeT.AddAllAsync(listaItemsT);
