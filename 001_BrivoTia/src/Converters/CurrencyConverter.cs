@@ -37,7 +37,7 @@ namespace BrivoTia.Converters
                 return 0.0m;
             if (result <=0)
                 return 0.0m;
-            return (decimal)result / 100m;
+            return result / 100m;
         }
     }
 }

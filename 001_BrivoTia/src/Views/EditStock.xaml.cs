@@ -20,7 +20,7 @@ namespace BrivoTia.Views
             InitializeComponent();
             Stock = stock;
             // Keeps the Colli value as it was when the page opened, before the user edits it.
-            Stock.Lotto.Precedente = (decimal)stock.Lotto.Colli;
+            Stock.Lotto.Precedente = stock.Lotto.Colli;
             _arti = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == stock.CodiceArticolo);
             if (_arti != null && _arti.Variazioni?.Count > 0)
             {
