@@ -11,7 +11,7 @@ namespace BrivoTia.Views
     public partial class EditStock : ContentPage
     {
         public event EventHandler<Stock> RefreshLotto;
-        private Prodotto _arti = null;        
+        private Prodotto _prodotto = null;        
 
         public Stock Stock { get; set; }
         public EditStock(Stock stock)
@@ -21,12 +21,12 @@ namespace BrivoTia.Views
             Stock = stock;
             // Keeps the Colli value as it was when the page opened, before the user edits it.
             Stock.Lotto.Precedente = stock.Lotto.Colli;
-            _arti = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == stock.CodiceArticolo);
-            if (_arti != null && _arti.Variazioni?.Count > 0)
+            _prodotto = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == stock.CodiceArticolo);
+            if (_prodotto != null && _prodotto.Variazioni?.Count > 0)
             {
-                variante.ItemsSource = _arti.Variazioni;
+                variante.ItemsSource = _prodotto.Variazioni;
                 // The variation is matched by description; with no match the picker stays empty.
-                variante.SelectedItem = _arti.Variazioni.Find(o => o.description == Stock.Lotto.Descrizione);                
+                variante.SelectedItem = _prodotto.Variazioni.Find(o => o.description == Stock.Lotto.Descrizione);                
             }
 
             this.BindingContext = this;
@@ -78,12 +78,12 @@ namespace BrivoTia.Views
                 Stock.Lotto.Prezzo = Stock.Lotto.PrezzoConsigliato;
 
                 if (variante.SelectedItem != null) {
-                    var vv = variante.SelectedItem as WooCommerceNET.WooCommerce.v3.Variation;
-                    Stock.Lotto.Descrizione = vv.description;
+                    var variazione = variante.SelectedItem as WooCommerceNET.WooCommerce.v3.Variation;
+                    Stock.Lotto.Descrizione = variazione.description;
                     // Varieta is cleared first so repeated saves do not append; each matching
                     // option adds a trailing space.
                     Stock.Lotto.Varieta = "";
-                    foreach(var att in vv.attributes)
+                    foreach(var att in variazione.attributes)
                         if( AppManager.IsVariation(att.id.Value))
                             Stock.Lotto.Varieta +=att.option + " ";
                 }
