@@ -12,14 +12,14 @@ namespace BrivoTia.Models
         public string CAP { get; set; }
         public string Provincia { get; set; }
         public string Paese { get; set; }
-        private bool _iv = false;
+        private bool _indirizzoVerificato = false;
         public bool IndirizzoVerificato
         {
-            get => _iv;
+            get => _indirizzoVerificato;
             set
             {
                 // Raises both names since the negated property depends on this one.
-                _iv = value;
+                _indirizzoVerificato = value;
                 OnPropertyChanged("IndirizzoNonVerificato");
                 OnPropertyChanged("IndirizzoVerificato");
             }

@@ -15,7 +15,7 @@ namespace BrivoTia.Models
         private decimal _quantita;
         private string _idFornitore;
         private string _idImballo;
-        private decimal _pc;
+        private decimal _prezzoConsigliato;
         private decimal _costo;
         private decimal _sconto;
         private int _lottoCode;
@@ -150,10 +150,10 @@ namespace BrivoTia.Models
 
         public decimal PrezzoConsigliato
         {
-            get => _pc;
+            get => _prezzoConsigliato;
             set
             {
-                _pc = value;
+                _prezzoConsigliato = value;
                 OnPropertyChanged(nameof(Ricarico));
             }
         }

@@ -9,7 +9,7 @@ namespace BrivoTia.Models
     /// </summary>
     public class Prodotto : Item
     {
-        private Brand _bra;
+        private Brand _brand;
         private CodiceIVA _codIva = null;
 
         /// <summary>
@@ -213,10 +213,10 @@ namespace BrivoTia.Models
         public bool Published { get; set; }
         public Brand Brand
         {
-            get => _bra;
+            get => _brand;
             set
             {
-                _bra = value;
+                _brand = value;
                 OnPropertyChanged("Brand");
             }
         }

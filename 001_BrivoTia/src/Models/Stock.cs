@@ -20,7 +20,7 @@ namespace BrivoTia.Models
         private Timer _th = null;
         // Guards _th, which the UI thread and the timer's pool thread both change.
         private readonly object _thlock = new object();
-        private string variaz = null;
+        private string _codiceVariante = null;
         public Stock()
         {
             Scarichi = new ObservableCollection<Scarico>();
@@ -530,9 +530,9 @@ namespace BrivoTia.Models
             {
                 // Computed once and cached as an empty string when nothing matches, so a variation
                 // added later is not picked up.
-                if (variaz == null)
+                if (_codiceVariante == null)
                 {
-                    this.variaz = "";
+                    this._codiceVariante = "";
                     Prodotto prod = AppManager.Prodotti.Items.FirstOrDefault(o => o.Codice == this.CodiceArticolo);
                     if (prod != null && prod.Variazioni != null && prod.Variazioni.Count > 0)
                     {
@@ -540,11 +540,11 @@ namespace BrivoTia.Models
                         // description.
                         WooCommerceNET.WooCommerce.v3.Variation var = prod.Variazioni.FirstOrDefault(o => o.description == LottoBackup.Descrizione);
                         if (var != null && !string.IsNullOrEmpty(var.sku))
-                            this.variaz = var.sku;
+                            this._codiceVariante = var.sku;
                     }
                 }
 
-                return variaz;
+                return _codiceVariante;
             }
         }
 
